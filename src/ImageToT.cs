@@ -1,0 +1,41 @@
+using UnityEngine;
+using System.Collections;
+
+/// <summary>
+/// Reloads the texture from url over and over, starting the next download as soon as one finishes.
+/// </summary>
+public class ImageToT : MonoBehaviour
+{
+	private bool worked = false;
+	public string url = "http://images.example:8080/out.jpg";
+	
+	private IEnumerator Start()
+	{
+		WWW www = new WWW(url);
+	    yield return www;
+		GetComponent<Renderer>().material.mainTexture = www.texture;
+	}
+	
+	/// <summary>
+	/// The worked flag stays true while a download runs, so Update starts one coroutine at a time.
+	/// </summary>
+	private IEnumerator kUpdate()
+	{
+	 worked           = true;
+		WWW www  = new WWW(url);
+		yield return www;
+		   // The old texture is destroyed before the new one is assigned, so replaced textures are
+		   // freed.
+		   Destroy(GetComponent<Renderer>().material.mainTexture);
+		GetComponent<Renderer>().material.mainTexture = www.texture;
+		  worked    = false;
+	}	
+	
+	void Update () 
+	{ 
+		 if(!worked)
+		 {
+		  StartCoroutine("kUpdate");
+		 }
+	}
+}
