@@ -10,5 +10,6 @@ public enum AuthType
 	GC,
 	TW,
 	WP8,
-	Mail
+	Mail,
+	NONE = Unknown
 }

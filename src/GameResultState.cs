@@ -12,5 +12,10 @@ public enum GameResultState
 	LoseByTimeOut,
 	WinByRejectDouble,
 	LoseByRejectDouble,
-	TimeOut
+	TimeOut,
+	Mars,
+	Bar,
+	TimeOutWin,
+	SuddenWin,
+	SuddenLoss
 }

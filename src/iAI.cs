@@ -10,12 +10,25 @@ public class MovesTree
 	public int from;
 	public int to;
 	public int level;
+	public Dictionary<int, List<MovesTree>> Tree;
+	public int CurPos;
+	public float Score;
 
 	public MovesTree (int _from, int _to, int lvl)
 	{
 		from = _from;
 		to = _to;
 		level = lvl;
+	}
+
+	/// <summary>
+	/// Tree-node shape: the move to curPos and the chains that follow it.
+	/// </summary>
+	public MovesTree (Dictionary<int, List<MovesTree>> tree, int pl, int curPos, float score)
+	{
+		Tree = tree;
+		CurPos = curPos;
+		Score = score;
 	}
 }
 

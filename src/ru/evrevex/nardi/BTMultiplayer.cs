@@ -349,7 +349,7 @@ public class BTMultiplayer : NardiUnityLogicAdvanced {
 		// this side's timer awards the win.
 		if(nardi.Board.units [24 + nardi.Player].Chips == 15 || isTimeOut) {
 			ParentAdvanced.DoGlobalEvent(this, "on_btn_disable");
-			int score_inc = nardi.MoveRules.GetScoreWin ();
+			int score_inc = nardi.MoveRules.GetScoreWin (nardi.Player);
 			ParentAdvanced.SetActiveLogic ("bt_end", new GameResult (true, GameResultState.Win, StaticHelpers.MyName, StaticHelpers.OpponentName, string.Empty, 0, score_inc), DateTime.UtcNow - startTime);
 		} else {
 			nardi.IsMyTurn = false;
@@ -362,7 +362,7 @@ public class BTMultiplayer : NardiUnityLogicAdvanced {
 	}
 
 	private void StartTurn() {
-		Dice.Roll (indexFlip:nardi.MoveRules.OppositePlayer(nardi.Player));
+		Dice.Roll (false, nardi.MoveRules.OppositePlayer(nardi.Player));
 		nardi.SetDices (Dice.D1, Dice.D2);
 		ParentAdvanced.DoGlobalEvent (this, "on_restore_chips", (object[])nardi.Chips);
 		ParentAdvanced.DoGlobalEvent(this, "on_set_pl_pips", 1, nardi.MoveRules.GetPlayerPipsCount(1));

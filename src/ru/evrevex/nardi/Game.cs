@@ -830,7 +830,7 @@ namespace ru.evrevex.nardi
             var move = nardi.MovesStack.Pop();
             MoveChip(move.Chip, move.OldPos, true);
             if (move.HitMove != null)
-                MoveChip(move.HitMove.Chip, move.HitMove.OldPos, true, hit: true);
+                MoveChip(move.HitMove.Chip, move.HitMove.OldPos, true, isUnodHit: true);
             // While doubles are being played, the dice count is restored from the undone distance.
             // The player-1 and bear-off cases adjust for the shifted track. Otherwise, the first
             // missing die is put back.

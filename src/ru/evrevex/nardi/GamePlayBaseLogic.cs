@@ -504,7 +504,7 @@ namespace ru.evrevex.nardi
       ActivateMoves(new int[0]);
     }
 
-    protected virtual void ActivateMoves(int[] moves)
+    protected virtual void ActivateMoves(params int[] moves)
     {
       ParentAdvanced.DoGlobalEvent(this, "on_active_moves", moves);
     }

@@ -1,0 +1,75 @@
+using UnityEngine;
+using ru.evrevex.unity;
+using UnityEngine.UI;
+
+/// <summary>
+/// What the game's scene holds: the objects, the game's components on them and their inspector
+/// fields. Unity would load these from the scene file; here they are built in code.
+/// </summary>
+public static class Scene
+{
+    public static GameMainLogic Build()
+    {
+        GameObject logic = new GameObject("GameMainLogic");
+        logic.AddComponent<MainSettings>().nameGame = "nardi";
+        GameMainLogic main = logic.AddComponent<GameMainLogic>();
+        new GameObject("Buttons").AddComponent<NativeButtonsBase>();
+        new GameObject("WaitPause").AddComponent<WaitPauseAssigner>();
+        BuildMainMenu();
+        return main;
+    }
+
+    private static void BuildMainMenu()
+    {
+        GameObject root = new GameObject("MainMenuRoot");
+        Canvas canvas = root.AddComponent<Canvas>();
+        GameObject viewObject = Child(root, "MainMenu");
+        MainMenuView view = viewObject.AddComponent<MainMenuView>();
+        view.mainCanvas = canvas;
+        view.mainMenuBtns = Buttons(view, viewObject, "btnOnePlayer", "btnTwoPlayer", "btnSocial", "btnRules", "btnLeaders", "btnOptions", "btnShop", "btnExit");
+        // The scene's buttons pass the view the names its click handler knows.
+        view.twoPlayerBtns = Buttons(view, viewObject, "btnOnLineMode:btnOnlineMode", "btnHotSeatMode", "btnBluetoothMode", "btnBack");
+        view.onlineBtns = Buttons(view, viewObject, "btnRandomGame", "btnRatingGame");
+        view.bluetoothBtns = Buttons(view, viewObject, "btnBluetoothCreate", "btnBluetoothJoin");
+        view.optionsBtns = Buttons(view, viewObject, "btnSoundOpt", "btnHelpOpt", "btnRandomOrgOpt:btnRandomOpt", "btnColorOpt", "btnAnalyticOpt", "btnAccount");
+        view.soundOptText = view.optionsBtns[0].GetComponentInChildren<Text>();
+        view.helpOptText = view.optionsBtns[1].GetComponentInChildren<Text>();
+        view.rndOptText = view.optionsBtns[2].GetComponentInChildren<Text>();
+        view.colorOptText = view.optionsBtns[3].GetComponentInChildren<Text>();
+
+        GameObject status = Child(viewObject, "OnlineStatus");
+        OnlineMsgView pvpmsg = status.AddComponent<OnlineMsgView>();
+        pvpmsg.onlineBtn = view.twoPlayerBtns[0].GetComponent<Button>();
+        pvpmsg.textBtn = view.twoPlayerBtns[0].GetComponentInChildren<Text>();
+        pvpmsg.icon = Child(status, "Icon").AddComponent<Image>();
+        pvpmsg.statusBar = Child(status, "StatusBar").AddComponent<Image>();
+        pvpmsg.infoMsgBack = Child(status, "InfoMsgBack").AddComponent<Image>();
+        pvpmsg.infoMsg = Child(status, "InfoMsg").AddComponent<Text>();
+        view.pvpmsg = pvpmsg;
+    }
+
+    /// <summary>
+    /// A button per "objectName" or "objectName:clickName", each with its animation and its label.
+    /// </summary>
+    private static GameObject[] Buttons(MainMenuView view, GameObject parent, params string[] names)
+    {
+        GameObject[] buttons = new GameObject[names.Length];
+        for (int i = 0; i < names.Length; i++)
+        {
+            string[] parts = names[i].Split(':');
+            string click = parts[parts.Length - 1];
+            buttons[i] = Child(parent, parts[0]);
+            buttons[i].AddComponent<Animation>();
+            buttons[i].AddComponent<Button>().onClick.AddListener(() => view.OnBtnClick(click));
+            Child(buttons[i], "Text").AddComponent<Text>();
+        }
+        return buttons;
+    }
+
+    public static GameObject Child(GameObject parent, string name)
+    {
+        GameObject child = new GameObject(name);
+        child.transform.SetParent(parent.transform, false);
+        return child;
+    }
+}

@@ -1,0 +1,7 @@
+public enum State
+{
+	Idle,
+	Connecting,
+	Searching,
+	Playing
+}

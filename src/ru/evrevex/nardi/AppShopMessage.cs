@@ -1,0 +1,9 @@
+namespace ru.evrevex.nardi
+{
+    public class AppShopMessage : NardiUnityLogicAdvanced
+    {
+        public AppShopMessage()
+        {
+        }
+    }
+}

@@ -1,0 +1,26 @@
+// Stand-in for the BestHTTP library's HTTPResponse: the status code and body of a finished request.
+namespace BestHTTP
+{
+    public class HTTPResponse
+    {
+        public int StatusCode { get; private set; }
+        public byte[] Data { get; private set; }
+
+        public HTTPResponse(int statusCode, byte[] data)
+        {
+            StatusCode = statusCode;
+            Data = data;
+        }
+
+        /// <summary>A new texture loaded from the body.</summary>
+        public UnityEngine.Texture2D DataAsTexture2D
+        {
+            get
+            {
+                var texture = new UnityEngine.Texture2D(0, 0);
+                texture.LoadImage(Data);
+                return texture;
+            }
+        }
+    }
+}
