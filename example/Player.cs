@@ -19,7 +19,7 @@ public class Player
     {
         this.game = game;
         this.output = output;
-        Engine.Shown += (shown, text) => output.WriteLine("  " + Label(shown) + ": " + text.Replace("\n", " / "));
+        Engine.Shown += (shown, text) => output.WriteLine("  " + Label(shown) + ": " + (text ?? string.Empty).Replace("\n", " / "));
     }
 
     public bool Quit
@@ -49,7 +49,7 @@ public class Player
     }
 
     /// <summary>
-    /// One typed line: click NAME, key escape, wait SECONDS or quit. Each but quit is followed by
+    /// One typed line: click NAME, tap POINT, key escape, wait SECONDS or quit. Each but quit is followed by
     /// three seconds of frames.
     /// </summary>
     public void Command(string line)
@@ -63,6 +63,9 @@ public class Player
         {
             case "click":
                 Click(rest);
+                break;
+            case "tap":
+                UnityEngine.Object.FindObjectOfType<BoardView>().Tap(int.Parse(rest));
                 break;
             case "key":
                 Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true));

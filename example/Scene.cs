@@ -6,7 +6,7 @@ using UnityEngine.UI;
 /// What the game's scene holds: the objects, the game's components on them and their inspector
 /// fields. Unity would load these from the scene file; here they are built in code.
 /// </summary>
-public static class Scene
+public static partial class Scene
 {
     public static GameMainLogic Build()
     {
@@ -16,14 +16,26 @@ public static class Scene
         new GameObject("Buttons").AddComponent<NativeButtonsBase>();
         new GameObject("WaitPause").AddComponent<WaitPauseAssigner>();
         BuildMainMenu();
+        BuildGameScreen();
+        BuildMenuScreens();
         return main;
     }
+
+    /// <summary>
+    /// The board, dice and panels of a game (GameScene.cs).
+    /// </summary>
+    static partial void BuildGameScreen();
+
+    /// <summary>
+    /// The rules, settings and statistics screens of the main menu (MenuScenes.cs).
+    /// </summary>
+    static partial void BuildMenuScreens();
 
     private static void BuildMainMenu()
     {
         GameObject root = new GameObject("MainMenuRoot");
         Canvas canvas = root.AddComponent<Canvas>();
-        GameObject viewObject = Child(root, "MainMenu");
+        GameObject viewObject = Child(root, "MainMenuView");
         MainMenuView view = viewObject.AddComponent<MainMenuView>();
         view.mainCanvas = canvas;
         view.mainMenuBtns = Buttons(view, viewObject, "btnOnePlayer", "btnTwoPlayer", "btnSocial", "btnRules", "btnLeaders", "btnOptions", "btnShop", "btnExit");

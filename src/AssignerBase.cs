@@ -42,14 +42,23 @@ public abstract class AssignerBase : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// args[0] names the component's method; an object[] in args[1] is its argument list.
+	/// args[0] names the component's method, one that takes nothing or an object[]; an object[] in
+	/// args[1] is its argument list.
 	/// </summary>
 	public void Do(params object[] args) {
-		MethodInfo method = component.GetType().GetMethod((string)args[0], BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-		if (method.GetParameters().Length == 0)
-			method.Invoke(component, null);
-		else
-			method.Invoke(component, new object[] { args.Length > 1 ? args[1] as object[] : new object[0] });
+		foreach (MethodInfo method in component.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)) {
+			if (method.Name != (string)args[0])
+				continue;
+			ParameterInfo[] parameters = method.GetParameters();
+			if (parameters.Length == 0) {
+				method.Invoke(component, null);
+				return;
+			}
+			if (parameters.Length == 1 && parameters[0].ParameterType == typeof(object[])) {
+				method.Invoke(component, new object[] { args.Length > 1 ? args[1] as object[] : new object[0] });
+				return;
+			}
+		}
 	}
 
 	public void SendActiveLogic(string name, params object[] args) {

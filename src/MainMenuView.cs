@@ -117,6 +117,7 @@ public class MainMenuView : AssignerBase , IAssigner{
 			if(!blocked)
 				CurrentState = MenuState.two_player;
 			break;
+		case "on_create_main_menu":
 		case "on_mainmenu_show":
 			Show();
 		break;
