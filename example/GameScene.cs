@@ -12,6 +12,7 @@ public static partial class Scene
         BuildBotPanel(root);
         BuildMenuPanel(root);
         BuildMessages(root);
+        BuildDoubleDialogs(root);
 
         // Undo and the statistics button stay on the board whatever panel is open.
         UIComponent gameButtons = Child(root, "GameButtons").AddComponent<UIComponent>();
@@ -95,6 +96,9 @@ public static partial class Scene
         panel.MeCube = Child(ui, "MeCube").AddComponent<RectTransform>();
         panel.OppCube = Child(ui, "OppCube").AddComponent<RectTransform>();
         panel.BetMulti = Child(panel.Cube.gameObject, "BetMulti").AddComponent<Text>();
+        panel.DefaultCube.position = new Vector3(14, 0, 0);
+        panel.MeCube.position = new Vector3(14, -3, 0);
+        panel.OppCube.position = new Vector3(14, 3, 0);
         panel.buttons.Add(Button(ui, "MenuOn"));
         panel.buttons.Add(Button(ui, "MenuOff"));
         Button chat = Button(ui, "ChatBtn");
@@ -150,6 +154,31 @@ public static partial class Scene
         roll.DoubleBtntext = doubleButton.GetComponentInChildren<Text>();
         roll.buttons.Add(rollButton);
         roll.buttons.Add(doubleButton);
+    }
+
+    private static void BuildDoubleDialogs(GameObject root)
+    {
+        GameObject requestObject = Child(root, "UIRequestDoubleMsg");
+        UIRequestDoubleMsg request = requestObject.AddComponent<UIRequestDoubleMsg>();
+        request.ThisUIObject = Child(requestObject, "RequestUI");
+        request.text = Child(request.ThisUIObject, "Question").AddComponent<Text>();
+        request.buttons.Add(Button(request.ThisUIObject, "YesDouble"));
+        request.buttons.Add(Button(request.ThisUIObject, "NoDouble"));
+        request.YesBtntext = request.buttons[0].GetComponentInChildren<Text>();
+        request.NoBtntext = request.buttons[1].GetComponentInChildren<Text>();
+
+        GameObject offerObject = Child(root, "UIDoubleMsg");
+        UIDoubleMsg offer = offerObject.AddComponent<UIDoubleMsg>();
+        offer.ThisUIObject = Child(offerObject, "OfferUI");
+        offer.MainText = Child(offer.ThisUIObject, "Offer").AddComponent<Text>();
+        offer.SecondText = Child(offer.ThisUIObject, "Stake").AddComponent<Text>();
+        offer.doublMulti = Child(offer.ThisUIObject, "OfferedStake").AddComponent<Text>();
+        offer.buttons.Add(Button(offer.ThisUIObject, "AcceptDouble"));
+        offer.buttons.Add(Button(offer.ThisUIObject, "DoubleDouble"));
+        offer.buttons.Add(Button(offer.ThisUIObject, "RejectDouble"));
+        offer.YesBtnText = offer.buttons[0].GetComponentInChildren<Text>();
+        offer.BeaverBtnText = offer.buttons[1].GetComponentInChildren<Text>();
+        offer.NoBtnText = offer.buttons[2].GetComponentInChildren<Text>();
     }
 
     /// <summary>

@@ -332,9 +332,15 @@ public class UIBotPanel : UIComponent {
   #region double
 
   private void SetDoubleMulti(params object[] args) {
+    this.BetMulti.text = args[0].ToString();
   }
 
+  /// <summary>
+  /// The second argument tells whether the cube is now on the player's side.
+  /// </summary>
   private void SetDoubleMultiWithPos(params object[] args) {
+    this.SetDoubleMulti(args[0]);
+    this.Cube.transform.position = ((Boolean)args[1] ? this.MeCube : this.OppCube).transform.position;
   }
 
   private void SetBarChip(params object[] args) {
@@ -349,6 +355,8 @@ public class UIBotPanel : UIComponent {
   }
 
   private void ResetDouble() {
+    this.BetMulti.text = "1";
+    this.Cube.transform.position = this.DefaultCube.transform.position;
   }
   #endregion
 

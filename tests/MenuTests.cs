@@ -42,6 +42,7 @@ public class MenuTests
         Assert.Equal("mainmenu", game.Player.State);
         game.Player.Command("click btnOnePlayer");
         game.Player.Command("wait 10");
+        game.Player.Command("click RollBtn");
         // Playing black, the player's own rolls are shown on black's side.
         string beforeTurn = game.Output.ToString().Split("| tap")[0];
         Assert.EndsWith(", 1)", beforeTurn.Split('\n').Last(line => line.StartsWith("on_dice_rolled(")).Trim());

@@ -118,6 +118,7 @@ namespace ru.evrevex.nardi
                     break;
                 case "btn_Resume":
                     isPause = false;
+                    isMenu = false;
                     ParentAdvanced.DoGlobalEvent(this, "on_pause", isPause);
                     if (!nardi.IsHotseat)
                         ParentAdvanced.DoGlobalEvent(this, "on_btn_enable_only", (object[])(new string[] { "StatBtn" }));
@@ -433,7 +434,11 @@ namespace ru.evrevex.nardi
                     return;
                 }
                 DiceRoll();
-                VisualRollDice();
+                // The human holding the cube chooses between rolling and offering a double.
+                if (!nardi.IsHotseat && nardi.Player == nardi.Human && nardi.IsDoubleCubeMine && nardi.DoubleMulti < 64)
+                    ParentAdvanced.DoGlobalEvent(this, "on_show_roll_btn", 0);
+                else
+                    VisualRollDice();
                 nardi.MovesStack.Clear();
             }
             if (!isPauseGame)
