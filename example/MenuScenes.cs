@@ -41,9 +41,9 @@ public static partial class Scene
         stat.Num11 = Child(statObject, "Num11").transform;
         stat.NumFolder = Child(statObject, "Nums").transform;
         stat.btns = new Native2dSimpleButtonWithText[0];
-        statObject.AddComponent<DispStatAssigner>();
         GameObject buttons = Child(statObject, "StatButtons");
-        AddButtons(buttons.AddComponent<UIComponent>(), buttons, "Player", "AI", "CloseStat");
+        statObject.AddComponent<DispStatAssigner>().tableButtons = buttons.AddComponent<UIComponent>();
+        AddButtons(statObject.GetComponent<DispStatAssigner>().tableButtons, buttons, "Player", "AI", "CloseStat");
     }
 
     private static void AddButtons(UIComponent panel, GameObject parent, params string[] names)

@@ -13,16 +13,8 @@ namespace Tests
     {
         static Nardi Lay(int[] white, int[] black, int d1, int d2)
         {
-            TESTNardi.SetChips(white, black);
-            TESTNardi.IsTEST = true;
-            var n = Nardi.Instance;
-            n.Init();
-            TESTNardi.IsTEST = false;
-            foreach (var u in n.Board.units.Where(u => u.Count == 0))
-                u.Clear();
-            n.FirstRoll = false;
+            var n = RulesTests.Lay(white, black, d1, d2);
             n.Player = n.Computer;
-            n.SetDices(d1, d2);
             return n;
         }
 

@@ -78,6 +78,9 @@ public class MenuTests
         // Rolls of a game against the computer, one each side, counted for all time.
         Dice.Roll(false, 0);
         Dice.Roll(false, 1);
+        // Leaving the multiplayer menu disables every button; the table's own come back with it.
+        game.Player.Command("click btnTwoPlayer");
+        game.Player.Command("click btnBack");
         game.Player.Command("click btnOptions");
         game.Player.Command("click btnAnalyticOpt");
         Assert.Equal("dicestatoverall", game.Player.State);

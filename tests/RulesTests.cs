@@ -14,7 +14,7 @@ namespace Tests
         /// <summary>
         /// Lays white and black chips (others stay on their heads), white to move with the dice.
         /// </summary>
-        static Nardi Lay(int[] white, int[] black, int d1, int d2)
+        internal static Nardi Lay(int[] white, int[] black, int d1, int d2)
         {
             TESTNardi.SetChips(white, black);
             TESTNardi.IsTEST = true;
