@@ -78,9 +78,10 @@ public class InGameTests
         Assert.True(again.Shows("Board: white 0:14 5:1 | black 12:15 | tap 0 5"));
 
         again.Player.Command("click MenuOn");
+        int shown = again.Output.ToString().Length;
         again.Player.Command("click Restart");
         Assert.Equal(string.Empty, PlayerPrefs.GetString("savegameobj_hs_false", string.Empty));
-        Assert.EndsWith("white 0:15 | black 12:15", again.Output.ToString().Split('\n').Last(line => line.Contains("Board:")).Trim());
+        Assert.Contains("Board: white 0:15 | black 12:15", again.Output.ToString().Substring(shown));
     }
 
     [Fact]
