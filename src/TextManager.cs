@@ -10,11 +10,8 @@ public static class TextManager
 {
 	static Dictionary<string, string> table;
 
-	public static string Language { get; private set; }
-
 	public static void LoadLanguage(string lang)
 	{
-		Language = lang;
 		table = null;
 		if (lang == null)
 			return;
