@@ -106,14 +106,6 @@ namespace UnityEngine
             endOfFrame = inFrame = false;
         }
 
-        /// <summary>Runs frames until that much game time has passed.</summary>
-        public static void RunSeconds(float seconds)
-        {
-            double end = Time.now + seconds;
-            while (Time.now + 1e-6 < end)
-                Frame();
-        }
-
         /// <summary>Input.GetKeyDown(key) is true during the next frame.</summary>
         public static void PressKey(KeyCode key)
         {
