@@ -1,0 +1,45 @@
+// Stand-in's player store, shared by every part of stubs/Server: the balance the backend gives
+// is the one the game server pays from.
+using System;
+using System.Collections.Generic;
+
+namespace NardiServer
+{
+    public class Player
+    {
+        public string Uuid;
+        public string Name = string.Empty;
+        public int Balance;
+        public int Experience;
+    }
+
+    public static class Players
+    {
+        /// <summary>The coins a new player starts with.</summary>
+        public static int StartingBalance = 1000;
+
+        private static readonly Dictionary<string, Player> players = new Dictionary<string, Player>();
+
+        /// <summary>The player of that uuid, made with the starting balance the first time.</summary>
+        public static Player Get(string uuid)
+        {
+            lock (players)
+            {
+                Player player;
+                if (!players.TryGetValue(uuid, out player))
+                {
+                    player = new Player { Uuid = uuid, Balance = StartingBalance };
+                    players[uuid] = player;
+                }
+                return player;
+            }
+        }
+
+        /// <summary>Runs an action on the store under its lock (reads and writes of several players at once).</summary>
+        public static T Locked<T>(Func<IEnumerable<Player>, T> action)
+        {
+            lock (players)
+                return action(players.Values);
+        }
+    }
+}
