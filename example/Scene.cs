@@ -18,6 +18,7 @@ public static partial class Scene
         BuildMainMenu();
         BuildGameScreen();
         BuildMenuScreens();
+        BuildShop();
         return main;
     }
 
@@ -30,6 +31,11 @@ public static partial class Scene
     /// The rules, settings and statistics screens of the main menu (MenuScenes.cs).
     /// </summary>
     static partial void BuildMenuScreens();
+
+    /// <summary>
+    /// The billing wrapper, the shop and the fast-buy panel (ShopScene.cs).
+    /// </summary>
+    static partial void BuildShop();
 
     private static void BuildMainMenu()
     {

@@ -75,7 +75,7 @@ namespace ru.evrevex.nardi
             {
                 case "btn_BuyCoinsBtn":
                     Exit();
-                    ParentAdvanced.SetActiveLogic("appshopinit");
+                    ParentAdvanced.SetActiveLogic("appshopinit", "moneygames");
                     break;
                 case "btn_UseBoardBtn":
                     Controller.UsingMyBoard = !Controller.UsingMyBoard;
