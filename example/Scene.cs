@@ -18,6 +18,7 @@ public static partial class Scene
         BuildMainMenu();
         BuildGameScreen();
         BuildMenuScreens();
+        BuildBackend();
         return main;
     }
 
@@ -30,6 +31,11 @@ public static partial class Scene
     /// The rules, settings and statistics screens of the main menu (MenuScenes.cs).
     /// </summary>
     static partial void BuildMenuScreens();
+
+    /// <summary>
+    /// The backend's client and the records screen (BackendScene.cs).
+    /// </summary>
+    static partial void BuildBackend();
 
     private static void BuildMainMenu()
     {

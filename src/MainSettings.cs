@@ -15,6 +15,8 @@ public class MainSettings : MonoBehaviour
 	public static string MASTER = "Master";
 	public static string GameServer = "127.0.0.1:4531";
 	public static string GAME = "Game";
+	/// <summary>The game's HTTP backend (AfApi).</summary>
+	public static string Backend = "127.0.0.1:4540";
 	public static string BundleVersion = "1.0";
 	public static bool InGame;
 	public static State MPState;

@@ -12,6 +12,16 @@ namespace BestHTTP
             Data = data;
         }
 
+        public bool IsSuccess
+        {
+            get { return StatusCode >= 200 && StatusCode < 300; }
+        }
+
+        public string DataAsText
+        {
+            get { return System.Text.Encoding.UTF8.GetString(Data); }
+        }
+
         /// <summary>A new texture loaded from the body.</summary>
         public UnityEngine.Texture2D DataAsTexture2D
         {

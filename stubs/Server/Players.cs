@@ -11,6 +11,8 @@ namespace NardiServer
         public string Name = string.Empty;
         public int Balance;
         public int Experience;
+        /// <summary>The game's counters as set_statistic last sent them (game, score, win, mars, oin, koks).</summary>
+        public Dictionary<string, int> Statistics = new Dictionary<string, int>();
     }
 
     public static class Players
