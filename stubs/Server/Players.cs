@@ -13,6 +13,9 @@ namespace NardiServer
         public int Experience;
         /// <summary>The game's counters as set_statistic last sent them (game, score, win, mars, oin, koks).</summary>
         public Dictionary<string, int> Statistics = new Dictionary<string, int>();
+        /// <summary>The boards bought for coins, and the store receipts credited (Shop.cs).</summary>
+        public List<string> Items = new List<string>();
+        public List<string> Receipts = new List<string>();
     }
 
     public static class Players

@@ -31,6 +31,7 @@ namespace NardiServer
                     return;
                 started = true;
             }
+            Shop.Start();
             Backend.Start();
         }
     }
