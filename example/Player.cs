@@ -49,7 +49,7 @@ public class Player
     }
 
     /// <summary>
-    /// One typed line: click NAME, tap POINT, key escape, wait SECONDS or quit. Each but quit is followed by
+    /// One typed line: click NAME, tap POINT, type TEXT, key escape, wait SECONDS or quit. Each but quit is followed by
     /// three seconds of frames.
     /// </summary>
     public void Command(string line)
@@ -66,6 +66,16 @@ public class Player
                 break;
             case "tap":
                 UnityEngine.Object.FindObjectOfType<BoardView>().Tap(int.Parse(rest));
+                break;
+            case "type":
+                // The input field on the screen is the one with focus.
+                InputField field = UnityEngine.Object.FindObjectOfType<InputField>();
+                if (field == null)
+                {
+                    output.WriteLine("no input field on the screen");
+                    return;
+                }
+                field.text = rest;
                 break;
             case "key":
                 Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true));

@@ -18,6 +18,7 @@ public static partial class Scene
         BuildMainMenu();
         BuildGameScreen();
         BuildMenuScreens();
+        BuildLobbyChat();
         return main;
     }
 
@@ -30,6 +31,11 @@ public static partial class Scene
     /// The rules, settings and statistics screens of the main menu (MenuScenes.cs).
     /// </summary>
     static partial void BuildMenuScreens();
+
+    /// <summary>
+    /// The main menu's lobby chat (LobbyChatScene.cs).
+    /// </summary>
+    static partial void BuildLobbyChat();
 
     private static void BuildMainMenu()
     {

@@ -16,6 +16,8 @@ public class MainSettings : MonoBehaviour
 	public static string GameServer = "127.0.0.1:4531";
 	public static string GAME = "Game";
 	public static string BundleVersion = "1.0";
+	/// <summary>The chat service (the lobby's channels).</summary>
+	public static string ChatServer = "127.0.0.1:4550";
 	public static bool InGame;
 	public static State MPState;
 	public static Queue<string> inCommands = new Queue<string>();
