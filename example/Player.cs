@@ -49,7 +49,7 @@ public class Player
     }
 
     /// <summary>
-    /// One typed line: click NAME, tap POINT, key escape, wait SECONDS or quit. Each but quit is followed by
+    /// One typed line: click NAME, tap POINT, key escape, net on|off, wait SECONDS or quit. Each but quit is followed by
     /// three seconds of frames.
     /// </summary>
     public void Command(string line)
@@ -69,6 +69,9 @@ public class Player
                 break;
             case "key":
                 Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true));
+                break;
+            case "net":
+                Engine.Reachable = rest == "on";
                 break;
             case "wait":
                 seconds = float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture);

@@ -18,6 +18,7 @@ public static partial class Scene
         BuildMainMenu();
         BuildGameScreen();
         BuildMenuScreens();
+        BuildOnline();
         return main;
     }
 
@@ -30,6 +31,11 @@ public static partial class Scene
     /// The rules, settings and statistics screens of the main menu (MenuScenes.cs).
     /// </summary>
     static partial void BuildMenuScreens();
+
+    /// <summary>
+    /// The game server's connection and the money tables (OnlineScene.cs).
+    /// </summary>
+    static partial void BuildOnline();
 
     private static void BuildMainMenu()
     {

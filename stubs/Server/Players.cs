@@ -11,6 +11,8 @@ namespace NardiServer
         public string Name = string.Empty;
         public int Balance;
         public int Experience;
+        /// <summary>The stake of the money table the player waits at for an opponent; 0 when not waiting.</summary>
+        public int WaitingStake;
     }
 
     public static class Players

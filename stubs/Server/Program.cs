@@ -31,6 +31,7 @@ namespace NardiServer
                     return;
                 started = true;
             }
+            GameServer.Start();
         }
     }
 }

@@ -4,8 +4,10 @@ using System;
 using System.Collections;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Threading;
 
 namespace UnityEngine
 {
@@ -26,6 +28,17 @@ namespace UnityEngine
 
         /// <summary>Game time one Frame() advances.</summary>
         public static float FrameTime = 1f / 30;
+
+        /// <summary>
+        /// While true, Frame() keeps game time from running ahead of the clock, so what a server sends
+        /// arrives after as much game time as it took (the Photon stand-in sets it while connected).
+        /// </summary>
+        public static bool RealTime;
+        static Stopwatch pace;
+        static double paceFrom;
+
+        /// <summary>What Application.internetReachability reports; true unless the host switches it off.</summary>
+        public static bool Reachable = true;
 
         /// <summary>Set by Application.Quit().</summary>
         public static bool QuitRequested { get; internal set; }
@@ -61,6 +74,19 @@ namespace UnityEngine
             inFrame = true;
             Time.deltaTime = FrameTime;
             Time.now += FrameTime;
+            if (RealTime)
+            {
+                if (pace == null)
+                {
+                    pace = Stopwatch.StartNew();
+                    paceFrom = Time.now;
+                }
+                double ahead = Time.now - paceFrom - pace.Elapsed.TotalSeconds;
+                if (ahead > 0)
+                    Thread.Sleep(TimeSpan.FromSeconds(ahead));
+            }
+            else
+                pace = null;
             keysDown.UnionWith(pendingKeys);
             pendingKeys.Clear();
             while (posted.TryDequeue(out var action))
@@ -157,6 +183,8 @@ namespace UnityEngine
             Time.now = 0;
             Time.deltaTime = 0;
             QuitRequested = false;
+            Reachable = true;
+            RealTime = false;
         }
 
         internal static void Show(Object source, string text)

@@ -65,6 +65,19 @@ namespace UnityEngine
                 return Enum.TryParse(Environment.GetEnvironmentVariable("NARDI_LANGUAGE"), true, out SystemLanguage l) ? l : SystemLanguage.English;
             }
         }
+
+        /// <summary>Reachable unless the host turned it off (Engine.Reachable).</summary>
+        public static NetworkReachability internetReachability
+        {
+            get { return Engine.Reachable ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable; }
+        }
+    }
+
+    public enum NetworkReachability
+    {
+        NotReachable,
+        ReachableViaCarrierDataNetwork,
+        ReachableViaLocalAreaNetwork
     }
 
     public sealed class Screen

@@ -141,6 +141,9 @@ namespace ru.evrevex.nardi
                 df = 0;
                 SendRequest();
             }
+            // Escape, the Android back key, behaves like the main menu button.
+            if (Input.GetKeyDown(KeyCode.Escape))
+                Btn("btn_MainMenuBtn");
         }
 
         private void SetBalance(int balance)

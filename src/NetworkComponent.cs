@@ -1,0 +1,106 @@
+using ru.evrevex.logic;
+using UnityEngine;
+
+/// <summary>
+/// The game's connection to the game server: it owns one CustomServer.Client (id: the player's
+/// uuid), services it every frame, and turns what the client reports into the replies the states
+/// read. It also watches the device's network (StaticHelpers.NetworkIsConnected).
+/// </summary>
+public class NetworkComponent : GameComponentBase {
+
+	public override event DLogicEvent OnResult;
+
+	private CustomServer.Client client;
+	/// <summary>The server last connected to (MainSettings.MASTER or GAME).</summary>
+	private string server = string.Empty;
+	private bool connected;
+
+	void Awake() {
+		StaticHelpers.NetworkIsConnected = Application.internetReachability != NetworkReachability.NotReachable;
+	}
+
+	void Start() {
+		// "DC" and "75" in MainSettings.inCommands mean the connection is to be dropped.
+		GetComponent<QueueController>().OnResult += (sender, args) => Close();
+	}
+
+	void OnDestroy() {
+		Close();
+	}
+
+	void Update() {
+		if (client != null)
+			client.Service();
+		bool reachable = Application.internetReachability != NetworkReachability.NotReachable;
+		if (reachable != StaticHelpers.NetworkIsConnected) {
+			StaticHelpers.NetworkIsConnected = reachable;
+			Result("end_internet_status_changed", reachable, server);
+		}
+	}
+
+	/// <summary>
+	/// The client is made at the first connect, once Init has settled the saved uuid.
+	/// </summary>
+	public void Connect(object[] args) {
+		if (client == null) {
+			client = new CustomServer.Client(AfApi.UUID);
+			client.OnConnectStatusChanged += StatusChanged;
+			client.OnDataReceived += DataReceived;
+		}
+		client.Connect((string)args[0], (string)args[1]);
+	}
+
+	public void Send(object[] args) {
+		if (client != null)
+			client.OpCustom((string)args[0]);
+	}
+
+	public void Close() {
+		if (client != null)
+			client.Disconnect();
+	}
+
+	/// <summary>
+	/// A connect that succeeds answers end_main_connect(true, server) and one that fails
+	/// end_main_connect(false, server); an open connection that drops answers
+	/// end_internet_status_changed(false, server).
+	/// </summary>
+	private void StatusChanged(params object[] args) {
+		server = (string)args[1];
+		bool now = (string)args[0] == "Connected";
+		if (now || !connected)
+			Result("end_main_connect", now, server);
+		else
+			Result("end_internet_status_changed", false, server);
+		connected = now;
+	}
+
+	private void DataReceived(params object[] args) {
+		string data = (string)args[0];
+		if (data.Split('|')[0] == "75")
+			MainSettings.inCommands.Enqueue(data);
+		LogicEventArgs reply = Reply(data);
+		if (reply != null)
+			OnResult(this, reply);
+	}
+
+	/// <summary>
+	/// The code-to-reply table: the reply a state reads for a "code|ok|field|…" string from the
+	/// server (ok is "1" on success), with its arguments as the states index them; null for a code
+	/// no state reads. Most states read (bool ok, string[] fields after ok).
+	/// </summary>
+	public static LogicEventArgs Reply(string data) {
+		string[] fields = data.Split('|');
+		bool ok = fields.Length > 1 && fields[1] == "1";
+		switch (fields[0]) {
+		case "130":
+			// Balance, "cost:count,…" and experience, split by the state itself.
+			return new LogicEventArgs("end_get_count_players", ok, data);
+		}
+		return null;
+	}
+
+	private void Result(string name, params object[] args) {
+		OnResult(this, new LogicEventArgs(name, args));
+	}
+}

@@ -1,0 +1,118 @@
+// Stand-in for the game server (the Photon custom server the game's CustomServer.Client talks to):
+// the master on 127.0.0.1:4530 and the game server on 127.0.0.1:4531, as MainSettings.MasterServer
+// and MainSettings.GameServer name them. Not the real server: it speaks the Photon stand-in's
+// framing (stubs/Photon), authorises a player by uuid and answers the custom commands from the
+// shared player store (Players.cs).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using ExitGames.Client.Photon;
+
+namespace NardiServer
+{
+    public static class GameServer
+    {
+        // The game's OperationCode and ParameterCode values.
+        const byte Authorization = 1, Custom = 4, DisconnectMessage = 5;
+        const byte SubCode = 1, Data = 2, TransmissionData = 3;
+
+        /// <summary>The stakes of the money tables, in the order the game lists them.</summary>
+        static readonly int[] Stakes = { 25, 50, 100, 250, 500, 1000, 2500, 5000, 10000, 25000 };
+
+        public static void Start()
+        {
+            Listen(4530);
+            Listen(4531);
+        }
+
+        static void Listen(int port)
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, port);
+            listener.Start();
+            new Thread(() =>
+            {
+                while (true)
+                {
+                    TcpClient client = listener.AcceptTcpClient();
+                    new Thread(() => Serve(new Connection(client))) { IsBackground = true }.Start();
+                }
+            }) { IsBackground = true }.Start();
+        }
+
+        static void Serve(Connection connection)
+        {
+            try
+            {
+                while (true)
+                {
+                    Protocol.Message m = Protocol.Read(connection.Stream);
+                    lock (Stakes)
+                        Operation(connection, m.Code, m.Parameters);
+                }
+            }
+            catch (Exception)
+            {
+                // The client went away (or sent what this stand-in does not read).
+                connection.Client.Close();
+            }
+        }
+
+        static void Operation(Connection connection, byte op, Dictionary<byte, object> parameters)
+        {
+            switch (op)
+            {
+                case Authorization:
+                    connection.Player = Players.Get((string)parameters[TransmissionData]);
+                    connection.Respond(op, new Dictionary<byte, object>());
+                    break;
+                case Custom:
+                    short sub = (short)parameters[SubCode];
+                    string[] reply = Command(connection.Player, sub, (string[])parameters[Data]);
+                    if (reply != null)
+                        connection.Respond(op, new Dictionary<byte, object> { { SubCode, sub }, { Data, reply } });
+                    break;
+                case DisconnectMessage:
+                    connection.Respond(op, new Dictionary<byte, object>());
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// A custom command's reply fields after its code: "1" (done) or "0" first, then what the
+        /// command answers; null for a command with no reply.
+        /// </summary>
+        static string[] Command(Player player, short sub, string[] data)
+        {
+            switch (sub)
+            {
+                case 130:
+                    // Count players: balance, "cost:waiting,…" for each table, experience.
+                    string counts = string.Join(",", Stakes.Select(s => s + ":" + Players.Locked(all => all.Count(p => p.WaitingStake == s))));
+                    return new[] { "1", player.Balance.ToString(), counts, player.Experience.ToString() };
+            }
+            return null;
+        }
+
+        /// <summary>One client's connection and the player it authorised as.</summary>
+        class Connection
+        {
+            public readonly TcpClient Client;
+            public readonly NetworkStream Stream;
+            public Player Player;
+
+            public Connection(TcpClient client)
+            {
+                Client = client;
+                Stream = client.GetStream();
+            }
+
+            public void Respond(byte op, Dictionary<byte, object> parameters)
+            {
+                Protocol.Write(Stream, new Protocol.Message { Kind = Protocol.Response, Code = op, Parameters = parameters });
+            }
+        }
+    }
+}
