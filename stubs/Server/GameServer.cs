@@ -13,7 +13,7 @@ using ExitGames.Client.Photon;
 
 namespace NardiServer
 {
-    public static class GameServer
+    public static partial class GameServer
     {
         // The game's OperationCode and ParameterCode values.
         const byte Authorization = 1, Custom = 4, DisconnectMessage = 5;
@@ -21,6 +21,9 @@ namespace NardiServer
 
         /// <summary>The stakes of the money tables, in the order the game lists them.</summary>
         static readonly int[] Stakes = { 25, 50, 100, 250, 500, 1000, 2500, 5000, 10000, 25000 };
+
+        /// <summary>Operations are served one at a time, whatever connection they come from.</summary>
+        static readonly object gate = new object();
 
         public static void Start()
         {
@@ -49,7 +52,7 @@ namespace NardiServer
                 while (true)
                 {
                     Protocol.Message m = Protocol.Read(connection.Stream);
-                    lock (Stakes)
+                    lock (gate)
                         Operation(connection, m.Code, m.Parameters);
                 }
             }
@@ -70,7 +73,7 @@ namespace NardiServer
                     break;
                 case Custom:
                     short sub = (short)parameters[SubCode];
-                    string[] reply = Command(connection.Player, sub, (string[])parameters[Data]);
+                    string[] reply = Command(connection, sub, (string[])parameters[Data]);
                     if (reply != null)
                         connection.Respond(op, new Dictionary<byte, object> { { SubCode, sub }, { Data, reply } });
                     break;
@@ -81,11 +84,12 @@ namespace NardiServer
         }
 
         /// <summary>
-        /// A custom command's reply fields after its code: "1" (done) or "0" first, then what the
-        /// command answers; null for a command with no reply.
+        /// A custom command ("sub|data…" from the game) and its reply's fields after the code: "1"
+        /// (done) or "0" first, then what the command answers; null for a command with no reply.
         /// </summary>
-        static string[] Command(Player player, short sub, string[] data)
+        static string[] Command(Connection connection, short sub, string[] data)
         {
+            Player player = connection.Player;
             switch (sub)
             {
                 case 130:
@@ -95,24 +99,24 @@ namespace NardiServer
             }
             return null;
         }
+    }
 
-        /// <summary>One client's connection and the player it authorised as.</summary>
-        class Connection
+    /// <summary>One client's connection to the game server and the player it authorised as.</summary>
+    class Connection
+    {
+        public readonly TcpClient Client;
+        public readonly NetworkStream Stream;
+        public Player Player;
+
+        public Connection(TcpClient client)
         {
-            public readonly TcpClient Client;
-            public readonly NetworkStream Stream;
-            public Player Player;
+            Client = client;
+            Stream = client.GetStream();
+        }
 
-            public Connection(TcpClient client)
-            {
-                Client = client;
-                Stream = client.GetStream();
-            }
-
-            public void Respond(byte op, Dictionary<byte, object> parameters)
-            {
-                Protocol.Write(Stream, new Protocol.Message { Kind = Protocol.Response, Code = op, Parameters = parameters });
-            }
+        public void Respond(byte op, Dictionary<byte, object> parameters)
+        {
+            Protocol.Write(Stream, new Protocol.Message { Kind = Protocol.Response, Code = op, Parameters = parameters });
         }
     }
 }
