@@ -104,9 +104,14 @@ namespace ExitGames.Client.Photon
             Disconnect();
         }
 
-        /// <summary>Delivers to the listener what arrived since the last call.</summary>
+        /// <summary>
+        /// Delivers to the listener what arrived since the last call. With the device's network off
+        /// (Engine.Reachable) a connection, open or being made, is lost.
+        /// </summary>
         public void Service()
         {
+            if (!UnityEngine.Engine.Reachable)
+                Disconnect();
             while (true)
             {
                 Action next;
