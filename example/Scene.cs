@@ -19,6 +19,7 @@ public static partial class Scene
         BuildGameScreen();
         BuildMenuScreens();
         BuildLobbyChat();
+        BuildOnline();
         return main;
     }
 
@@ -36,6 +37,11 @@ public static partial class Scene
     /// The main menu's lobby chat (LobbyChatScene.cs).
     /// </summary>
     static partial void BuildLobbyChat();
+
+    /// <summary>
+    /// The game server's connection and the money tables (OnlineScene.cs).
+    /// </summary>
+    static partial void BuildOnline();
 
     private static void BuildMainMenu()
     {

@@ -32,6 +32,7 @@ namespace NardiServer
                 started = true;
             }
             Chat.Start();
+            GameServer.Start();
         }
     }
 }
