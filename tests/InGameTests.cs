@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -50,6 +51,22 @@ public class InGameTests
         Assert.Equal(score + 1, StatisticSP.Score);
         Assert.Equal(mars, StatisticSP.Mars);
         Assert.Equal("mainmenu", game.Player.State);
+    }
+
+    [Fact]
+    public void RefusingTheComputersBeaverLosesThePlayerOnePoint()
+    {
+        using Harness game = Harness.Game(new int[0], Enumerable.Repeat(8, 15).ToArray(), 2, 1, roll: false);
+        int wins = StatisticSP.Wins, score = StatisticSP.Score;
+        game.Player.Command("click DoubleBet");
+        game.Player.Command("click YesDouble");
+        Assert.True(game.Shows("on_double_message_show(4)"));
+        game.Player.Command("click RejectDouble");
+        game.Player.Command("wait 3");
+
+        Assert.True(game.Shows("Info: Black won!"));
+        Assert.Equal(wins, StatisticSP.Wins);
+        Assert.Equal(Math.Max(score - 1, 0), StatisticSP.Score);
     }
 
     [Fact]

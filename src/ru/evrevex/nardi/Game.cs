@@ -500,8 +500,7 @@ namespace ru.evrevex.nardi
             int side = PlayerPrefs.GetInt("side", 0);
             string sMyWin = nardi.IsHotseat ? TextManager.GetString("White won!") : side == 0 ? TextManager.GetString("White won!") : TextManager.GetString("Black won!");
             string sOppWin = nardi.IsHotseat ? TextManager.GetString("Black won!") : side == 0 ? TextManager.GetString("Black won!") : TextManager.GetString("White won!");
-            // The message follows the player whose turn it is, not winPlayer.
-            string message = nardi.Player == nardi.Human ? sMyWin : sOppWin;
+            string message = winPlayer == nardi.Human ? sMyWin : sOppWin;
             int score = rejected ? 1 : nardi.MoveRules.GetScoreWin(winPlayer);
             if (!nardi.IsHotseat)
                 Controller.Games++;
@@ -509,7 +508,7 @@ namespace ru.evrevex.nardi
             {
                 message += TextManager.GetString("##Mars!");
             }
-            if (!nardi.IsHotseat && nardi.Player == nardi.Human)
+            if (!nardi.IsHotseat && winPlayer == nardi.Human)
             {
                 Controller.AIScore += score;
                 Controller.Wins++;
@@ -517,7 +516,7 @@ namespace ru.evrevex.nardi
                 if (score == 2)
                     Controller.Mars++;
             }
-            else if (!nardi.IsHotseat && nardi.Player == nardi.Computer)
+            else if (!nardi.IsHotseat && winPlayer == nardi.Computer)
             {
                 Controller.AIScore -= score;
                 if (score == 2)
