@@ -66,9 +66,9 @@ public class DispStat: GameComponentBase, IGameComponent {
         if (!isPercent) {
 	        for (int i = 0; i < disp.Length; i++) {
 	            // Starting j at i shows only the upper triangle, because only pairs with i <= j
-	            // have cells in tms; the swapped pair is not added in.
+	            // have cells in tms; the swapped pair is added in.
 	            for (int j = i; j < disp[i].Length; j++) {
-	                tms[(i + 1).ToString() + ":" + (j + 1).ToString()].text = disp[i][j].ToString();
+	                tms[(i + 1).ToString() + ":" + (j + 1).ToString()].text = (disp[i][j] + (i < j ? disp[j][i] : 0)).ToString();
 	            }
 	        }
 		} else {
@@ -86,7 +86,7 @@ public class DispStat: GameComponentBase, IGameComponent {
         if (!isPercent) {
             for (int i = 0; i < dispAI.Length; i++) {
                 for (int j = i; j < dispAI[i].Length; j++) {
-                    tms[(i + 1).ToString() + ":" + (j + 1).ToString()].text = dispAI[i][j].ToString();
+                    tms[(i + 1).ToString() + ":" + (j + 1).ToString()].text = (dispAI[i][j] + (i < j ? dispAI[j][i] : 0)).ToString();
                 }
             }
 		} else {

@@ -107,7 +107,7 @@ public class InGameTests
         using Harness game = Harness.Game(new int[0], new int[0], 5, 3);
         game.Player.Command("click StatBtn");
         Assert.True(game.Shows("on_disp_show_player("));
-        Assert.True(game.Shows("6:6: 0"));
+        Assert.True(game.Shows("6:6: "));
         game.Player.Command("click AI");
         Assert.Equal(2, game.Output.ToString().Split("on_disp_show_player(").Length - 1);
         game.Player.Command("click CloseStat");

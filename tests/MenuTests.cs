@@ -75,9 +75,10 @@ public class MenuTests
     public void AnalyticsShowsTheAllTimeRollsOfPlayerAndAI()
     {
         Harness game = new Harness();
-        // Rolls of a game against the computer, one each side, counted for all time.
-        Dice.Roll(false, 0);
-        Dice.Roll(false, 1);
+        // Rolls of a game against the computer, one each side with the higher die first, counted
+        // for all time.
+        do Dice.Roll(false, 0); while (Dice.D1 <= Dice.D2);
+        do Dice.Roll(false, 1); while (Dice.D1 <= Dice.D2);
         // Leaving the multiplayer menu disables every button; the table's own come back with it.
         game.Player.Command("click btnTwoPlayer");
         game.Player.Command("click btnBack");
@@ -109,12 +110,13 @@ public class MenuTests
     }
 
     /// <summary>
-    /// The table's cells as the output shows them: one per pair of dice, lower die first.
+    /// The table's cells as the output shows them: one per pair of dice, lower die first, counting
+    /// the rolls of both orders.
     /// </summary>
     private static string Cells(int[][] disp)
     {
         return string.Concat(from i in Enumerable.Range(0, 6)
                              from j in Enumerable.Range(i, 6 - i)
-                             select "  " + (i + 1) + ":" + (j + 1) + ": " + disp[i][j] + Environment.NewLine);
+                             select "  " + (i + 1) + ":" + (j + 1) + ": " + (disp[i][j] + (i < j ? disp[j][i] : 0)) + Environment.NewLine);
     }
 }
