@@ -21,6 +21,19 @@ public class InGameTests
     }
 
     [Fact]
+    public void TheHotseatPauseMenuResumesAndLeavesWithASave()
+    {
+        using Harness game = Harness.Game(new int[0], new int[0], 3, 2, hotseat: true);
+        game.Player.Command("click MenuOn");
+        game.Player.Command("click Resume");
+        Assert.Null(GameObject.Find("MenuUI"));
+        game.Player.Command("click MenuOn");
+        game.Player.Command("click MainMenu");
+        Assert.Equal("mainmenu", game.Player.State);
+        Assert.NotEqual(string.Empty, PlayerPrefs.GetString("savegameobj_hs_true", string.Empty));
+    }
+
+    [Fact]
     public void UndoTakesBackTheMoveAndGivesTheDieBack()
     {
         using Harness game = Harness.Game(new int[0], new int[0], 5, 3);

@@ -128,7 +128,11 @@ namespace ru.evrevex.nardi
                 case "btn_MenuOff":
                     isMenu = !isMenu;
                     if (isMenu)
+                    {
+                        // An earlier on_btn_disable (leaving PVPMenu, a game's end) turned these off.
+                        ParentAdvanced.DoGlobalEvent(this, "on_btn_enable_only", (object[])(new string[] { "Resume", "MainMenu" }));
                         ParentAdvanced.DoGlobalEvent(this, "on_message_menu_show");
+                    }
                     else
                         ParentAdvanced.DoGlobalEvent(this, "on_message_menu_hide");
                     break;
