@@ -17,6 +17,17 @@ public class GameTests
     }
 
     [Fact]
+    public void OnlyChipsThatCanMoveAreOffered()
+    {
+        // Once a chip has left the head on a roll that is not a double, the head has no move.
+        using Harness game = Harness.Game(new int[0], new int[0], 5, 3);
+        game.Player.Command("tap 0");
+        game.Player.Command("tap 5");
+        Assert.True(game.Shows("on_active_player([5])"));
+        Assert.EndsWith("white 0:14 5:1 | black 12:15 | tap 5", game.Output.ToString().Split('\n').Last(line => line.Contains("Board:")).Trim());
+    }
+
+    [Fact]
     public void BearingOffTheLastChipWinsWithMarsAndCountsIt()
     {
         // White has borne off fourteen chips and has one on point 23; black is still on its head.

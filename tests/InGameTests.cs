@@ -105,7 +105,7 @@ public class InGameTests
         });
         again.Player.Command("click btnOnePlayer");
         Assert.True(again.Shows("on_dice_restored(5, 3, 0)"));
-        Assert.True(again.Shows("Board: white 0:14 5:1 | black 12:15 | tap 0 5"));
+        Assert.True(again.Shows("Board: white 0:14 5:1 | black 12:15 | tap 5"));
 
         again.Player.Command("click MenuOn");
         int shown = again.Output.ToString().Length;

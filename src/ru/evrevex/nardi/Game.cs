@@ -977,13 +977,12 @@ namespace ru.evrevex.nardi
             isPause = false;
             pchips = nardi.MoveRules.GetPlayerChipsPositions(pl);
             playersActiveChips = pchips;
-            // With two dice left, the active set is narrowed to chips with full moves. The
-            // returned and shown list is still every chip position.
-            if (!check && nardi.Dices.Count > 1)
+            // The active set, returned and shown, is narrowed to the chips with a move.
+            if (!check)
             {
                 playersActiveChips = nardi.MoveRules.GenerateAllAvailableMoves(playersActiveChips);
             }
-            var uniq = pchips;
+            var uniq = check ? pchips : playersActiveChips;
             if (!check)
                 ParentAdvanced.DoGlobalEvent(this, "on_active_player", uniq.ToArray());
             return uniq.ToArray();
