@@ -115,6 +115,46 @@ public class InGameTests
     }
 
     [Fact]
+    public void AGameLeftOnTheComputersTurnResumesWithItsMoveOrItsDouble()
+    {
+        using (Harness again = ResumeLeftOnTheComputersTurn(new int[0], 8))
+            Assert.True(again.Shows("on_show_roll_btn(0)"));
+
+        // Far ahead, the computer offers a double that stays open for an answer.
+        using (Harness again = ResumeLeftOnTheComputersTurn(Enumerable.Repeat(8, 15).ToArray(), 5))
+        {
+            Assert.NotNull(GameObject.Find("OfferUI"));
+            again.Player.Command("click AcceptDouble");
+            Assert.True(again.Shows("BetMulti: 2"));
+        }
+    }
+
+    /// <summary>
+    /// White moves a chip from the head to the point given, leaves through the main-menu button
+    /// while the computer's chips move, and the program starts again on that save.
+    /// </summary>
+    private static Harness ResumeLeftOnTheComputersTurn(int[] black, int to)
+    {
+        string saved;
+        using (Harness game = Harness.Game(new int[0], black, 5, 3))
+        {
+            game.Player.Command("tap 0");
+            UnityEngine.Object.FindObjectOfType<BoardView>().Tap(to);
+            for (int i = 0; i < 500 && !game.Shows("Player=1"); i++)
+                game.Player.Run(0.02f);
+            UnityEngine.Object.FindObjectOfType<GameMainLogic>().Controller.Do("btn_MainMenu", new object[0]);
+            saved = Path.Combine(Engine.DataPath, "playerprefs.json");
+        }
+        Harness again = new Harness(data =>
+        {
+            Directory.CreateDirectory(data);
+            File.Copy(saved, Path.Combine(data, "playerprefs.json"));
+        });
+        again.Player.Command("click btnOnePlayer");
+        return again;
+    }
+
+    [Fact]
     public void TheStatisticsButtonShowsThisGamesRollsForEachSide()
     {
         using Harness game = Harness.Game(new int[0], new int[0], 5, 3);

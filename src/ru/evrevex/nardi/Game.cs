@@ -328,6 +328,18 @@ namespace ru.evrevex.nardi
                             }
                         }
                     break;
+                case "end_restored_ai_turn":
+                    // The AI may first offer a double.
+                    if (ai.OfferDouble(nardi.DoubleMulti * 2))
+                    {
+                        doubleState = DoubleState.ResponseDouble;
+                        ParentAdvanced.DoGlobalEvent(this, "on_btn_enable_only", (object[])(new string[] { "DoubleDouble" }));
+                        ParentAdvanced.DoGlobalEvent(this, "on_double_message_show", nardi.DoubleMulti * 2);
+                        ParentAdvanced.DoGlobalEvent(this, "on_message_hide");
+                    }
+                    else
+                        DoAI();
+                    break;
                 case "end_late_hide_message":
                     ParentAdvanced.DoGlobalEvent(this, "on_ui_message_hide", string.Empty);
                     break;
@@ -789,19 +801,9 @@ namespace ru.evrevex.nardi
                 if (!nardi.IsHotseat)
                 {
                     // A restored computer turn, or a human turn with no legal move, goes to the
-                    // AI. The AI may first offer a double.
+                    // AI once the new chips and panels have taken on_create_game (a frame later).
                     if (nardi.Computer == nardi.Player || !nardi.MoveRules.CheckPossibleMoves(ActivatePlayer(nardi.Human, true)))
-                    {
-                        if (ai.OfferDouble(nardi.DoubleMulti * 2))
-                        {
-                            doubleState = DoubleState.ResponseDouble;
-                            ParentAdvanced.DoGlobalEvent(this, "on_btn_enable_only", (object[])(new string[] { "DoubleDouble" }));
-                            ParentAdvanced.DoGlobalEvent(this, "on_double_message_show", nardi.DoubleMulti * 2);
-                            ParentAdvanced.DoGlobalEvent(this, "on_message_hide");
-                        }
-                        else
-                            DoAI();
-                    }
+                        ParentAdvanced.DoGlobalEvent(this, "on_wait_pause", 0f, "end_restored_ai_turn");
                     else
                     {
                         ai.maxChain = 1;
