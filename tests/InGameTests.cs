@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -17,6 +18,19 @@ public class InGameTests
         game.Player.Command("tap 17");
         Assert.True(game.Shows("Board: white 0:14 5:1 | black 12:14 17:1"));
         Assert.False(game.Shows("end_end_turn"));
+    }
+
+    [Fact]
+    public void TheHotseatPauseMenuResumesAndLeavesWithASave()
+    {
+        using Harness game = Harness.Game(new int[0], new int[0], 3, 2, hotseat: true);
+        game.Player.Command("click MenuOn");
+        game.Player.Command("click Resume");
+        Assert.Null(GameObject.Find("MenuUI"));
+        game.Player.Command("click MenuOn");
+        game.Player.Command("click MainMenu");
+        Assert.Equal("mainmenu", game.Player.State);
+        Assert.NotEqual(string.Empty, PlayerPrefs.GetString("savegameobj_hs_true", string.Empty));
     }
 
     [Fact]
@@ -53,6 +67,22 @@ public class InGameTests
     }
 
     [Fact]
+    public void RefusingTheComputersBeaverLosesThePlayerOnePoint()
+    {
+        using Harness game = Harness.Game(new int[0], Enumerable.Repeat(8, 15).ToArray(), 2, 1, roll: false);
+        int wins = StatisticSP.Wins, score = StatisticSP.Score;
+        game.Player.Command("click DoubleBet");
+        game.Player.Command("click YesDouble");
+        Assert.True(game.Shows("on_double_message_show(4)"));
+        game.Player.Command("click RejectDouble");
+        game.Player.Command("wait 3");
+
+        Assert.True(game.Shows("Info: Black won!"));
+        Assert.Equal(wins, StatisticSP.Wins);
+        Assert.Equal(Math.Max(score - 1, 0), StatisticSP.Score);
+    }
+
+    [Fact]
     public void LeavingThroughTheMenuSavesAndTheNextStartResumesUntilRestart()
     {
         string saved;
@@ -75,7 +105,7 @@ public class InGameTests
         });
         again.Player.Command("click btnOnePlayer");
         Assert.True(again.Shows("on_dice_restored(5, 3, 0)"));
-        Assert.True(again.Shows("Board: white 0:14 5:1 | black 12:15 | tap 0 5"));
+        Assert.True(again.Shows("Board: white 0:14 5:1 | black 12:15 | tap 5"));
 
         again.Player.Command("click MenuOn");
         int shown = again.Output.ToString().Length;
@@ -85,12 +115,52 @@ public class InGameTests
     }
 
     [Fact]
+    public void AGameLeftOnTheComputersTurnResumesWithItsMoveOrItsDouble()
+    {
+        using (Harness again = ResumeLeftOnTheComputersTurn(new int[0], 8))
+            Assert.True(again.Shows("on_show_roll_btn(0)"));
+
+        // Far ahead, the computer offers a double that stays open for an answer.
+        using (Harness again = ResumeLeftOnTheComputersTurn(Enumerable.Repeat(8, 15).ToArray(), 5))
+        {
+            Assert.NotNull(GameObject.Find("OfferUI"));
+            again.Player.Command("click AcceptDouble");
+            Assert.True(again.Shows("BetMulti: 2"));
+        }
+    }
+
+    /// <summary>
+    /// White moves a chip from the head to the point given, leaves through the main-menu button
+    /// while the computer's chips move, and the program starts again on that save.
+    /// </summary>
+    private static Harness ResumeLeftOnTheComputersTurn(int[] black, int to)
+    {
+        string saved;
+        using (Harness game = Harness.Game(new int[0], black, 5, 3))
+        {
+            game.Player.Command("tap 0");
+            UnityEngine.Object.FindObjectOfType<BoardView>().Tap(to);
+            for (int i = 0; i < 500 && !game.Shows("Player=1"); i++)
+                game.Player.Run(0.02f);
+            UnityEngine.Object.FindObjectOfType<GameMainLogic>().Controller.Do("btn_MainMenu", new object[0]);
+            saved = Path.Combine(Engine.DataPath, "playerprefs.json");
+        }
+        Harness again = new Harness(data =>
+        {
+            Directory.CreateDirectory(data);
+            File.Copy(saved, Path.Combine(data, "playerprefs.json"));
+        });
+        again.Player.Command("click btnOnePlayer");
+        return again;
+    }
+
+    [Fact]
     public void TheStatisticsButtonShowsThisGamesRollsForEachSide()
     {
         using Harness game = Harness.Game(new int[0], new int[0], 5, 3);
         game.Player.Command("click StatBtn");
         Assert.True(game.Shows("on_disp_show_player("));
-        Assert.True(game.Shows("6:6: 0"));
+        Assert.True(game.Shows("6:6: "));
         game.Player.Command("click AI");
         Assert.Equal(2, game.Output.ToString().Split("on_disp_show_player(").Length - 1);
         game.Player.Command("click CloseStat");

@@ -128,7 +128,11 @@ namespace ru.evrevex.nardi
                 case "btn_MenuOff":
                     isMenu = !isMenu;
                     if (isMenu)
+                    {
+                        // An earlier on_btn_disable (leaving PVPMenu, a game's end) turned these off.
+                        ParentAdvanced.DoGlobalEvent(this, "on_btn_enable_only", (object[])(new string[] { "Resume", "MainMenu" }));
                         ParentAdvanced.DoGlobalEvent(this, "on_message_menu_show");
+                    }
                     else
                         ParentAdvanced.DoGlobalEvent(this, "on_message_menu_hide");
                     break;
@@ -324,6 +328,18 @@ namespace ru.evrevex.nardi
                             }
                         }
                     break;
+                case "end_restored_ai_turn":
+                    // The AI may first offer a double.
+                    if (ai.OfferDouble(nardi.DoubleMulti * 2))
+                    {
+                        doubleState = DoubleState.ResponseDouble;
+                        ParentAdvanced.DoGlobalEvent(this, "on_btn_enable_only", (object[])(new string[] { "DoubleDouble" }));
+                        ParentAdvanced.DoGlobalEvent(this, "on_double_message_show", nardi.DoubleMulti * 2);
+                        ParentAdvanced.DoGlobalEvent(this, "on_message_hide");
+                    }
+                    else
+                        DoAI();
+                    break;
                 case "end_late_hide_message":
                     ParentAdvanced.DoGlobalEvent(this, "on_ui_message_hide", string.Empty);
                     break;
@@ -500,8 +516,7 @@ namespace ru.evrevex.nardi
             int side = PlayerPrefs.GetInt("side", 0);
             string sMyWin = nardi.IsHotseat ? TextManager.GetString("White won!") : side == 0 ? TextManager.GetString("White won!") : TextManager.GetString("Black won!");
             string sOppWin = nardi.IsHotseat ? TextManager.GetString("Black won!") : side == 0 ? TextManager.GetString("Black won!") : TextManager.GetString("White won!");
-            // The message follows the player whose turn it is, not winPlayer.
-            string message = nardi.Player == nardi.Human ? sMyWin : sOppWin;
+            string message = winPlayer == nardi.Human ? sMyWin : sOppWin;
             int score = rejected ? 1 : nardi.MoveRules.GetScoreWin(winPlayer);
             if (!nardi.IsHotseat)
                 Controller.Games++;
@@ -509,7 +524,7 @@ namespace ru.evrevex.nardi
             {
                 message += TextManager.GetString("##Mars!");
             }
-            if (!nardi.IsHotseat && nardi.Player == nardi.Human)
+            if (!nardi.IsHotseat && winPlayer == nardi.Human)
             {
                 Controller.AIScore += score;
                 Controller.Wins++;
@@ -517,7 +532,7 @@ namespace ru.evrevex.nardi
                 if (score == 2)
                     Controller.Mars++;
             }
-            else if (!nardi.IsHotseat && nardi.Player == nardi.Computer)
+            else if (!nardi.IsHotseat && winPlayer == nardi.Computer)
             {
                 Controller.AIScore -= score;
                 if (score == 2)
@@ -786,19 +801,9 @@ namespace ru.evrevex.nardi
                 if (!nardi.IsHotseat)
                 {
                     // A restored computer turn, or a human turn with no legal move, goes to the
-                    // AI. The AI may first offer a double.
+                    // AI once the new chips and panels have taken on_create_game (a frame later).
                     if (nardi.Computer == nardi.Player || !nardi.MoveRules.CheckPossibleMoves(ActivatePlayer(nardi.Human, true)))
-                    {
-                        if (ai.OfferDouble(nardi.DoubleMulti * 2))
-                        {
-                            doubleState = DoubleState.ResponseDouble;
-                            ParentAdvanced.DoGlobalEvent(this, "on_btn_enable_only", (object[])(new string[] { "DoubleDouble" }));
-                            ParentAdvanced.DoGlobalEvent(this, "on_double_message_show", nardi.DoubleMulti * 2);
-                            ParentAdvanced.DoGlobalEvent(this, "on_message_hide");
-                        }
-                        else
-                            DoAI();
-                    }
+                        ParentAdvanced.DoGlobalEvent(this, "on_wait_pause", 0f, "end_restored_ai_turn");
                     else
                     {
                         ai.maxChain = 1;
@@ -974,13 +979,12 @@ namespace ru.evrevex.nardi
             isPause = false;
             pchips = nardi.MoveRules.GetPlayerChipsPositions(pl);
             playersActiveChips = pchips;
-            // With two dice left, the active set is narrowed to chips with full moves. The
-            // returned and shown list is still every chip position.
-            if (!check && nardi.Dices.Count > 1)
+            // The active set, returned and shown, is narrowed to the chips with a move.
+            if (!check)
             {
                 playersActiveChips = nardi.MoveRules.GenerateAllAvailableMoves(playersActiveChips);
             }
-            var uniq = pchips;
+            var uniq = check ? pchips : playersActiveChips;
             if (!check)
                 ParentAdvanced.DoGlobalEvent(this, "on_active_player", uniq.ToArray());
             return uniq.ToArray();
