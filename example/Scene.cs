@@ -19,6 +19,7 @@ public static partial class Scene
         BuildGameScreen();
         BuildMenuScreens();
         BuildLobbyChat();
+        BuildBackend();
         return main;
     }
 
@@ -36,6 +37,11 @@ public static partial class Scene
     /// The main menu's lobby chat (LobbyChatScene.cs).
     /// </summary>
     static partial void BuildLobbyChat();
+
+    /// <summary>
+    /// The backend's client and the records screen (BackendScene.cs).
+    /// </summary>
+    static partial void BuildBackend();
 
     private static void BuildMainMenu()
     {
