@@ -20,6 +20,7 @@ public static partial class Scene
         BuildMenuScreens();
         BuildLobbyChat();
         BuildBackend();
+        BuildBonus();
         return main;
     }
 
@@ -42,6 +43,11 @@ public static partial class Scene
     /// The backend's client and the records screen (BackendScene.cs).
     /// </summary>
     static partial void BuildBackend();
+
+    /// <summary>
+    /// The daily bonus and the rewarded video (BonusScene.cs).
+    /// </summary>
+    static partial void BuildBonus();
 
     private static void BuildMainMenu()
     {

@@ -17,6 +17,8 @@ public class Harness : IDisposable
     {
         Engine.Reset();
         Engine.DataPath = Path.Combine(Path.GetTempPath(), "nardi-test-" + Guid.NewGuid().ToString("N"));
+        // No daily bonus from the servers' stand-in unless prepare sets its amounts.
+        NardiServer.Backend.DailyBonus = new int[0];
         if (prepare != null)
             prepare(Engine.DataPath);
         Console.SetOut(Output);

@@ -19,6 +19,12 @@ namespace NardiServer
         public static int Port = 4540;
 
         /// <summary>
+        /// The daily bonus by level (the count of consecutive days the player started the game);
+        /// from the last level on, each day gives the last amount. None gives no daily bonus.
+        /// </summary>
+        public static int[] DailyBonus = { 100, 200, 300, 400, 500 };
+
+        /// <summary>
         /// One handler per request kind (the request's cmd field): it gets the request's fields and
         /// returns the reply, which is sent as JSON.
         /// </summary>
@@ -76,7 +82,8 @@ namespace NardiServer
 
         /// <summary>
         /// The player of that uuid, keeping the name the game sends; the reply carries the stored
-        /// name and balance.
+        /// name and balance. The day's first init credits the daily bonus, its level one more than
+        /// yesterday's or 1, and the reply says so.
         /// </summary>
         private static object Init(Dictionary<string, string> fields)
         {
@@ -84,7 +91,15 @@ namespace NardiServer
             string username = fields.GetValueOrDefault("username", string.Empty);
             if (username.Length > 0)
                 player.Name = username;
-            return new { status = "OK", cmd = "init", username = player.Name, balance = player.Balance };
+            bool bonus = DailyBonus.Length > 0 && player.BonusDay != DateTime.Today;
+            if (bonus)
+            {
+                player.BonusLevel = player.BonusDay == DateTime.Today.AddDays(-1) ? Math.Min(player.BonusLevel + 1, DailyBonus.Length) : 1;
+                player.BonusDay = DateTime.Today;
+                player.Balance += DailyBonus[player.BonusLevel - 1];
+                Console.WriteLine("backend: daily bonus of level " + player.BonusLevel + " (" + DailyBonus[player.BonusLevel - 1] + " coins) to " + player.Uuid);
+            }
+            return new { status = "OK", cmd = "init", username = player.Name, balance = player.Balance, daily_bonus = bonus, daily_bonus_level = player.BonusLevel };
         }
 
         /// <summary>

@@ -11,6 +11,9 @@ namespace NardiServer
         public string Name = string.Empty;
         public int Balance;
         public int Experience;
+        /// <summary>The day of the last daily bonus and its level (the consecutive days up to it).</summary>
+        public DateTime BonusDay;
+        public int BonusLevel;
         /// <summary>The game's counters as set_statistic last sent them (game, score, win, mars, oin, koks).</summary>
         public Dictionary<string, int> Statistics = new Dictionary<string, int>();
     }

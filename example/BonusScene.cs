@@ -1,0 +1,16 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public static partial class Scene
+{
+    /// <summary>
+    /// The daily bonus panel.
+    /// </summary>
+    static partial void BuildBonus()
+    {
+        DailyBonusView dailyBonus = new GameObject("DailyBonus").AddComponent<DailyBonusView>();
+        dailyBonus.ThisUIObject = Child(dailyBonus.gameObject, "DailyBonusUI");
+        dailyBonus.message = Child(dailyBonus.ThisUIObject, "DailyBonusMessage").AddComponent<Text>();
+        AddButtons(dailyBonus, dailyBonus.ThisUIObject, "TakeBtn");
+    }
+}
