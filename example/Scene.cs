@@ -21,6 +21,7 @@ public static partial class Scene
         BuildLobbyChat();
         BuildBackend();
         BuildBonus();
+        BuildOnline();
         return main;
     }
 
@@ -48,6 +49,11 @@ public static partial class Scene
     /// The daily bonus and the rewarded video (BonusScene.cs).
     /// </summary>
     static partial void BuildBonus();
+
+    /// <summary>
+    /// The game server's connection and the money tables (OnlineScene.cs).
+    /// </summary>
+    static partial void BuildOnline();
 
     private static void BuildMainMenu()
     {

@@ -16,6 +16,8 @@ namespace NardiServer
         public int BonusLevel;
         /// <summary>The game's counters as set_statistic last sent them (game, score, win, mars, oin, koks).</summary>
         public Dictionary<string, int> Statistics = new Dictionary<string, int>();
+        /// <summary>The stake of the money table the player waits at for an opponent; 0 when not waiting.</summary>
+        public int WaitingStake;
     }
 
     public static class Players

@@ -33,6 +33,7 @@ namespace NardiServer
             }
             Chat.Start();
             Backend.Start();
+            GameServer.Start();
         }
     }
 }
