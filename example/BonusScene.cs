@@ -4,7 +4,7 @@ using UnityEngine.UI;
 public static partial class Scene
 {
     /// <summary>
-    /// The daily bonus panel.
+    /// The daily bonus panel and the rewarded video.
     /// </summary>
     static partial void BuildBonus()
     {
@@ -12,5 +12,7 @@ public static partial class Scene
         dailyBonus.ThisUIObject = Child(dailyBonus.gameObject, "DailyBonusUI");
         dailyBonus.message = Child(dailyBonus.ThisUIObject, "DailyBonusMessage").AddComponent<Text>();
         AddButtons(dailyBonus, dailyBonus.ThisUIObject, "TakeBtn");
+
+        new GameObject("RewardedVideo").AddComponent<RewardedVideoAssigner>();
     }
 }

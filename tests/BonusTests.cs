@@ -33,6 +33,23 @@ public class BonusTests
         Assert.Equal("mainmenu", second.Player.State);
     }
 
+    [Fact]
+    public void AVideoWatchedAtTheMoneyTablesRaisesTheBalanceTheyShow()
+    {
+        NardiServer.Servers.Start();
+        Harness game = new Harness();
+        game.Player.Command("click btnTwoPlayer");
+        game.Player.Command("click btnOnLineMode");
+        int balance = NardiServer.Players.Get(AfApi.UUID).Balance;
+        Until(game, () => game.Shows("Balance: " + balance));
+        Assert.True(game.Shows("on_set_freecoins_btn_state(True)"));
+
+        game.Player.Command("click GetFreeCoins");
+        Assert.True(game.Shows("ad network: a rewarded video played (V4VC zone)"));
+        Until(game, () => game.Shows("Balance: " + (balance + NardiServer.VideoReward.Reward)));
+        Assert.Equal("moneygames", game.Player.State);
+    }
+
     /// <summary>
     /// Runs frames while the servers answer on their own threads.
     /// </summary>

@@ -59,7 +59,8 @@ namespace NardiServer
                 using (StreamReader reader = new StreamReader(context.Request.InputStream))
                     query = HttpUtility.ParseQueryString(reader.ReadToEnd());
             Dictionary<string, string> fields = query.AllKeys.Where(k => k != null).ToDictionary(k => k, k => query[k]);
-            string cmd = fields.GetValueOrDefault("cmd", string.Empty);
+            // A request with no cmd field names it by its path (the ad network's report).
+            string cmd = fields.GetValueOrDefault("cmd", context.Request.Url.AbsolutePath.Trim('/'));
             Func<Dictionary<string, string>, object> handler;
             object reply;
             if (Commands.TryGetValue(cmd, out handler))

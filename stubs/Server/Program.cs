@@ -34,6 +34,7 @@ namespace NardiServer
             Chat.Start();
             Backend.Start();
             GameServer.Start();
+            VideoReward.Start();
         }
     }
 }
