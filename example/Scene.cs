@@ -19,6 +19,8 @@ public static partial class Scene
         BuildGameScreen();
         BuildMenuScreens();
         BuildLobbyChat();
+        BuildBackend();
+        BuildBonus();
         BuildOnline();
         return main;
     }
@@ -37,6 +39,16 @@ public static partial class Scene
     /// The main menu's lobby chat (LobbyChatScene.cs).
     /// </summary>
     static partial void BuildLobbyChat();
+
+    /// <summary>
+    /// The backend's client and the records screen (BackendScene.cs).
+    /// </summary>
+    static partial void BuildBackend();
+
+    /// <summary>
+    /// The daily bonus and the rewarded video (BonusScene.cs).
+    /// </summary>
+    static partial void BuildBonus();
 
     /// <summary>
     /// The game server's connection and the money tables (OnlineScene.cs).

@@ -32,7 +32,9 @@ namespace NardiServer
                 started = true;
             }
             Chat.Start();
+            Backend.Start();
             GameServer.Start();
+            VideoReward.Start();
         }
     }
 }
