@@ -18,7 +18,10 @@ public static partial class Scene
         BuildMainMenu();
         BuildGameScreen();
         BuildMenuScreens();
+        BuildLobbyChat();
         BuildBackend();
+        BuildBonus();
+        BuildOnline();
         BuildShop();
         return main;
     }
@@ -34,9 +37,24 @@ public static partial class Scene
     static partial void BuildMenuScreens();
 
     /// <summary>
+    /// The main menu's lobby chat (LobbyChatScene.cs).
+    /// </summary>
+    static partial void BuildLobbyChat();
+
+    /// <summary>
     /// The backend's client and the records screen (BackendScene.cs).
     /// </summary>
     static partial void BuildBackend();
+
+    /// <summary>
+    /// The daily bonus and the rewarded video (BonusScene.cs).
+    /// </summary>
+    static partial void BuildBonus();
+
+    /// <summary>
+    /// The game server's connection and the money tables (OnlineScene.cs).
+    /// </summary>
+    static partial void BuildOnline();
 
     /// <summary>
     /// The billing wrapper, the shop and the fast-buy panel (ShopScene.cs).

@@ -18,6 +18,8 @@ public class MainSettings : MonoBehaviour
 	/// <summary>The game's HTTP backend (AfApi).</summary>
 	public static string Backend = "127.0.0.1:4540";
 	public static string BundleVersion = "1.0";
+	/// <summary>The chat service (the lobby's channels).</summary>
+	public static string ChatServer = "127.0.0.1:4550";
 	public static bool InGame;
 	public static State MPState;
 	public static Queue<string> inCommands = new Queue<string>();

@@ -31,8 +31,11 @@ namespace NardiServer
                     return;
                 started = true;
             }
+            Chat.Start();
             Shop.Start();
             Backend.Start();
+            GameServer.Start();
+            VideoReward.Start();
         }
     }
 }
