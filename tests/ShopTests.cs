@@ -6,9 +6,10 @@ using Xunit;
 public class ShopTests
 {
     /// <summary>
-    /// The game started against the backend's stand-in, with its shop open.
+    /// The game started against the servers' stand-in, once the backend's init has answered (its
+    /// daily bonus taken), with its shop open unless shop is false.
     /// </summary>
-    private static Harness OpenShop(System.Action<string> prepare = null)
+    private static Harness Start(System.Action<string> prepare = null, bool shop = true)
     {
         NardiServer.Servers.Start();
         Harness game = new Harness(prepare);
@@ -18,23 +19,24 @@ public class ShopTests
             System.Threading.Thread.Sleep(20);
             game.Player.Run(0.1f);
         }
-        game.Player.Command("click btnShop");
+        if (game.Player.State == "dailybonus")
+            game.Player.Command("click TakeBtn");
+        if (shop)
+            game.Player.Command("click btnShop");
         return game;
     }
 
-    /// <summary>
-    /// What the views send the active state: the Online button (enabled once the game server is
-    /// reached), a money table or one of the tables' buttons.
-    /// </summary>
-    private static void Send(string name, params object[] args)
+    private static void OpenTables(Harness game)
     {
-        Object.FindObjectOfType<GameMainLogic>().Controller.Do(name, args);
+        game.Player.Command("click btnTwoPlayer");
+        game.Player.Command("click btnOnLineMode");
+        Assert.Equal("moneygames", game.Player.State);
     }
 
     [Fact]
     public void TheShopListsPacksBoardsAndBalanceAndReturnsWhereItWasOpened()
     {
-        Harness game = OpenShop();
+        Harness game = Start();
         Assert.Equal("appshopready", game.Player.State);
         Assert.True(game.Shows("coins.1000: coins.1000: $0.99"));
         Assert.True(game.Shows("board.royalnut: Royal Nut: 500 coins"));
@@ -44,10 +46,8 @@ public class ShopTests
         Assert.Equal("mainmenu", game.Player.State);
         Assert.Null(GameObject.Find("ShopUI"));
 
-        game.Player.Command("click btnTwoPlayer");
-        Send("btn_OnlineBtn");
-        Send("btn_BuyCoinsBtn");
-        game.Player.Command("wait 1");
+        OpenTables(game);
+        game.Player.Command("click BuyCoinsBtn");
         Assert.Equal("appshopready", game.Player.State);
         game.Player.Command("click BackBtn");
         Assert.Equal("moneygames", game.Player.State);
@@ -56,7 +56,7 @@ public class ShopTests
     [Fact]
     public void AStorePurchaseIsUnpaidUnlessTheStorePaysThenItsReceiptCreditsThePack()
     {
-        Harness game = OpenShop();
+        Harness game = Start();
         game.Player.Command("click coins.1000");
         Assert.True(game.Shows("ShopMessage: Not paid: the store took no payment"));
         Assert.Equal("appshopready", game.Player.State);
@@ -79,7 +79,7 @@ public class ShopTests
     [Fact]
     public void ABoardIsBoughtForCoinsAndChosenOrRefusedForAShortBalance()
     {
-        Harness game = OpenShop();
+        Harness game = Start();
         game.Player.Command("click board.royalnut");
         Assert.True(game.Shows("ShopMessage: Royal Nut is yours"));
         Assert.True(game.Shows("board.royalnut: Royal Nut: chosen"));
@@ -93,16 +93,15 @@ public class ShopTests
 
         // The money tables play on the bought board once UseBoardBtn turns it on.
         game.Player.Command("key escape");
-        game.Player.Command("click btnTwoPlayer");
-        Send("btn_OnlineBtn");
-        Send("btn_UseBoardBtn");
-        Assert.True(game.Shows("on_using_my_board_changed(True)"));
+        OpenTables(game);
+        game.Player.Command("click UseBoardBtn");
+        Assert.True(game.Shows("UseBoardBtn: My board: On"));
     }
 
     [Fact]
     public void RestoreBringsBackTheBoardsAndPaidReceiptsOnANewDataFolderOfTheSameUuid()
     {
-        Harness first = OpenShop();
+        Harness first = Start();
         string uuid = AfApi.UUID;
         first.Player.Command("click board.royalnut");
         Store.Pay(true);
@@ -116,7 +115,7 @@ public class ShopTests
         }
         int balance = NardiServer.Players.Get(uuid).Balance;
 
-        Harness second = OpenShop(data =>
+        Harness second = Start(data =>
         {
             Directory.CreateDirectory(data);
             File.WriteAllText(Path.Combine(data, "playerprefs.json"), "{\"ints\":{\"version\":11},\"strings\":{\"uuid\":\"" + uuid + "\"}}");
@@ -133,14 +132,12 @@ public class ShopTests
     [Fact]
     public void AStakeTheBalanceCantPayOffersAFastBuyThatIsUnpaidAndBackReturnsToTheTables()
     {
-        Harness game = new Harness();
-        game.Player.Command("click btnTwoPlayer");
-        Send("btn_OnlineBtn");
-        Send("end_on_item_click", new MoneyGameModel("10", "Force of Nature", 25000, -1, 19, true, true));
-        game.Player.Command("wait 1");
+        Harness game = Start(shop: false);
+        NardiServer.Players.Get(AfApi.UUID).Balance = 10;
+        OpenTables(game);
+        game.Player.Command("click 25");
         Assert.Equal("appfastbuy", game.Player.State);
-        Assert.True(game.Shows("Offer: The stake is 25000 coins, your balance "));
-        Assert.True(game.Shows(". Buy coins.1000 for $0.99?"));
+        Assert.True(game.Shows("Offer: The stake is 25 coins, your balance 10. Buy coins.1000 for $0.99?"));
 
         game.Player.Command("click BuyBtn");
         Assert.True(game.Shows("ShopMessage: Not paid: the store took no payment"));
