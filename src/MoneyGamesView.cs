@@ -48,6 +48,9 @@ public class MoneyGamesView : UIComponent {
 		case "on_btn_enable_mm":
 			EnableBtn((bool)args.Args[0], "MainMenuBtn");
 			break;
+		case "on_set_freecoins_btn_state":
+			EnableBtn((bool)args.Args[0], "GetFreeCoins");
+			break;
 		}
 	}
 
