@@ -18,6 +18,7 @@ public static partial class Scene
         BuildMainMenu();
         BuildGameScreen();
         BuildMenuScreens();
+        BuildBluetooth();
         return main;
     }
 
@@ -30,6 +31,8 @@ public static partial class Scene
     /// The rules, settings and statistics screens of the main menu (MenuScenes.cs).
     /// </summary>
     static partial void BuildMenuScreens();
+
+    static partial void BuildBluetooth();
 
     private static void BuildMainMenu()
     {

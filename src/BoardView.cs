@@ -103,7 +103,7 @@ public class BoardView : AssignerBase, IAssigner {
 		if (pendingMoves[chip].Count > 0)
 			chip.Move(pendingMoves[chip].Peek(), true, 0);
 		ShowBoard();
-		SendActiveLogic("end_chip_moved");
+		SendActiveLogic("end_chip_moved", chip.Player);
 	}
 
 	private Vector3 PointPosition(int pos, int height) {

@@ -117,6 +117,10 @@ public class MainMenuView : AssignerBase , IAssigner{
 			if(!blocked)
 				CurrentState = MenuState.two_player;
 			break;
+		case "on_show_bt":
+			if((bool)args.Args[0] && !blocked)
+				CurrentState = MenuState.bluetooth;
+			break;
 		case "on_create_main_menu":
 		case "on_mainmenu_show":
 			Show();

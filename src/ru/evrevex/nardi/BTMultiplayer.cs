@@ -282,6 +282,9 @@ public class BTMultiplayer : NardiUnityLogicAdvanced {
 				// so it matches only while Dice has not been rolled again since.
 				ParentAdvanced.DoGlobalEvent (this, ename, msg, Dice.D1, Dice.D2);			
 				break;
+			case "on_network_move_chip":
+				ParentAdvanced.DoGlobalEvent (this, ename, msg, (int)jdata["OldPos"], (int)jdata["NewPos"]);
+				break;
 			case "on_network_player_lose":
 				data.Replace ("{", string.Empty).Replace ("}", string.Empty);
 				ParentAdvanced.DoGlobalEvent (this, ename, msg, int.Parse(data));
