@@ -85,6 +85,10 @@ public class BluetoothTests : IDisposable
         Assert.True(game.Shows("on_dice_rolled(6, 5, 0)"));
         Assert.True(Got("on_network_dice_rolled|DiceRoll|6|5"));
         game.Player.Command("tap 0");
+        game.Player.Command("tap 6");
+        game.Player.Command("click Undo");
+        Assert.True(Got("on_network_move_chip|MoveChip|18|12"));
+        game.Player.Command("tap 0");
         game.Player.Command("tap 11");
         Assert.True(Got("on_network_move_chip|MoveChip|12|23"));
         Assert.True(Got("on_network_player_turn|EndPlayerTurn"));
@@ -95,6 +99,19 @@ public class BluetoothTests : IDisposable
         game.Player.Command("wait 1");
         Assert.True(game.Shows("on_dice_rolled(3, 4, 1)"));
         Assert.True(game.Shows("Board: white 0:14 11:1 | black 12:14 19:1 | tap 0 11"));
+    }
+
+    [Fact]
+    public void AnOpponentSilentFor65SecondsLosesTheGame()
+    {
+        Join(new int[0], 6, 5);
+        game.Player.Command("tap 0");
+        game.Player.Command("tap 11");
+        game.Player.Command("wait 60");
+        Assert.Equal("bt_multiplayer", game.Player.State);
+        game.Player.Command("wait 3");
+        Assert.True(game.Shows("Result: Gammon! / You won!"));
+        Assert.True(Got("on_network_player_lose|YouLose|2"));
     }
 
     [Fact]
