@@ -22,6 +22,7 @@ public static partial class Scene
         BuildBackend();
         BuildBonus();
         BuildOnline();
+        BuildBluetooth();
         return main;
     }
 
@@ -54,6 +55,11 @@ public static partial class Scene
     /// The game server's connection and the money tables (OnlineScene.cs).
     /// </summary>
     static partial void BuildOnline();
+
+    /// <summary>
+    /// The Bluetooth transport and the result screen (BluetoothScene.cs).
+    /// </summary>
+    static partial void BuildBluetooth();
 
     private static void BuildMainMenu()
     {
