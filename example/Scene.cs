@@ -22,6 +22,7 @@ public static partial class Scene
         BuildBackend();
         BuildBonus();
         BuildOnline();
+        BuildBluetooth();
         BuildShop();
         return main;
     }
@@ -55,6 +56,11 @@ public static partial class Scene
     /// The game server's connection and the money tables (OnlineScene.cs).
     /// </summary>
     static partial void BuildOnline();
+
+    /// <summary>
+    /// The Bluetooth transport and the result screen (BluetoothScene.cs).
+    /// </summary>
+    static partial void BuildBluetooth();
 
     /// <summary>
     /// The billing wrapper, the shop and the fast-buy panel (ShopScene.cs).
