@@ -49,8 +49,8 @@ public class Player
     }
 
     /// <summary>
-    /// One typed line: click NAME, tap POINT, key escape, wait SECONDS or quit. Each but quit is followed by
-    /// three seconds of frames.
+    /// One typed line: click NAME, tap POINT, type TEXT (into the focused field, then Enter), key escape,
+    /// wait SECONDS or quit. Each but quit is followed by three seconds of frames.
     /// </summary>
     public void Command(string line)
     {
@@ -69,6 +69,16 @@ public class Player
                 break;
             case "key":
                 Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true));
+                break;
+            case "type":
+                InputField field = Engine.Objects.Where(o => o.activeInHierarchy).Select(o => o.GetComponent<InputField>()).FirstOrDefault(f => f != null && f.isFocused);
+                if (field == null)
+                {
+                    output.WriteLine("no input field has the focus");
+                    return;
+                }
+                field.text = rest;
+                field.DeactivateInputField();
                 break;
             case "wait":
                 seconds = float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture);

@@ -18,6 +18,7 @@ public static partial class Scene
         BuildMainMenu();
         BuildGameScreen();
         BuildMenuScreens();
+        BuildAccount();
         return main;
     }
 
@@ -30,6 +31,11 @@ public static partial class Scene
     /// The rules, settings and statistics screens of the main menu (MenuScenes.cs).
     /// </summary>
     static partial void BuildMenuScreens();
+
+    /// <summary>
+    /// The account panel's controls and the sign-in objects (AccountScene.cs).
+    /// </summary>
+    static partial void BuildAccount();
 
     private static void BuildMainMenu()
     {

@@ -48,8 +48,9 @@ public class SocialAuthController :  GameComponentBase, IGameComponent {
             downl = GetComponent<Downloader>();
         }
 
+        // "myavatar" is the player's own picture; AvatarController takes "avatar" for the opponent's.
         downl.DownloadFinished += (s1, e1) => {            
-            if (string.IsNullOrEmpty(e1.www.error) && e1.reqcode.StartsWith("avatar") && null != e1.www.texture){
+            if (string.IsNullOrEmpty(e1.www.error) && e1.reqcode.StartsWith("myavatar") && null != e1.www.texture){
                 StaticHelpers.MyAvatar = Sprite.Create(e1.www.texture, new Rect(0, 0, e1.www.texture.width, e1.www.texture.height), new Vector2(0.5f, 0.5f), 100);
                 StaticHelpers.SaveTextureToFile(e1.www.texture, "myava");
             }
@@ -77,7 +78,7 @@ public class SocialAuthController :  GameComponentBase, IGameComponent {
                     PlayerPrefs.SetString("fb_user_info", Newtonsoft.Json.JsonConvert.SerializeObject(fb_user_info));
                     PlayerPrefs.Save();
 
-                    string avatarPath = "avatar";
+                    string avatarPath = "myavatar";
                     if (!string.IsNullOrEmpty(fb_user_info.picture.data.url)){
                         downl.download(fb_user_info.picture.data.url , avatarPath);
                     }
@@ -156,7 +157,7 @@ public class SocialAuthController :  GameComponentBase, IGameComponent {
             PlayerPrefs.SetString("vk_user_info", vk_user_info);
             PlayerPrefs.Save();
 
-            string avatarPath = "avatar";
+            string avatarPath = "myavatar";
             if (!string.IsNullOrEmpty(VKDataModel.photo_200)){
                 downl.download(VKDataModel.photo_200 , avatarPath);
             }
@@ -228,6 +229,8 @@ public class SocialAuthController :  GameComponentBase, IGameComponent {
                         url = PlayGamesPlatform.Instance.GetUserImageUrl()
                     }
                 };
+                PlayerPrefs.SetString("gp_user_info", Newtonsoft.Json.JsonConvert.SerializeObject(avr));
+                PlayerPrefs.Save();
                 if (avr.image.url.Length > 0){
                     new HTTPRequest(new System.Uri(avr.image.url), (req, resp) => {
                         Texture2D avatarTexture = resp.DataAsTexture2D;

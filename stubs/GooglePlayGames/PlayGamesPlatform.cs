@@ -1,5 +1,6 @@
 // Stand-in for the Google Play Games plugin (GooglePlayGames). Play Games sign-in is not rebuilt:
-// the local user is the engine stand-in's anonymous Social.localUser, so authentication answers false.
+// the local user is the engine stand-in's Social.localUser, the player named by NARDI_SOCIAL_USER
+// (authentication answers false when it is empty), with a picture on the servers' stand-in.
 using System;
 using UnityEngine;
 using UnityEngine.SocialPlatforms;
@@ -25,9 +26,10 @@ namespace GooglePlayGames
             localUser.Authenticate(callback);
         }
 
+        /// <summary>Empty until the user has signed in.</summary>
         public string GetUserImageUrl()
         {
-            return string.Empty;
+            return localUser.id.Length > 0 ? SignIn.SocialUser.PictureUrl : string.Empty;
         }
     }
 }

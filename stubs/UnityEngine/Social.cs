@@ -1,5 +1,6 @@
 // Stand-in for Unity's Social API (UnityEngine.Social, UnityEngine.SocialPlatforms): sign-in is not
-// rebuilt, so the local user never authenticates.
+// rebuilt; the local user is the player named by NARDI_SOCIAL_USER (SignIn.SocialUser), and
+// authentication answers false when that setting is empty.
 using System;
 using UnityEngine.SocialPlatforms;
 
@@ -45,17 +46,19 @@ namespace UnityEngine.SocialPlatforms
         public ILocalUser localUser { get; } = new LocalUser();
     }
 
-    /// <summary>Not signed in: no id, no name, no picture; Authenticate answers false.</summary>
+    /// <summary>Id and name are empty until Authenticate succeeds; there is no picture.</summary>
     sealed class LocalUser : ILocalUser
     {
+        bool authenticated;
+
         public string id
         {
-            get { return string.Empty; }
+            get { return authenticated ? SignIn.SocialUser.Id.ToString() : string.Empty; }
         }
 
         public string userName
         {
-            get { return string.Empty; }
+            get { return authenticated ? SignIn.SocialUser.Name : string.Empty; }
         }
 
         public Texture2D image
@@ -65,7 +68,8 @@ namespace UnityEngine.SocialPlatforms
 
         public void Authenticate(Action<bool> callback)
         {
-            callback(false);
+            authenticated = SignIn.SocialUser.Name.Length > 0;
+            callback(authenticated);
         }
     }
 }

@@ -57,9 +57,30 @@ namespace UnityEngine.UI
         {
         }
 
+        public class SubmitEvent : UnityEvent<string>
+        {
+        }
+
         string value = string.Empty;
 
         public OnChangeEvent onValueChange { get; set; } = new OnChangeEvent();
+
+        public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
+
+        /// <summary>The example's `type` line types into the focused field.</summary>
+        public bool isFocused { get; private set; }
+
+        public void ActivateInputField()
+        {
+            isFocused = true;
+        }
+
+        /// <summary>Ends the edit, as Enter does: the field loses the focus and onEndEdit gets the text.</summary>
+        public void DeactivateInputField()
+        {
+            isFocused = false;
+            onEndEdit.Invoke(value);
+        }
 
         /// <summary>Setting it raises Engine.Shown; a changed value also goes to the onValueChange listeners.</summary>
         public string text

@@ -1,10 +1,12 @@
 // Stand-in for the VK plugin's VkApi component (com.calroRix.VkUnityPlugin) and the small types
-// around it. VK sign-in is not rebuilt: no token is ever valid, the login dialog ends in an auth
-// error, and API calls answer with an error saying VK is not available here.
+// around it. VK sign-in is not rebuilt: the login dialog gives a token to the player named by
+// NARDI_SOCIAL_USER (SignIn.SocialUser) and users.get answers that player's profile; with the
+// setting empty the dialog ends in an auth error and API calls answer with VK's error object.
 using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using SignIn;
 
 namespace com.calroRix.VkUnityPlugin
 {
@@ -43,11 +45,11 @@ namespace com.calroRix.VkUnityPlugin
 
 		public bool isValidToken ()
 		{
-			return false;
+			return !string.IsNullOrEmpty (currentToken.access_token);
 		}
 
 		/// <summary>
-		/// The dialog opens, and on the next frame answers with an auth error and closes.
+		/// The dialog opens, and on the next frame answers with a token (or an auth error) and closes.
 		/// </summary>
 		public void openDialogForlogin ()
 		{
@@ -58,17 +60,40 @@ namespace com.calroRix.VkUnityPlugin
 		{
 			onDialogState (true);
 			yield return null;
-			onAuthState (new AuthState { autherrorHappened = true });
+			if (SocialUser.Name.Length > 0) {
+				currentToken = new VkToken { access_token = "token" + SocialUser.Id, user_id = SocialUser.Id.ToString () };
+				onAuthState (new AuthState { tokenRecieved = true });
+			} else
+				onAuthState (new AuthState { autherrorHappened = true });
 			onDialogState (false);
 		}
 
+		/// <summary>
+		/// users.get with the current token answers the signed-in player's profile; anything else
+		/// answers VK's error object.
+		/// </summary>
 		public IEnumerator Call (string url, VkApiMethods method)
 		{
 			yield return null;
+			string[] parts = url.Split ('?');
+			var query = new Dictionary<string, string> ();
+			foreach (string pair in parts [1].Split ('&')) {
+				string[] kv = pair.Split ('=');
+				query [kv [0]] = kv.Length > 1 ? kv [1] : string.Empty;
+			}
+			object answer = new { error = new { error_code = "5", error_msg = "User authorization failed" } };
+			if (parts [0].EndsWith ("users.get") && SocialUser.Name.Length > 0 && isValidToken ()
+			    && query ["access_token"] == currentToken.access_token && query ["user_id"] == SocialUser.Id.ToString ())
+				answer = new { response = new[] { new {
+					id = SocialUser.Id,
+					first_name = SocialUser.FirstName,
+					last_name = SocialUser.LastName,
+					photo_200 = SocialUser.PictureUrl
+				} } };
 			VkResponseRecieved?.Invoke (this, new VkResponseArgs {
 				request = url,
 				method = method,
-				wwwerror = "VK API " + url.Split ('?') [0] + " is not available here"
+				response = Newtonsoft.Json.JsonConvert.SerializeObject (answer)
 			});
 		}
 

@@ -27,6 +27,7 @@ namespace ru.evrevex.nardi
             else
                 nameBlock = "settingsmenu";
             ParentAdvanced.DoGlobalEvent(this, "on_show_registration");
+            ParentAdvanced.DoGlobalEvent(this, "on_set_myname", Controller.UserName);
         }
 
         public override void Btn(params object[] args)
@@ -75,6 +76,7 @@ namespace ru.evrevex.nardi
                     // read it.
                     Controller.AuthType = (AuthType) ((int)param[1]);
                     StaticHelpers.GetUserData(Controller, Controller.AuthType,(string)param[0]);
+                    ParentAdvanced.DoGlobalEvent(this, "on_set_myname", Controller.UserName);
                     ParentAdvanced.DoGlobalEvent(this, "on_afapi_request", "send_init",
                         Controller.AuthToServer, "POST");
 
@@ -89,6 +91,18 @@ namespace ru.evrevex.nardi
                 case "end_auth_fail":
                     ParentAdvanced.DoGlobalEvent(this, "on_enable_btns");
                     ParentAdvanced.DoGlobalEvent(this, "on_show_fail", TextManager.GetString("Something wrong. Please try again later"));
+                    break;
+                case "end_rename":
+                    // The name typed into the field becomes the player's name here and on the
+                    // backend; an empty one changes nothing.
+                    string name = ((string) param[0]).Trim();
+                    if (name.Length > 0)
+                    {
+                        Controller.UserName = name;
+                        ParentAdvanced.DoGlobalEvent(this, "on_afapi_request", "send_username",
+                            new SetUsernameRequest(name, Controller.AuthType == AuthType.GPGS).ToDictionary(), "GET");
+                        ParentAdvanced.DoGlobalEvent(this, "on_set_myname", name);
+                    }
                     break;
                 case "end_close":
                     ParentAdvanced.SetActiveLogic(nameBlock);
