@@ -10,6 +10,8 @@ public static partial class Scene
     /// </summary>
     static partial void BuildAccount()
     {
+        // The sign-in stand-ins' pictures are on the servers' stand-in, beside the backend.
+        SignIn.SocialUser.PictureHost = "http://" + MainSettings.Backend + "/";
         RegistrationView registration = GameObject.Find("Registration").GetComponent<RegistrationView>();
         AddButtons(registration, registration.ThisUIObject, "FacebookBtn", "GooglePlusBtn", "VKontakteBtn", "RenameBtn");
         registration.nameField = Child(registration.ThisUIObject, "NameField").AddComponent<InputField>();
@@ -22,6 +24,10 @@ public static partial class Scene
         social.AddComponent<Downloader>();
         social.AddComponent<SocialAuthController>();
         social.AddComponent<SocialAuthAssigner>();
-        new GameObject("Avatars").AddComponent<AvatarController>().DefaultAvatar = Sprite.Create(null, new Rect(0, 0, 0, 0), Vector2.zero);
+        AvatarController avatars = new GameObject("Avatars").AddComponent<AvatarController>();
+        avatars.DefaultAvatar = Sprite.Create(null, new Rect(0, 0, 0, 0), Vector2.zero);
+        // Set here, since the cached profile read at the start asks for my avatar before the
+        // controller's own lookup runs.
+        avatars.downl = social.GetComponent<Downloader>();
     }
 }

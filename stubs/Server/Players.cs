@@ -11,6 +11,10 @@ namespace NardiServer
         public string Name = string.Empty;
         public int Balance;
         public int Experience;
+        /// <summary>The sign-in bound by init (AuthType's number, the network's id) and the picture's URL.</summary>
+        public int AccountType;
+        public string AccountId = string.Empty;
+        public string AvatarUrl = string.Empty;
         /// <summary>The game's counters as set_statistic last sent them (game, score, win, mars, oin, koks).</summary>
         public Dictionary<string, int> Statistics = new Dictionary<string, int>();
     }

@@ -32,6 +32,7 @@ namespace NardiServer
                 started = true;
             }
             Backend.Start();
+            Account.Start();
         }
     }
 }

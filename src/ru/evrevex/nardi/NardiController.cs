@@ -448,7 +448,9 @@ namespace ru.evrevex.nardi
 			}
 
 			// The cached user info for the saved auth type is restored before the first screen
-			// becomes active. NONE and any other type restore nothing.
+			// becomes active. NONE and any other type restore nothing. A name the player chose
+			// (RenameBtn) outlives the one in the cached profile.
+			string chosenName = PlayerPrefs.GetString("player_name", string.Empty);
 			switch(AuthType)
 			{
 				case AuthType.VK:
@@ -468,6 +470,8 @@ namespace ru.evrevex.nardi
                         UnityEngine.PlayerPrefs.GetString("gc_user_info", string.Empty));
                     break;
             }
+            if (chosenName.Length > 0)
+                UserName = chosenName;
             SetActiveLogic("init");
         }
     }
