@@ -49,8 +49,8 @@ public class Player
     }
 
     /// <summary>
-    /// One typed line: click NAME, tap POINT, type TEXT (into the focused field, then Enter), key escape,
-    /// wait SECONDS or quit. Each but quit is followed by three seconds of frames.
+    /// One typed line: click NAME, tap POINT, type TEXT, key escape, wait SECONDS or quit. Each but quit is followed by
+    /// three seconds of frames.
     /// </summary>
     public void Command(string line)
     {
@@ -67,18 +67,19 @@ public class Player
             case "tap":
                 UnityEngine.Object.FindObjectOfType<BoardView>().Tap(int.Parse(rest));
                 break;
-            case "key":
-                Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true));
-                break;
             case "type":
-                InputField field = Engine.Objects.Where(o => o.activeInHierarchy).Select(o => o.GetComponent<InputField>()).FirstOrDefault(f => f != null && f.isFocused);
+                // The input field on the screen is the one with focus; the line ends as Enter ends it.
+                InputField field = UnityEngine.Object.FindObjectOfType<InputField>();
                 if (field == null)
                 {
-                    output.WriteLine("no input field has the focus");
+                    output.WriteLine("no input field on the screen");
                     return;
                 }
                 field.text = rest;
                 field.DeactivateInputField();
+                break;
+            case "key":
+                Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true));
                 break;
             case "wait":
                 seconds = float.Parse(rest, System.Globalization.CultureInfo.InvariantCulture);

@@ -67,7 +67,7 @@ namespace UnityEngine.UI
 
         public SubmitEvent onEndEdit { get; set; } = new SubmitEvent();
 
-        /// <summary>The example's `type` line types into the focused field.</summary>
+        /// <summary>From ActivateInputField until the edit ends.</summary>
         public bool isFocused { get; private set; }
 
         public void ActivateInputField()
