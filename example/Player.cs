@@ -68,7 +68,7 @@ public class Player
                 UnityEngine.Object.FindObjectOfType<BoardView>().Tap(int.Parse(rest));
                 break;
             case "type":
-                // The input field on the screen is the one with focus.
+                // The input field on the screen is the one with focus; the line ends as Enter ends it.
                 InputField field = UnityEngine.Object.FindObjectOfType<InputField>();
                 if (field == null)
                 {
@@ -76,6 +76,7 @@ public class Player
                     return;
                 }
                 field.text = rest;
+                field.DeactivateInputField();
                 break;
             case "key":
                 Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), rest, true));

@@ -24,6 +24,7 @@ public static partial class Scene
         BuildOnline();
         BuildBluetooth();
         BuildShop();
+        BuildAccount();
         return main;
     }
 
@@ -66,6 +67,11 @@ public static partial class Scene
     /// The billing wrapper, the shop and the fast-buy panel (ShopScene.cs).
     /// </summary>
     static partial void BuildShop();
+
+    /// <summary>
+    /// The account panel's controls and the sign-in objects (AccountScene.cs).
+    /// </summary>
+    static partial void BuildAccount();
 
     private static void BuildMainMenu()
     {

@@ -14,6 +14,10 @@ namespace NardiServer
         /// <summary>The day of the last daily bonus and its level (the consecutive days up to it).</summary>
         public DateTime BonusDay;
         public int BonusLevel;
+        /// <summary>The sign-in bound by init (AuthType's number, the network's id) and the picture's URL.</summary>
+        public int AccountType;
+        public string AccountId = string.Empty;
+        public string AvatarUrl = string.Empty;
         /// <summary>The game's counters as set_statistic last sent them (game, score, win, mars, oin, koks).</summary>
         public Dictionary<string, int> Statistics = new Dictionary<string, int>();
         /// <summary>The stake of the money table the player waits at for an opponent; 0 when not waiting.</summary>

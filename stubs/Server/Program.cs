@@ -36,6 +36,7 @@ namespace NardiServer
             Backend.Start();
             GameServer.Start();
             VideoReward.Start();
+            Account.Start();
         }
     }
 }
