@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 
 public static partial class Scene
 {
@@ -7,5 +8,12 @@ public static partial class Scene
         GameObject afApi = new GameObject("AfApi");
         afApi.AddComponent<AfApi>();
         afApi.AddComponent<AfApiAssigner>();
+
+        LeaderboardView leaderboard = new GameObject("Leaderboard").AddComponent<LeaderboardView>();
+        leaderboard.ThisUIObject = Child(leaderboard.gameObject, "LeaderboardUI");
+        AddButtons(leaderboard, leaderboard.ThisUIObject, "OnlineBtn", "OfflineBtn", "ExitBtn");
+        leaderboard.winnersTable = Child(leaderboard.ThisUIObject, "Winners").AddComponent<Text>();
+        leaderboard.recordsTable = Child(leaderboard.ThisUIObject, "Records").AddComponent<Text>();
+        leaderboard.statistics = Object.FindObjectOfType<LocalStatisticsView>();
     }
 }
