@@ -23,6 +23,7 @@ public static partial class Scene
         BuildBonus();
         BuildOnline();
         BuildBluetooth();
+        BuildMatch();
         return main;
     }
 
@@ -60,6 +61,11 @@ public static partial class Scene
     /// The Bluetooth transport and the result screen (BluetoothScene.cs).
     /// </summary>
     static partial void BuildBluetooth();
+
+    /// <summary>
+    /// An online match's search panel, turn timer, chat window and stats popups (MatchScene.cs).
+    /// </summary>
+    static partial void BuildMatch();
 
     private static void BuildMainMenu()
     {

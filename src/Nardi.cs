@@ -118,6 +118,9 @@ public class Nardi : INardiGame
 	/// </summary>
 	public void SetDices(int d1, int d2)
 	{
+		// The dice shown are these too (an online turn's dice come from the server).
+		Dice.D1 = d1;
+		Dice.D2 = d2;
 		dices.Clear();
 		IsDouble = d1 == d2;
 		DoubleDice = IsDouble ? d1 : 0;

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using ru.evrevex.logic;
 using UnityEngine;
 
@@ -96,9 +98,31 @@ public class NetworkComponent : GameComponentBase {
 		case "130":
 			// Balance, "cost:count,…" and experience, split by the state itself.
 			return new LogicEventArgs("end_get_count_players", ok, data);
+		case "13":
+			// The end of my turn taken, or else the count of commands to send again.
+			return new LogicEventArgs("end_end_status_turn", ok, ok || fields.Length < 3 ? -1 : int.Parse(fields[2]));
 		}
-		return null;
+		string name;
+		if (!Replies.TryGetValue(fields[0], out name))
+			return null;
+		return new LogicEventArgs(name, ok, fields.Skip(2).ToArray());
 	}
+
+	/// <summary>The replies read as (bool ok, string[] fields after ok), by code.</summary>
+	private static readonly Dictionary<string, string> Replies = new Dictionary<string, string> {
+		{ "1", "end_game_select" },
+		{ "2", "end_room_connect" },
+		{ "4", "end_room_reconnect" },
+		{ "5", "end_opponent_left" },
+		{ "6", "end_opponent_name_set" },
+		{ "7", "end_opponent_joined" },
+		{ "8", "end_stat_set" },
+		{ "9", "end_player_ready" },
+		{ "11", "end_game_initialization" },
+		{ "12", "end_end_turn" },
+		{ "55", "end_stat_set_game" },
+		{ "111", "end_chat_msg" },
+	};
 
 	private void Result(string name, params object[] args) {
 		OnResult(this, new LogicEventArgs(name, args));

@@ -16,8 +16,9 @@ namespace NardiServer
     public static partial class GameServer
     {
         // The game's OperationCode and ParameterCode values.
-        const byte Authorization = 1, Custom = 4, DisconnectMessage = 5;
-        const byte SubCode = 1, Data = 2, TransmissionData = 3;
+        const byte Authorization = 1, JoinRoom = 2, CreateRoom = 3, Custom = 4, DisconnectMessage = 5;
+        const byte SubCode = 1, Data = 2, TransmissionData = 3, RoomId = 4;
+        const short GameIdNotExists = 0x7FF6;
 
         /// <summary>The stakes of the money tables, in the order the game lists them.</summary>
         static readonly int[] Stakes = { 25, 50, 100, 250, 500, 1000, 2500, 5000, 10000, 25000 };
@@ -28,7 +29,7 @@ namespace NardiServer
         public static void Start()
         {
             Listen(4530);
-            Listen(4531);
+            Listen(int.Parse(GameAddress.Split(':')[1]));
         }
 
         static void Listen(int port)
@@ -60,6 +61,8 @@ namespace NardiServer
             {
                 // The client went away (or sent what this stand-in does not read).
                 connection.Client.Close();
+                lock (gate)
+                    Leave(connection);
             }
         }
 
@@ -70,6 +73,11 @@ namespace NardiServer
                 case Authorization:
                     connection.Player = Players.Get((string)parameters[TransmissionData]);
                     connection.Respond(op, new Dictionary<byte, object>());
+                    break;
+                case JoinRoom:
+                case CreateRoom:
+                    connection.Respond(op, new Dictionary<byte, object>(), Seat(connection, (string)parameters[RoomId]) ? (short)0 : GameIdNotExists);
+                    Paired(connection.Room);
                     break;
                 case Custom:
                     short sub = (short)parameters[SubCode];
@@ -96,6 +104,32 @@ namespace NardiServer
                     // Count players: balance, "cost:waiting,…" for each table, experience.
                     string counts = string.Join(",", Stakes.Select(s => s + ":" + Players.Locked(all => all.Count(p => p.WaitingStake == s))));
                     return new[] { "1", player.Balance.ToString(), counts, player.Experience.ToString() };
+                case 1:
+                    return Select(player, data);
+            }
+            Room room = connection.Room;
+            if (room == null)
+                return null;
+            switch (sub)
+            {
+                case 5:
+                    Leave(connection);
+                    break;
+                case 9:
+                    Ready(room, connection.Seat);
+                    break;
+                case 13:
+                    return EndTurn(room, connection.Seat, data[0]);
+                case 33:
+                    // A turn the client could not read is sent again.
+                    if (room.Last[connection.Seat] != null)
+                        connection.Send(12, room.Last[connection.Seat].Skip(1).ToArray());
+                    break;
+                case 55:
+                    return Stats("55", room, connection.Seat).Skip(1).ToArray();
+                case 111:
+                    room.Each(i => new[] { "111", "1", connection.Seat.ToString(), i.ToString(), data[0] });
+                    break;
             }
             return null;
         }
@@ -107,6 +141,9 @@ namespace NardiServer
         public readonly TcpClient Client;
         public readonly NetworkStream Stream;
         public Player Player;
+        /// <summary>The room the player sits in on the game address, and their place there.</summary>
+        public Room Room;
+        public int Seat;
 
         public Connection(TcpClient client)
         {
@@ -114,9 +151,22 @@ namespace NardiServer
             Stream = client.GetStream();
         }
 
-        public void Respond(byte op, Dictionary<byte, object> parameters)
+        public void Respond(byte op, Dictionary<byte, object> parameters, short returnCode = 0)
         {
-            Protocol.Write(Stream, new Protocol.Message { Kind = Protocol.Response, Code = op, Parameters = parameters });
+            Protocol.Write(Stream, new Protocol.Message { Kind = Protocol.Response, Code = op, ReturnCode = returnCode, Parameters = parameters });
+        }
+
+        /// <summary>An event the server sends on its own: "code|data…" for the game.</summary>
+        public void Send(short code, string[] data)
+        {
+            try
+            {
+                Protocol.Write(Stream, new Protocol.Message { Kind = Protocol.Event, Code = 1, Parameters = new Dictionary<byte, object> { { 1, code }, { 2, data } } });
+            }
+            catch (Exception)
+            {
+                // Gone; its reader thread ends the connection.
+            }
         }
     }
 }

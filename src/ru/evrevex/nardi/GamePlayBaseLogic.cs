@@ -110,7 +110,8 @@ namespace ru.evrevex.nardi
             Controller.Balance = int.Parse(((string)prms[1]).Split('|')[2]);
           break;
         case ("end_chip_moved"):
-          ChipMoved((int)prms[0], (bool)prms[1]);
+          // The board view answers with the chip's player only.
+          ChipMoved((int)prms[0]);
           break;
         case ("end_end_status_turn"):
           mpTurnQueue.Enqueue(args);

@@ -419,11 +419,11 @@ namespace ru.evrevex.nardi
 						ParentAdvanced.DoGlobalEvent(this, "on_s4op_show");
 					}
 					isInitedGame = true;
-                    object[] pps = (object[])args[1];
+                    string[] pps = (string[])parms[1];
                     // Copies every entry but the last of the init parameters; the last one is
                     // dropped before the list is handed to the next logic. The same args array is
                     // also what got queued above, so it is read here, not consumed.
-                    mpParams = U.Copy<string>((string[])pps, 0, pps.Length-1);
+                    mpParams = U.Copy<string>(pps, 0, pps.Length-1);
                     if (Controller.IsMoneyGame) {
                         ParentAdvanced.DoGlobalEvent(this, "on_set_bank", TextManager.GetString("Bank"), nardi.MoneyGame.Cost * 2);
                     }

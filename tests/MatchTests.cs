@@ -1,0 +1,185 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// An online match: the game in this process against a second player, a plain CustomServer.Client
+/// of the server stand-in (started in this process too).
+/// </summary>
+public class MatchTests : IDisposable
+{
+    /// <summary>The second player: what the server sent it, as the game's client reports it.</summary>
+    class Opponent
+    {
+        public readonly CustomServer.Client Client = new CustomServer.Client(Guid.NewGuid().ToString());
+        public readonly List<string> Got = new List<string>();
+
+        public Opponent()
+        {
+            Client.OnConnectStatusChanged += args => { };
+            Client.OnDataReceived += args => Got.Add((string)args[0]);
+        }
+
+        public string Last(string code)
+        {
+            return Got.LastOrDefault(m => m.StartsWith(code + "|"));
+        }
+    }
+
+    Harness game;
+    Opponent opp = new Opponent();
+
+    /// <summary>Runs the game's frames and the opponent's client until the condition holds.</summary>
+    void Until(Func<bool> done)
+    {
+        Stopwatch clock = Stopwatch.StartNew();
+        while (!done())
+        {
+            Assert.True(clock.ElapsedMilliseconds < 10000, "timed out");
+            opp.Client.Service();
+            game.Player.Run(0.1f);
+        }
+    }
+
+    /// <summary>
+    /// The game enters the 25 table and the opponent selects it, switches to the game address and
+    /// sits; both are ready unless told otherwise, and the match starts with the game to move.
+    /// </summary>
+    void Start(bool ready = true)
+    {
+        NardiServer.Servers.Start();
+        game = new Harness();
+        game.Player.Command("click btnTwoPlayer");
+        game.Player.Command("click btnOnLineMode");
+        game.Player.Command("click 25");
+        opp.Client.Connect(MainSettings.GameServer, MainSettings.GAME);
+        Until(() => opp.Got.Contains("2|1|0") || opp.Client.Status == "Connected");
+        opp.Client.OpCustom("1|05|05|2|25");
+        Until(() => opp.Last("1") != null);
+        string[] select = opp.Last("1").Split('|');
+        opp.Client.OpCustom((select[5] == "0" ? "2|" : "222|") + select[2] + "|-1");
+        opp.Client.Connect(select[3], select[4]);
+        Until(() => game.Shows("on_btn_enable_only(Rdy)"));
+        if (!ready)
+            return;
+        game.Player.Command("click Rdy");
+        opp.Client.OpCustom("9");
+        Until(() => opp.Last("11") != null && game.Shows("on_dice_first_rolled"));
+        // When the opponent has the first turn it passes it, so the game is to move.
+        if (!MyTurnFirst)
+            opp.Client.OpCustom("13|_");
+        Until(() => game.Player.State == "mp_turn");
+    }
+
+    /// <summary>The opponent goes, so no later test is paired with it.</summary>
+    public void Dispose()
+    {
+        opp.Client.Disconnect();
+    }
+
+    bool MyTurnFirst
+    {
+        get { string[] init = opp.Last("11").Split('|'); return init[4] != init[5]; }
+    }
+
+    [Fact]
+    public void TwoPlayersAtOneTableArePairedAndStartOnTheChosenBoard()
+    {
+        Start();
+        Assert.Contains("SearchOppName: Player", game.Output.ToString());
+        Assert.Contains("OppReady: Ready", game.Output.ToString());
+        Assert.Contains("on_create_game(True, Standart_b)", game.Output.ToString());
+        Assert.Contains("BankAmount: 50", game.Output.ToString());
+        // The first roll the server sent is the one the game shows.
+        string[] init = opp.Last("11").Split('|');
+        int[] pair = { init[2][0] - '0', init[2][1] - '0' };
+        Assert.Contains("on_dice_first_rolled(" + (MyTurnFirst ? pair.Max() + ", " + pair.Min() : pair.Min() + ", " + pair.Max()) + ")", game.Output.ToString());
+        Assert.Equal(1000 - 25, NardiServer.Players.Get(AfApi.UUID).Balance);
+    }
+
+    [Fact]
+    public void LeavingTheSearchWhenReadyTellsTheOpponentAndReturnsToTheTables()
+    {
+        Start(ready: false);
+        game.Player.Command("click Rdy");
+        game.Player.Command("click MainMenuBtn");
+        Assert.Contains("on_send_cmd(5)", game.Output.ToString());
+        Until(() => game.Player.State == "moneygames");
+        Assert.Contains("Leaving... / 1", game.Output.ToString());
+        Assert.Equal("5|1|1|2", opp.Last("5"));
+    }
+
+    [Fact]
+    public void TurnsGoOutAndTheOpponentsChipsMoveOnTheBoard()
+    {
+        Start();
+        game.Player.Command("tap 0");
+        string[] targets = game.Output.ToString().Split('\n').Last(l => l.Contains("| tap 0 ")).Split(new[] { "| tap 0 " }, StringSplitOptions.None)[1].Trim().Split(' ');
+        game.Player.Command("tap " + targets[0]);
+        game.Player.Command("click Undo");
+        Assert.Contains("Board: white 0:15 | black 12:15 | tap 0", game.Output.ToString().Split('\n').Last(l => l.Contains("Board:")));
+        game.Player.Command("tap 0");
+        game.Player.Command("tap " + targets.Last());
+        Until(() => opp.Last("12") != null && opp.Last("12").Split('|')[3] == "1");
+        // The move is sent in the steps the rules split it into.
+        Assert.Matches(@"on_end_turn\(13\|00(\d\d)*" + int.Parse(targets.Last()).ToString("D2") + @"\)", game.Output.ToString());
+        // The opponent's move from its head to its point 5 is 12 to 17 here.
+        opp.Client.OpCustom("13|0005");
+        Until(() => game.Player.State == "mp_turn" && game.Output.ToString().Contains("black 12:14 17:1"));
+        Assert.Contains("on_start_timer(40)", game.Output.ToString());
+    }
+
+    [Fact]
+    public void ChatLinesGoToTheOpponentAndComeBackWithTheUnreadMark()
+    {
+        Start();
+        game.Player.Command("click MenuOn");
+        game.Player.Command("click ChatBtn");
+        Assert.Equal("chat", game.Player.State);
+        game.Player.Command("type hello there");
+        game.Player.Command("click SendBtn");
+        Until(() => opp.Last("111") != null);
+        Assert.Equal("111|1|0|1|hello there", opp.Last("111"));
+        game.Player.Command("click CloseChat");
+        Assert.NotEqual("chat", game.Player.State);
+        opp.Client.OpCustom("111|hi");
+        Until(() => game.Shows("]: hi, False)"));
+        Assert.Contains("]: hi", StaticHelpers.ChatHistory.Last());
+        Assert.True(Engine.Objects.First(o => o.name == "ChatNewMsgSign").activeSelf);
+    }
+
+    [Fact]
+    public void StatBtnShowsThisMatchsRollsAndReturns()
+    {
+        Start();
+        string before = game.Player.State;
+        game.Player.Command("click MenuOn");
+        game.Player.Command("click StatBtn");
+        Assert.Equal("dicestat", game.Player.State);
+        Assert.Contains("on_disp_show_player", game.Output.ToString());
+        game.Player.Command("click AI");
+        game.Player.Command("click CloseStat");
+        Assert.Equal(before, game.Player.State);
+    }
+
+    [Fact]
+    public void APressOnTheOpponentsAvatarAsksTheServersStats()
+    {
+        Start();
+        game.Player.Command("click OppAva");
+        Until(() => game.Shows("on_set_opp_stat(1, 975, "));
+        Assert.Contains("on_send_cmd(55)", game.Output.ToString());
+    }
+
+    [Fact]
+    public void AMalformedTurnAsksTheServerToSendItAgain()
+    {
+        Start();
+        UnityEngine.Object.FindObjectOfType<GameMainLogic>().Controller.Do("end_end_turn", new object[] { true, new[] { "x5", "0", "0", "", "7" } });
+        game.Player.Run(1f);
+        Assert.Contains("on_send_cmd(33|-42|7)", game.Output.ToString());
+    }
+}
