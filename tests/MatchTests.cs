@@ -159,7 +159,8 @@ public class MatchTests : IDisposable
         game.Player.Command("click MenuOn");
         game.Player.Command("click StatBtn");
         Assert.Equal("dicestat", game.Player.State);
-        Assert.Contains("on_disp_show_player", game.Output.ToString());
+        // One roll of mine so far, the first one counted once.
+        Assert.EndsWith(", 1])", game.Output.ToString().Split('\n').Last(l => l.StartsWith("on_disp_show_player")).Trim());
         game.Player.Command("click AI");
         game.Player.Command("click CloseStat");
         Assert.Equal(before, game.Player.State);

@@ -190,7 +190,9 @@ namespace ru.evrevex.nardi
 			// If the opponent goes first, a stored "end_end_turn" is replayed; otherwise the timer
 			// starts and the opponent's dice are shown.
 			case "end_dice_first_rolled":
-				Dice.SetStatOnline (Dice.D1, Dice.D2, nardi.IsMyTurn);
+				// The first mover's dice are counted when its first turn is parsed (NewTurnParse).
+				if (!nardi.IsMyTurn)
+					Dice.SetStatOnline (Dice.D1, Dice.D2, false);
 				ParentAdvanced.DoGlobalEvent (this, "on_btn_enable_only", new [] {"ChatBtn"});
 				if (!nardi.IsMyTurn) {
 					if(storedCmdsForMp.Count>0 && (string)storedCmdsForMp.Peek()[0]=="end_end_turn")
