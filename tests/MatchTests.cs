@@ -74,10 +74,12 @@ public class MatchTests : IDisposable
         Until(() => game.Player.State == "mp_turn");
     }
 
-    /// <summary>The opponent goes, so no later test is paired with it.</summary>
+    /// <summary>Both players go, so no later test is paired with them.</summary>
     public void Dispose()
     {
         opp.Client.Disconnect();
+        if (game != null)
+            UnityEngine.Object.FindObjectOfType<NetworkComponent>().Close();
     }
 
     bool MyTurnFirst

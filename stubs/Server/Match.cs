@@ -116,7 +116,15 @@ namespace NardiServer
         {
             Func<Func<Player, object>, string> both = f => string.Join(",", room.Players.Select(p => p == null ? "0" : f(p).ToString()));
             Func<Player, object> place = p => 1 + Players.Locked(all => all.Count(o => o.Experience > p.Experience));
-            return new[] { code, "1", i.ToString(), room.Id, both(p => p.Experience), both(p => p.Balance), both(place), both(p => p.Won + "/" + p.Lost) };
+            return new[] { code, "1", i.ToString(), room.Id, both(p => p.Experience), both(p => p.Balance), both(place), both(p => Count(p, "win") + "/" + (Count(p, "game") - Count(p, "win"))) };
+        }
+
+        /// <summary>A counter of the game's statistics as the backend keeps them.</summary>
+        static int Count(Player player, string name)
+        {
+            int value;
+            player.Statistics.TryGetValue(name, out value);
+            return value;
         }
 
         /// <summary>"9": ready; with both ready the stakes go to the bank and the game starts.</summary>

@@ -18,8 +18,6 @@ namespace NardiServer
         public Dictionary<string, int> Statistics = new Dictionary<string, int>();
         /// <summary>The stake of the money table the player waits at for an opponent; 0 when not waiting.</summary>
         public int WaitingStake;
-        /// <summary>Matches won and lost.</summary>
-        public int Won, Lost;
     }
 
     public static class Players
