@@ -98,6 +98,10 @@ namespace NardiServer
         static string[] Command(Connection connection, short sub, string[] data)
         {
             Player player = connection.Player;
+            // A command that comes before the authorization is answered (from a client that has
+            // just connected) goes unanswered.
+            if (player == null)
+                return null;
             switch (sub)
             {
                 case 130:

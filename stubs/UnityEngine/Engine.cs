@@ -84,6 +84,12 @@ namespace UnityEngine
                 double ahead = Time.now - paceFrom - pace.Elapsed.TotalSeconds;
                 if (ahead > 0)
                     Thread.Sleep(TimeSpan.FromSeconds(ahead));
+                else
+                {
+                    // Time spent with no frames (waiting for input) is not made up afterwards.
+                    pace.Restart();
+                    paceFrom = Time.now;
+                }
             }
             else
                 pace = null;
