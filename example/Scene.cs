@@ -25,6 +25,7 @@ public static partial class Scene
         BuildBluetooth();
         BuildShop();
         BuildAccount();
+        BuildMatch();
         return main;
     }
 
@@ -72,6 +73,11 @@ public static partial class Scene
     /// The account panel's controls and the sign-in objects (AccountScene.cs).
     /// </summary>
     static partial void BuildAccount();
+
+    /// <summary>
+    /// An online match's search panel, turn timer, chat window and stats popups (MatchScene.cs).
+    /// </summary>
+    static partial void BuildMatch();
 
     private static void BuildMainMenu()
     {

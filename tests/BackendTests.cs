@@ -51,6 +51,8 @@ public class BackendTests
     public void TheRecordsTablesListTheBackendsPlayersInScoreOrder()
     {
         Servers.Start();
+        // Only this test's players have a score (the store is shared by the tests in this process).
+        Players.Locked(all => all.Count(p => p.Statistics.Remove("score")));
         string uuid = Guid.NewGuid().ToString();
         for (int i = 1; i <= 12; i++)
             Seed(Guid.NewGuid().ToString(), "p" + i, 10 * (13 - i));
