@@ -20,6 +20,7 @@ public class Player
         this.game = game;
         this.output = output;
         Engine.Shown += (shown, text) => output.WriteLine("  " + Label(shown) + ": " + (text ?? string.Empty).Replace("\n", " / "));
+        Engine.Copied += text => output.WriteLine("  clipboard: " + text);
     }
 
     public bool Quit

@@ -20,6 +20,7 @@ public static partial class Scene
         BuildMenuScreens();
         BuildLobbyChat();
         BuildOnline();
+        BuildEnd();
         return main;
     }
 
@@ -42,6 +43,11 @@ public static partial class Scene
     /// The game server's connection and the money tables (OnlineScene.cs).
     /// </summary>
     static partial void BuildOnline();
+
+    /// <summary>
+    /// An online match's result and roll statistics (EndScene.cs).
+    /// </summary>
+    static partial void BuildEnd();
 
     private static void BuildMainMenu()
     {

@@ -26,6 +26,12 @@ public class NetworkAssigner : AssignerBase, IAssigner {
 		case "on_server_disconnect":
 			Do("Send", args.Args);
 			break;
+		case "on_late_reconnect":
+			Do("LateReconnect", args.Args);
+			break;
+		case "on_resend_commands":
+			Do("Resend", args.Args);
+			break;
 		case "on_close_connection":
 			Do("Close");
 			break;

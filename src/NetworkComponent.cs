@@ -55,6 +55,25 @@ public class NetworkComponent : GameComponentBase {
 			client.OpCustom((string)args[0]);
 	}
 
+	/// <summary>
+	/// on_late_reconnect(seconds): end_late_reconnect after that many seconds (the next attempt).
+	/// </summary>
+	public void LateReconnect(object[] args) {
+		StartCoroutine(Later((float)args[0]));
+	}
+
+	private System.Collections.IEnumerator Later(float seconds) {
+		yield return new WaitForSeconds(seconds);
+		Result("end_late_reconnect");
+	}
+
+	/// <summary>
+	/// on_resend_commands(turn): asks the server again for the turns from that one ("33|turn").
+	/// </summary>
+	public void Resend(object[] args) {
+		Send(new object[] { "33|" + args[0] });
+	}
+
 	public void Close() {
 		if (client != null)
 			client.Disconnect();
@@ -96,8 +115,25 @@ public class NetworkComponent : GameComponentBase {
 		case "130":
 			// Balance, "cost:count,…" and experience, split by the state itself.
 			return new LogicEventArgs("end_get_count_players", ok, data);
+		case "4":
+			return new LogicEventArgs("end_room_reconnect", ok);
+		case "10":
+			return new LogicEventArgs("end_rematch_response", ok);
+		case "16":
+			return new LogicEventArgs("end_rematch_invite", ok);
+		case "17":
+			// The dropped player's index and mine; ok when the opponent is back.
+			return new LogicEventArgs("end_opponent_connect_err", ok, Fields(fields));
+		case "20":
+			// My index, the winner's, the bank, game type, cash won, cash lost, xp, the rolls.
+			return new LogicEventArgs("end_game_over", ok, Fields(fields));
 		}
 		return null;
+	}
+
+	/// <summary>The fields after the code and ok.</summary>
+	private static string[] Fields(string[] fields) {
+		return fields.Length > 2 ? fields[2..] : new string[0];
 	}
 
 	private void Result(string name, params object[] args) {

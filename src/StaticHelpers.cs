@@ -48,10 +48,11 @@ public static class StaticHelpers
 	}
 
 	/// <summary>
-	/// Empty body: calling it does nothing.
+	/// Puts the text on the system clipboard.
 	/// </summary>
 	public static void CopyClipboard(string text)
     {
+		GUIUtility.systemCopyBuffer = text;
     }
 
 	/// <summary>

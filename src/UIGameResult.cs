@@ -72,9 +72,13 @@ public class UIGameResult : UIComponent {
     this.Tips.text = gr.WinAmount > 0.0f ? "-10% " + TextManager.GetString("tips") : string.Empty;
   }
 
-  private void SetRematchInvite() {
+  /// <summary>
+  /// The rematch line: the opponent's offer, the wait for the opponent's answer, a refusal or
+  /// the opponent gone.
+  /// </summary>
+  private void SetRematchInvite(string text) {
     this.InvRematch.gameObject.SetActive(true);
-    this.invRematchText.text = TextManager.GetString("Offered rematch").ToUpper();
+    this.invRematchText.text = TextManager.GetString(text).ToUpper();
   }
 
   /// <summary>
@@ -92,7 +96,16 @@ public class UIGameResult : UIComponent {
         this.Show();
         break;
       case "on_gameresult_rematch_invite":
-        this.SetRematchInvite();
+        this.SetRematchInvite("Offered rematch");
+        break;
+      case "on_gameresult_rematch_wait":
+        this.SetRematchInvite("Waiting for opponent");
+        break;
+      case "on_gameresult_rematch_declined":
+        this.SetRematchInvite("Rematch declined");
+        break;
+      case "on_gameresult_rematch_quit":
+        this.SetRematchInvite("Opponent left");
         break;
       case "on_s4op_show":
       case "on_gameresult_hide":

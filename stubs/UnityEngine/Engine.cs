@@ -46,6 +46,10 @@ namespace UnityEngine
         /// <summary>Raised when a Text, TextMesh, GUIText or InputField gets a new text.</summary>
         public static event Action<Object, string> Shown;
 
+        /// <summary>The clipboard's text (GUIUtility.systemCopyBuffer); Copied is raised when it is set.</summary>
+        public static string Clipboard = string.Empty;
+        public static event Action<string> Copied;
+
         /// <summary>Folder for persistent data (Application.persistentDataPath, PlayerPrefs).</summary>
         public static string DataPath
         {
@@ -190,6 +194,12 @@ namespace UnityEngine
         internal static void Show(Object source, string text)
         {
             Shown?.Invoke(source, text);
+        }
+
+        internal static void Copy(string text)
+        {
+            Clipboard = text;
+            Copied?.Invoke(text);
         }
 
         internal static Object Load(string path, Type type)

@@ -1,5 +1,5 @@
 // Stand-in for Unity's platform services: Time, Input, Application, Screen, SystemInfo, PlayerPrefs,
-// Debug, Resources, Random and the Android bridge type.
+// Debug, Resources, Random, the clipboard (GUIUtility) and the Android bridge type.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -7,6 +7,16 @@ using System.Text.Json;
 
 namespace UnityEngine
 {
+    public sealed class GUIUtility
+    {
+        /// <summary>The system clipboard: Engine.Clipboard.</summary>
+        public static string systemCopyBuffer
+        {
+            get { return Engine.Clipboard; }
+            set { Engine.Copy(value); }
+        }
+    }
+
     public sealed class Time
     {
         internal static double now;

@@ -302,12 +302,12 @@ namespace ru.evrevex.nardi
             {
                 case "btn_CopyMe":
                     DoGlobalEvent(Events.on_btn_sound);
-                    // rolls[0] is our rolls and rolls[1] is the opponent's.
-                    Copy(rolls[0]);
+                    // rolls are in seat order; ours is at this player's index.
+                    Copy(rolls[gameRes.Data.PlayerIdx]);
                     break;
                 case "btn_CopyOpp":
                     DoGlobalEvent(Events.on_btn_sound);
-                    Copy(rolls[1]);
+                    Copy(rolls[1 - gameRes.Data.PlayerIdx]);
                     break;
                 case "btn_Back":
                     DoGlobalEvent(Events.on_btn_sound);

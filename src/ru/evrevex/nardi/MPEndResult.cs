@@ -304,9 +304,14 @@ namespace ru.evrevex.nardi
             switch(gr.ResultState)
             {
                 case GameResultState.Win:
+                case GameResultState.Mars:
                     Win(gr);
                     break;
+                case GameResultState.Bar:
+                    Lose(gr);
+                    break;
                 case GameResultState.WinByTimeOut:
+                case GameResultState.TimeOutWin:
                     WinByTimeout(gr);
                     break;
                 case GameResultState.Lose:
