@@ -4,7 +4,7 @@ using UnityEngine.UI;
 public static partial class Scene
 {
     /// <summary>
-    /// An online match's result panel and its roll statistics.
+    /// The result panel of a Bluetooth or online game, and an online match's roll statistics.
     /// </summary>
     static partial void BuildEnd()
     {
@@ -19,13 +19,13 @@ public static partial class Scene
         result.ShareBtnText = Child(ui, "Share").AddComponent<Text>();
         result.ResultImage = Child(ui, "ResultImage").AddComponent<Image>();
         result.results = new[] { Named("you won"), Named("you lose") };
-        result.MyName = Child(ui, "ResultMyName").AddComponent<Text>();
-        result.OppName = Child(ui, "ResultOppName").AddComponent<Text>();
-        result.MyAva = Child(ui, "ResultMyAva").AddComponent<Image>();
-        result.OppAva = Child(ui, "ResultOppAva").AddComponent<Image>();
-        result.GameResult = Child(ui, "GameResult").AddComponent<Text>();
+        result.MyName = Child(ui, "MyName").AddComponent<Text>();
+        result.OppName = Child(ui, "OppName").AddComponent<Text>();
+        result.MyAva = Child(ui, "MyAva").AddComponent<Image>();
+        result.OppAva = Child(ui, "OppAva").AddComponent<Image>();
+        result.GameResult = Child(ui, "Result").AddComponent<Text>();
         result.WinAmount = Child(ui, "WinAmount").AddComponent<Text>();
-        result.Balance = Child(ui, "ResultBalance").AddComponent<Text>();
+        result.Balance = Child(ui, "Balance").AddComponent<Text>();
         result.Tips = Child(ui, "Tips").AddComponent<Text>();
         result.InvRematch = Child(ui, "InvRematch").AddComponent<Image>();
         result.invRematchText = Child(result.InvRematch.gameObject, "RematchLine").AddComponent<Text>();

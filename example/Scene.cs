@@ -19,7 +19,10 @@ public static partial class Scene
         BuildGameScreen();
         BuildMenuScreens();
         BuildLobbyChat();
+        BuildBackend();
+        BuildBonus();
         BuildOnline();
+        BuildBluetooth();
         BuildEnd();
         return main;
     }
@@ -40,12 +43,28 @@ public static partial class Scene
     static partial void BuildLobbyChat();
 
     /// <summary>
+    /// The backend's client and the records screen (BackendScene.cs).
+    /// </summary>
+    static partial void BuildBackend();
+
+    /// <summary>
+    /// The daily bonus and the rewarded video (BonusScene.cs).
+    /// </summary>
+    static partial void BuildBonus();
+
+    /// <summary>
     /// The game server's connection and the money tables (OnlineScene.cs).
     /// </summary>
     static partial void BuildOnline();
 
     /// <summary>
-    /// An online match's result and roll statistics (EndScene.cs).
+    /// The Bluetooth transport (BluetoothScene.cs).
+    /// </summary>
+    static partial void BuildBluetooth();
+
+    /// <summary>
+    /// The result screen of a Bluetooth or online game and an online match's roll statistics
+    /// (EndScene.cs).
     /// </summary>
     static partial void BuildEnd();
 
