@@ -24,6 +24,7 @@ public static partial class Scene
         BuildOnline();
         BuildBluetooth();
         BuildEnd();
+        BuildMatch();
         return main;
     }
 
@@ -67,6 +68,11 @@ public static partial class Scene
     /// (EndScene.cs).
     /// </summary>
     static partial void BuildEnd();
+
+    /// <summary>
+    /// An online match's search panel, turn timer, chat window and stats popups (MatchScene.cs).
+    /// </summary>
+    static partial void BuildMatch();
 
     private static void BuildMainMenu()
     {
