@@ -39,12 +39,9 @@ namespace NardiServer
         {
             room.Over = true;
             int bank = room.Stake * 2, won = bank - bank / 10;
-            Player w = room.Players[winner], l = room.Players[1 - winner];
+            Player w = room.Players[winner];
             w.Balance += won;
             w.Experience += WinXp;
-            w.Won++;
-            if (l != null)
-                l.Lost++;
             string rolls = string.Join(",", Enumerable.Range(0, 2).Select(i =>
             {
                 int used = Math.Min(room.Used[i] * 2, room.Rolls[i].Length);
