@@ -25,6 +25,7 @@ public static partial class Scene
         BuildBluetooth();
         BuildShop();
         BuildAccount();
+        BuildEnd();
         BuildMatch();
         return main;
     }
@@ -60,7 +61,7 @@ public static partial class Scene
     static partial void BuildOnline();
 
     /// <summary>
-    /// The Bluetooth transport and the result screen (BluetoothScene.cs).
+    /// The Bluetooth transport (BluetoothScene.cs).
     /// </summary>
     static partial void BuildBluetooth();
 
@@ -73,6 +74,12 @@ public static partial class Scene
     /// The account panel's controls and the sign-in objects (AccountScene.cs).
     /// </summary>
     static partial void BuildAccount();
+
+    /// <summary>
+    /// The result screen of a Bluetooth or online game and an online match's roll statistics
+    /// (EndScene.cs).
+    /// </summary>
+    static partial void BuildEnd();
 
     /// <summary>
     /// An online match's search panel, turn timer, chat window and stats popups (MatchScene.cs).

@@ -57,6 +57,25 @@ public class NetworkComponent : GameComponentBase {
 			client.OpCustom((string)args[0]);
 	}
 
+	/// <summary>
+	/// on_late_reconnect(seconds): end_late_reconnect after that many seconds (the next attempt).
+	/// </summary>
+	public void LateReconnect(object[] args) {
+		StartCoroutine(Later((float)args[0]));
+	}
+
+	private System.Collections.IEnumerator Later(float seconds) {
+		yield return new WaitForSeconds(seconds);
+		Result("end_late_reconnect");
+	}
+
+	/// <summary>
+	/// on_resend_commands(turn): asks the server again for the turns from that one ("33|turn").
+	/// </summary>
+	public void Resend(object[] args) {
+		Send(new object[] { "33|" + args[0] });
+	}
+
 	public void Close() {
 		if (client != null)
 			client.Disconnect();
@@ -118,8 +137,14 @@ public class NetworkComponent : GameComponentBase {
 		{ "7", "end_opponent_joined" },
 		{ "8", "end_stat_set" },
 		{ "9", "end_player_ready" },
+		{ "10", "end_rematch_response" },
 		{ "11", "end_game_initialization" },
 		{ "12", "end_end_turn" },
+		{ "16", "end_rematch_invite" },
+		// The dropped player's index and mine; ok when the opponent is back.
+		{ "17", "end_opponent_connect_err" },
+		// My index, the winner's, the bank, game type, cash won, cash lost, xp, the rolls.
+		{ "20", "end_game_over" },
 		{ "55", "end_stat_set_game" },
 		{ "111", "end_chat_msg" },
 	};

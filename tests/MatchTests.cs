@@ -9,7 +9,7 @@ using Xunit;
 /// An online match: the game in this process against a second player, a plain CustomServer.Client
 /// of the server stand-in (started in this process too).
 /// </summary>
-public class MatchTests : IDisposable
+public partial class MatchTests : IDisposable
 {
     /// <summary>The second player: what the server sent it, as the game's client reports it.</summary>
     class Opponent

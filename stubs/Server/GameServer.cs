@@ -86,6 +86,7 @@ namespace NardiServer
                         connection.Respond(op, new Dictionary<byte, object> { { SubCode, sub }, { Data, reply } });
                     break;
                 case DisconnectMessage:
+                    Quit(connection);
                     connection.Respond(op, new Dictionary<byte, object>());
                     break;
             }
@@ -119,9 +120,13 @@ namespace NardiServer
                 case 5:
                     Leave(connection);
                     break;
+                case 4:
+                    return Back(room, connection);
                 case 9:
                     Ready(room, connection.Seat);
                     break;
+                case 10:
+                    return Rematch(room, connection.Seat);
                 case 13:
                     return EndTurn(room, connection.Seat, data[0]);
                 case 33:

@@ -72,7 +72,7 @@ namespace NardiServer
         /// <summary>Once both sit, each is told the other's name, avatar, hash and stats.</summary>
         static void Paired(Room room)
         {
-            if (room != null && room.Seats.All(s => s != null))
+            if (room != null && !room.Started && room.Seats.All(s => s != null))
             {
                 for (int i = 0; i < 2; i++)
                 {
@@ -90,14 +90,20 @@ namespace NardiServer
 
         /// <summary>
         /// "5" or a closed connection: before the game starts the place is freed and the other
-        /// player told, so they wait for a new opponent. (A started match's end is not here.)
+        /// player told, so they wait for a new opponent. A started match keeps the place (Drop,
+        /// GameServerEnd.cs).
         /// </summary>
         static void Leave(Connection connection)
         {
             Room room = connection.Room;
             connection.Room = null;
-            if (room == null || room.Started)
+            if (room == null)
                 return;
+            if (room.Started)
+            {
+                Drop(connection, room);
+                return;
+            }
             room.Seats[connection.Seat] = null;
             room.Players[connection.Seat] = null;
             room.Ready[0] = room.Ready[1] = false;
@@ -168,6 +174,7 @@ namespace NardiServer
             room.Turn = 1 - seat;
             string dice = room.Roll(room.Turn);
             room.Each(i => room.Last[i] = new[] { "12", "1", dice, room.Turn.ToString(), i.ToString(), i == seat ? moves : theirs, room.Relay.Count.ToString() });
+            CheckEnd(room, seat);
             return new[] { "1" };
         }
     }
@@ -192,6 +199,11 @@ namespace NardiServer
         public readonly List<string> Relay = new List<string>();
         /// <summary>The last turn sent to each seat (sent again when asked).</summary>
         public readonly string[][] Last = new string[2][];
+        /// <summary>The match is over (GameServerEnd.cs); who offered a rematch.</summary>
+        public bool Over;
+        public readonly bool[] Rematch = new bool[2];
+        /// <summary>Each seat's drops so far, the drop it is away by (0 when here), and the turns it had seen.</summary>
+        public readonly int[] Drops = new int[2], Away = new int[2], Seen = new int[2];
 
         /// <summary>The seat's next dice, "35".</summary>
         public string Roll(int seat)
