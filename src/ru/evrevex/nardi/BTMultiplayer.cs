@@ -629,12 +629,12 @@ public class BTMultiplayer : NardiUnityLogicAdvanced {
 		List<int> activeChips = new List<int> ();
 		activeChips = nardi.MoveRules.GetPlayerChipsPositions (pl);
 		playersActiveChips = activeChips;
-		// With two dice left, the chips shown may differ from the plain chip positions that are
-		// returned, since only the shown list is narrowed to chips that have moves.
-		if (!check && nardi.Dices.Count > 1)
+		// The active set, and the list shown, is narrowed to the chips that have moves; the plain
+		// chip positions are returned.
+		if (!check)
 			playersActiveChips = nardi.MoveRules.GenerateAllAvailableMoves (playersActiveChips);
 		if (!check)
-			ParentAdvanced.DoGlobalEvent (this, "on_active_player", new object[] { activeChips.ToArray () });
+			ParentAdvanced.DoGlobalEvent (this, "on_active_player", new object[] { playersActiveChips.ToArray () });
 		return activeChips.ToArray();
 	}
 }

@@ -378,11 +378,11 @@ namespace ru.evrevex.nardi
 			List<int> activeChips = new List<int> (); //local list of active chips for concrete player
 			activeChips = nardi.MoveRules.GetPlayerChipsPositions (pl);
 			//compute global active chips list
-			if(!check && nardi.Dices.Count>1)
+			if(!check)
 				playersActiveChips = nardi.MoveRules.GenerateAllAvailableMoves (activeChips);
 			 else playersActiveChips = activeChips;
 			
-			if(!check) ParentAdvanced.DoGlobalEvent (this, "on_active_player", activeChips.ToArray ());
+			if(!check) ParentAdvanced.DoGlobalEvent (this, "on_active_player", playersActiveChips.ToArray ());
 			
 			ParentAdvanced.DoGlobalEvent (this, "on_message_hide");
 			return activeChips.ToArray ();
