@@ -42,12 +42,21 @@ public class BluetoothTests : IDisposable
         Assert.True(device.Accept());
         device.Send("on_network_send_name|SendName|Anna");
         device.Send("on_network_dice_rolled|DiceFirstRoll|1|6");
+        System.Threading.Thread.Sleep(100);
         game.Player.Command("wait 3");
     }
 
+    /// <summary>
+    /// Waits up to a second of real time for the line: the loopback hands bytes on a little later.
+    /// </summary>
     private bool Got(string line)
     {
-        received.AddRange(device.Receive());
+        for (int i = 0; i < 20 && !received.Contains(line); i++)
+        {
+            received.AddRange(device.Receive());
+            if (!received.Contains(line))
+                System.Threading.Thread.Sleep(50);
+        }
         return received.Contains(line);
     }
 
@@ -59,6 +68,7 @@ public class BluetoothTests : IDisposable
         Assert.True(game.Shows("Info: Waiting for opponent"));
         Assert.True(device.Connect());
         device.Send("on_network_send_name|SendName|Boris");
+        System.Threading.Thread.Sleep(100);
         game.Player.Command("wait 2");
 
         Assert.Equal("bt_multiplayer", game.Player.State);
