@@ -67,6 +67,18 @@ public class BluetoothComponent : GameComponentBase {
 		if (name == "on_network_dice_rolled" || name == "on_network_move_chip" || name == "on_network_player_turn")
 			PlayerPrefs.SetInt("trx", PlayerPrefs.GetInt("trx") + 1);
 		link.Send(string.Join("|", args));
+		if (name == "on_network_player_lose" || name == "on_network_player_leave")
+			Ended();
+	}
+
+	/// <summary>
+	/// The game is over once a side has lost or left: the host is no longer found and no later link
+	/// is taken as a reconnect of it.
+	/// </summary>
+	private void Ended() {
+		link.StopListening();
+		isHost = false;
+		wasLinked = false;
 	}
 
 	/// <summary>
@@ -124,9 +136,11 @@ public class BluetoothComponent : GameComponentBase {
 		case "on_network_player_lose":
 			// A win by time-out sends no score: it counts as a plain one.
 			Result("end_network_player_lose", m.Length > 2 ? int.Parse(m[2]) : 1);
+			Ended();
 			break;
 		case "on_network_player_leave":
 			Result("end_network_player_left");
+			Ended();
 			break;
 		case "trx":
 			Result("end_network_reconnected", int.Parse(m[1]));

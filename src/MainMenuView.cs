@@ -121,6 +121,13 @@ public class MainMenuView : AssignerBase , IAssigner{
 			if((bool)args.Args[0] && !blocked)
 				CurrentState = MenuState.bluetooth;
 			break;
+		// The menu's own buttons go off with all the state's buttons and back on with the menu's set.
+		case "on_btn_disable":
+		case "on_btn_enable_only":
+			if(args.EventName == "on_btn_disable" || System.Array.IndexOf(args.Args, "GameBtn") >= 0)
+				foreach(GameObject btn in mainMenuBtns)
+					btn.GetComponent<Button>().interactable = args.EventName == "on_btn_enable_only";
+			break;
 		case "on_create_main_menu":
 		case "on_mainmenu_show":
 			Show();

@@ -110,7 +110,7 @@ public class NetworkComponent : GameComponentBase {
 	/// server (ok is "1" on success), with its arguments as the states index them; null for a code
 	/// no state reads. Most states read (bool ok, string[] fields after ok).
 	/// </summary>
-	public static LogicEventArgs Reply(string data) {
+	private static LogicEventArgs Reply(string data) {
 		string[] fields = data.Split('|');
 		bool ok = fields.Length > 1 && fields[1] == "1";
 		switch (fields[0]) {

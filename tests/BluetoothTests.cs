@@ -29,13 +29,13 @@ public class BluetoothTests : IDisposable
     /// <summary>
     /// The game joins the device, which sends its name and a first roll of 1 against the joiner's 6.
     /// </summary>
-    private void Join(int[] white, int d1, int d2)
+    private void Join(int[] white, int d1, int d2, string name = "Boris")
     {
         TESTNardi.SetChips(white, new int[0]);
         TESTNardi.D1 = d1;
         TESTNardi.D2 = d2;
         TESTNardi.IsTEST = true;
-        Start("Boris");
+        Start(name);
         device.Close();
         Assert.True(device.Listen());
         game.Player.Command("click btnBluetoothJoin");
@@ -75,6 +75,31 @@ public class BluetoothTests : IDisposable
         Assert.True(game.Shows("OppName: Boris"));
         Assert.True(Got("on_network_send_name|SendName|Anna"));
         Assert.Contains(received, line => line.StartsWith("on_network_dice_rolled|DiceFirstRoll|"));
+    }
+
+    [Fact]
+    public void TheGameScreenShowsMyOwnNameFromTheFirstGame()
+    {
+        Join(new int[0], 6, 5, "Clara");
+        Assert.Equal("bt_multiplayer", game.Player.State);
+        Assert.True(game.Shows("MyName: Clara"));
+    }
+
+    [Fact]
+    public void AfterTheHostsGameEndedAJoinFindsNoGame()
+    {
+        Start("Anna");
+        game.Player.Command("click btnBluetoothCreate");
+        Assert.True(device.Connect());
+        device.Send("on_network_send_name|SendName|Boris");
+        System.Threading.Thread.Sleep(100);
+        game.Player.Command("wait 2");
+        device.Send("on_network_player_leave|LeaveGame");
+        game.Player.Command("wait 1");
+        Assert.True(game.Shows("Result: Conection lost"));
+        device.Close();
+        game.Player.Command("wait 1");
+        Assert.False(device.Connect());
     }
 
     [Fact]
@@ -158,6 +183,19 @@ public class BluetoothTests : IDisposable
         device.Send("on_network_player_leave|LeaveGame");
         game.Player.Command("wait 1");
         Assert.True(game.Shows("Result: Conection lost"));
+    }
+
+    [Fact]
+    public void EscapesMenuResumesTheGameOrLeavesIt()
+    {
+        Join(new int[0], 6, 5);
+        game.Player.Command("key escape");
+        game.Player.Command("click Resume");
+        Assert.Equal("on_message_menu_hide()", game.Output.ToString().Split('\n').Last(l => l.StartsWith("on_message_menu")).Trim());
+        game.Player.Command("key escape");
+        game.Player.Command("click MainMenu");
+        Assert.True(game.Shows("Result: You Left!"));
+        Assert.True(Got("on_network_player_leave|LeaveGame"));
     }
 
     [Fact]

@@ -13,20 +13,24 @@ public partial class MatchTests
     void PlayMyTurn()
     {
         Until(() => game.Player.State == "mp_turn");
-        int turns = opp.Got.Count(m => m.StartsWith("12|"));
+        FinishMyTurn(opp.Got.Count(m => m.StartsWith("12|")));
+    }
+
+    /// <summary>Plays what is offered until the server has relayed one more turn than turns.</summary>
+    void FinishMyTurn(int turns)
+    {
         bool selected = false;
-        while (opp.Got.Count(m => m.StartsWith("12|")) == turns)
+        Until(() =>
         {
             string board = game.Output.ToString().Split('\n').Last(l => l.Contains("Board:"));
-            if (board.Contains("| tap "))
+            if (game.Player.State == "mp_turn" && board.Contains("| tap "))
             {
                 string[] taps = board.Split(new[] { "| tap " }, StringSplitOptions.None).Last().Trim().Split(' ');
                 UnityEngine.Object.FindObjectOfType<BoardView>().Tap(int.Parse(selected ? taps.Last() : taps[0]));
                 selected = !selected;
             }
-            opp.Client.Service();
-            game.Player.Run(0.5f);
-        }
+            return opp.Got.Count(m => m.StartsWith("12|")) > turns;
+        });
     }
 
     /// <summary>The opponent, on its turn, bears off fifteen chips (the stand-in counts them, it checks no rules).</summary>
@@ -67,6 +71,8 @@ public partial class MatchTests
         string[] rolls = opp.Last("20").Split('|')[9].Split(',');
         int me = 1 - int.Parse(opp.Last("20").Split('|')[2]);
         string mine = rolls[me].Split(':')[0];
+        // The one turn the game played: the winning turn deals no new dice.
+        Assert.Equal(2, mine.Length);
         Assert.Contains("Mine: " + mine[0] + "-" + mine[1], game.Output.ToString());
         game.Player.Command("click CopyMe");
         Assert.Equal(rolls[me], Engine.Clipboard);
@@ -88,6 +94,8 @@ public partial class MatchTests
         opp.Client.OpCustom("9");
         Until(() => opp.Last("11") != null && game.Player.State != "mp_rematch");
         Assert.Equal(2, game.Output.ToString().Split('\n').Count(l => l == "== mp_start_game"));
+        // The winner's 10 xp are level 1.
+        Assert.Equal("  OppLVLValue: 1", game.Output.ToString().Split('\n').Last(l => l.Contains("OppLVLValue")));
         Assert.Equal(975 - 25, NardiServer.Players.Get(AfApi.UUID).Balance);
     }
 

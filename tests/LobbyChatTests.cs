@@ -65,6 +65,9 @@ public class LobbyChatTests
         Until(game, () => game.Shows("chat: "));
         Assert.False(game.Shows("end_chat_connected"));
         Assert.NotNull(GameObject.Find("LobbyChatUI"));
+        // The menu's buttons do nothing under the open panel.
+        game.Player.Command("click btnRules");
+        Assert.Equal("mainmenu", game.Player.State);
         game.Player.Command("click BackBtn");
         Assert.Null(GameObject.Find("LobbyChatUI"));
 

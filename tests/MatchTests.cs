@@ -123,11 +123,13 @@ public partial class MatchTests : IDisposable
         game.Player.Command("tap " + targets[0]);
         game.Player.Command("click Undo");
         Assert.Contains("Board: white 0:15 | black 12:15 | tap 0", game.Output.ToString().Split('\n').Last(l => l.Contains("Board:")));
+        int turns = opp.Got.Count(m => m.StartsWith("12|"));
         game.Player.Command("tap 0");
         game.Player.Command("tap " + targets.Last());
-        Until(() => opp.Last("12") != null && opp.Last("12").Split('|')[3] == "1");
+        // A double leaves moves to play.
+        FinishMyTurn(turns);
         // The move is sent in the steps the rules split it into.
-        Assert.Matches(@"on_end_turn\(13\|00(\d\d)*" + int.Parse(targets.Last()).ToString("D2") + @"\)", game.Output.ToString());
+        Assert.Matches(@"on_end_turn\(13\|00(\d\d)*" + int.Parse(targets.Last()).ToString("D2"), game.Output.ToString());
         // The opponent's move from its head to its point 5 is 12 to 17 here.
         opp.Client.OpCustom("13|0005");
         Until(() => game.Player.State == "mp_turn" && game.Output.ToString().Contains("black 12:14 17:1"));

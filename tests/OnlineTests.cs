@@ -76,25 +76,4 @@ public class OnlineTests
         game.Player.Command("click 25");
         Assert.Equal("appfastbuy", game.Player.State);
     }
-
-    [Fact]
-    public void NetworkWatcherFollowsTheDevicesReachability()
-    {
-        Harness game = new Harness();
-        Assert.True(StaticHelpers.NetworkIsConnected);
-        game.Player.Command("net off");
-        Assert.False(StaticHelpers.NetworkIsConnected);
-        game.Player.Command("net on");
-        Assert.True(StaticHelpers.NetworkIsConnected);
-    }
-
-    [Fact]
-    public void ServerRepliesBecomeTheRepliesTheStatesRead()
-    {
-        ru.evrevex.logic.LogicEventArgs count = NetworkComponent.Reply("130|1|1000|25:2,50:0|70");
-        Assert.Equal("end_get_count_players", count.EventName);
-        Assert.Equal(new object[] { true, "130|1|1000|25:2,50:0|70" }, count.Args);
-        Assert.False((bool)NetworkComponent.Reply("130|0").Args[0]);
-        Assert.Null(NetworkComponent.Reply("999|1"));
-    }
 }

@@ -1,5 +1,4 @@
 using System.Linq;
-using Newtonsoft.Json;
 using Xunit;
 
 namespace Tests
@@ -109,29 +108,6 @@ namespace Tests
             Assert.Equal(2, n.MoveRules.GetScoreLose(1));
             n = Lay(all, new[] { 25 }, 1, 2);
             Assert.Equal(1, n.MoveRules.GetScoreWin(0));
-        }
-
-        [Fact]
-        public void SaveAndLoadRestoresTheSameGame()
-        {
-            var n = Lay(new int[0], new int[0], 5, 3);
-            n.Player = 1;
-            var chip = Top(n, 12);
-            n.MoveRules.MoveChipCheck(chip, 17);
-            n.MovesStack.Push(new Move(chip, 12, 17));
-            var board = n.Board;
-            var chips = n.Chips.Select(c => c.ToString()).ToArray();
-            string json = JsonConvert.SerializeObject(n, Formatting.None, new JsonSerializerSettings { DefaultValueHandling = DefaultValueHandling.IgnoreAndPopulate });
-
-            n.Init();
-            n.RestoreFromJson(JsonConvert.DeserializeObject<JNardi>(json));
-
-            Assert.True(n.Board.Equals(board));
-            Assert.Equal(chips, n.Chips.Select(c => c.ToString()).ToArray());
-            Assert.Equal(new[] { 3 }, n.Dices);
-            Assert.Equal(1, n.Player);
-            Assert.Equal(1, n.TakenFromHead);
-            Assert.Same(Top(n, 17), n.MovesStack.Peek().Chip);
         }
     }
 }

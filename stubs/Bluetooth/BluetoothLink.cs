@@ -146,12 +146,20 @@ namespace Bluetooth
             socket = null;
         }
 
-        public void Close()
+        /// <summary>
+        /// Discovery finds this device no more; a link that is up stays.
+        /// </summary>
+        public void StopListening()
         {
-            Drop();
             if (listener != null)
                 listener.Stop();
             listener = null;
+        }
+
+        public void Close()
+        {
+            Drop();
+            StopListening();
         }
     }
 }

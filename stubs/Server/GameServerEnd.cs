@@ -150,8 +150,8 @@ namespace NardiServer
             }
             room.Relay.Clear();
             // The stats take both to the rematch; pairing them again sends the names and new hashes.
-            room.Each(i => Stats("8", room, i));
-            Paired(room);
+            room.Each(i => Stats("8", room, i, true));
+            Paired(room, true);
             return null;
         }
     }

@@ -6,7 +6,8 @@
 //   5  opponent left: players in the room, room size
 //   6  names: my index, "name0,name1", "avatar0,avatar1", "md5_0,md5_1"
 //   7  opponent joined: players, room size, my index, names, avatars
-//   8 / 55  stats: my index, room, "xp0,xp1", "balance0,balance1", "place0,place1", "won/lost0,…"
+//   8 / 55  stats: my index, room, "xp0,xp1" (in a rematch's 8 the levels), "balance0,balance1",
+//      "place0,place1", "won/lost0,…"
 //   9  ready: my index, a flag per seat ("10")
 //   11 game start: the first-roll pair, the first mover's dice, the first mover, my index, the turn
 //      time, room
@@ -69,8 +70,8 @@ namespace NardiServer
             return true;
         }
 
-        /// <summary>Once both sit, each is told the other's name, avatar, hash and stats.</summary>
-        static void Paired(Room room)
+        /// <summary>Once both sit, each is told the other's name, avatar, hash and stats (levels in a rematch).</summary>
+        static void Paired(Room room, bool rematch = false)
         {
             if (room != null && !room.Started && room.Seats.All(s => s != null))
             {
@@ -84,7 +85,7 @@ namespace NardiServer
                 string md5 = string.Join(",", Enumerable.Range(0, 2).Select(Hash(room)));
                 room.Each(i => new[] { "6", "1", i.ToString(), names, ",", md5 });
                 room.Each(i => new[] { "7", "1", "2", "2", i.ToString(), names, "," });
-                room.Each(i => Stats("8", room, i));
+                room.Each(i => Stats("8", room, i, rematch));
             }
         }
 
@@ -118,11 +119,16 @@ namespace NardiServer
             return i => string.Concat(MD5.HashData(Encoding.UTF8.GetBytes(room.Rolls[i] + ":" + room.Salts[i])).Select(b => b.ToString("x2")));
         }
 
-        static string[] Stats(string code, Room room, int i)
+        /// <summary>
+        /// The players' stats; with level, the experience is sent as the level it makes (the
+        /// rematch shows that field as it comes).
+        /// </summary>
+        static string[] Stats(string code, Room room, int i, bool level = false)
         {
             Func<Func<Player, object>, string> both = f => string.Join(",", room.Players.Select(p => p == null ? "0" : f(p).ToString()));
             Func<Player, object> place = p => 1 + Players.Locked(all => all.Count(o => o.Experience > p.Experience));
-            return new[] { code, "1", i.ToString(), room.Id, both(p => p.Experience), both(p => p.Balance), both(place), both(p => Count(p, "win") + "/" + (Count(p, "game") - Count(p, "win"))) };
+            Func<Player, object> xp = p => level ? new MyXpController().XpToLvl(p.Experience) : p.Experience;
+            return new[] { code, "1", i.ToString(), room.Id, both(xp), both(p => p.Balance), both(place), both(p => Count(p, "win") + "/" + (Count(p, "game") - Count(p, "win"))) };
         }
 
         /// <summary>A counter of the game's statistics as the backend keeps them.</summary>
@@ -172,8 +178,11 @@ namespace NardiServer
             // The other side's board is turned half round: point p is p + 12 there, the tray 24 is 25.
             string theirs = string.Concat(Enumerable.Range(0, moves.Length / 2).Select(k => int.Parse(moves.Substring(k * 2, 2))).Select(p => (p == 24 ? 25 : (p + 12) % 24).ToString("D2")));
             room.Turn = 1 - seat;
-            string dice = room.Roll(room.Turn);
-            room.Each(i => room.Last[i] = new[] { "12", "1", dice, room.Turn.ToString(), i.ToString(), i == seat ? moves : theirs, room.Relay.Count.ToString() });
+            // Once the mover has borne off all fifteen no new dice are dealt: the winning turn goes
+            // to the loser alone, with the dice it was played with.
+            bool over = room.BorneOff[seat] >= 15;
+            string dice = over ? room.Dice : room.Roll(room.Turn);
+            room.Each(i => room.Last[i] = over && i == seat ? null : new[] { "12", "1", dice, room.Turn.ToString(), i.ToString(), i == seat ? moves : theirs, room.Relay.Count.ToString() });
             CheckEnd(room, seat);
             return new[] { "1" };
         }
@@ -212,14 +221,15 @@ namespace NardiServer
             return Dice;
         }
 
-        /// <summary>Sends each seated player what message(i) makes for seat i.</summary>
+        /// <summary>Sends each seated player what message(i) makes for seat i, if anything.</summary>
         public void Each(Func<int, string[]> message)
         {
             for (int i = 0; i < 2; i++)
                 if (Seats[i] != null)
                 {
                     string[] m = message(i);
-                    Seats[i].Send(short.Parse(m[0]), m.Skip(1).ToArray());
+                    if (m != null)
+                        Seats[i].Send(short.Parse(m[0]), m.Skip(1).ToArray());
                 }
         }
     }

@@ -312,6 +312,7 @@ public class BTMultiplayer : NardiUnityLogicAdvanced {
 	override public void OnUpdate(params object[] args) {
 		if (Input.GetKeyDown (KeyCode.Escape)) {
 			ParentAdvanced.DoGlobalEvent(this, "on_btn_disable_only", "Undo", "Restart");
+			ParentAdvanced.DoGlobalEvent(this, "on_btn_enable_only", "Resume", "MainMenu");
 			ParentAdvanced.DoGlobalEvent(this, "on_message_menu_show");
 		}
 

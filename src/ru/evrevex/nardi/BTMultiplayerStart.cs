@@ -44,9 +44,6 @@ namespace ru.evrevex.nardi
 
             isMenu = false;
 
-            ParentAdvanced.DoGlobalEvent(this, "on_create_game",
-                                            new object[] {true, PlayerPrefs.GetString("choosen_board", "Standart_b").ToLower()});
-
             StaticHelpers.MyName = Controller.UserName;
             Debug.Log(StaticHelpers.MyName);
             // Long names are cut to NameMaxLength characters plus "..."; with a limit of 10, a
@@ -55,6 +52,9 @@ namespace ru.evrevex.nardi
             {
                 StaticHelpers.MyName = StaticHelpers.MyName.Substring(0, StaticHelpers.NameMaxLength) + "...";
             }
+            ParentAdvanced.DoGlobalEvent(this, "on_create_game",
+                                            new object[] {true, PlayerPrefs.GetString("choosen_board", "Standart_b").ToLower()});
+
             // Chat and ready stay disabled until a connection exists.
             ParentAdvanced.DoGlobalEvent(this, "on_btn_disable_only", new object[] { "ChatBtn", "Rdy" });
         }
