@@ -94,11 +94,11 @@ public static partial class Scene
         MainMenuView view = viewObject.AddComponent<MainMenuView>();
         view.mainCanvas = canvas;
         view.mainMenuBtns = Buttons(view, viewObject, "btnOnePlayer", "btnTwoPlayer", "btnSocial", "btnRules", "btnLeaders", "btnOptions", "btnShop", "btnExit");
-        // The scene's buttons pass the view the names its click handler knows.
-        view.twoPlayerBtns = Buttons(view, viewObject, "btnOnLineMode:btnOnlineMode", "btnHotSeatMode", "btnBluetoothMode", "btnBack");
+        // Each button passes its own name to the click handler, the name its animation is found by.
+        view.twoPlayerBtns = Buttons(view, viewObject, "btnOnLineMode", "btnHotSeatMode", "btnBluetoothMode", "btnBack");
         view.onlineBtns = Buttons(view, viewObject, "btnRandomGame", "btnRatingGame");
         view.bluetoothBtns = Buttons(view, viewObject, "btnBluetoothCreate", "btnBluetoothJoin");
-        view.optionsBtns = Buttons(view, viewObject, "btnSoundOpt", "btnHelpOpt", "btnRandomOrgOpt:btnRandomOpt", "btnColorOpt", "btnAnalyticOpt", "btnAccount");
+        view.optionsBtns = Buttons(view, viewObject, "btnSoundOpt", "btnHelpOpt", "btnRandomOrgOpt", "btnColorOpt", "btnAnalyticOpt", "btnAccount");
         view.soundOptText = view.optionsBtns[0].GetComponentInChildren<Text>();
         view.helpOptText = view.optionsBtns[1].GetComponentInChildren<Text>();
         view.rndOptText = view.optionsBtns[2].GetComponentInChildren<Text>();
@@ -116,16 +116,15 @@ public static partial class Scene
     }
 
     /// <summary>
-    /// A button per "objectName" or "objectName:clickName", each with its animation and its label.
+    /// A button per name, each with its animation and its label; a click passes the button's name.
     /// </summary>
     private static GameObject[] Buttons(MainMenuView view, GameObject parent, params string[] names)
     {
         GameObject[] buttons = new GameObject[names.Length];
         for (int i = 0; i < names.Length; i++)
         {
-            string[] parts = names[i].Split(':');
-            string click = parts[parts.Length - 1];
-            buttons[i] = Child(parent, parts[0]);
+            string click = names[i];
+            buttons[i] = Child(parent, click);
             buttons[i].AddComponent<Animation>();
             buttons[i].AddComponent<Button>().onClick.AddListener(() => view.OnBtnClick(click));
             Child(buttons[i], "Text").AddComponent<Text>();

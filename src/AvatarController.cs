@@ -32,9 +32,10 @@ public class AvatarController : AssignerBase, IAssigner {
 
 				// "avatar" is tested first, so a code beginning "myavatar" never reaches this
 				// branch.
+				Texture2D texture = e1.www.texture;
 				if (e1.reqcode.StartsWith("avatar")) {
-					StaticHelpers.OppAvatar = Sprite.Create(e1.www.texture,
-					                   new Rect(0,0,e1.www.texture.width, e1.www.texture.height),
+					StaticHelpers.OppAvatar = Sprite.Create(texture,
+					                   new Rect(0,0,texture.width, texture.height),
 					                   new Vector2(0.5f, 0.5f)
 					                   );
 					Controller.DoGlobalEvent(this, new LogicEventArgs(
@@ -42,8 +43,8 @@ public class AvatarController : AssignerBase, IAssigner {
 						));
 
 				} else if (e1.reqcode.StartsWith("myavatar")) {
-					StaticHelpers.MyAvatar = Sprite.Create(e1.www.texture,
-					                   new Rect(0,0,e1.www.texture.width, e1.www.texture.height),
+					StaticHelpers.MyAvatar = Sprite.Create(texture,
+					                   new Rect(0,0,texture.width, texture.height),
 					                   new Vector2(0.5f, 0.5f)
 					                   );
 				}

@@ -27,7 +27,6 @@ public class ChatEntry : MonoBehaviour {
 	
 	public override string ToString ()
 	{
-        // The text is concatenated before Format, so braces in a message make Format throw.
-        return string.Format("[" + TimeStamp.ToString("T") + "] " + Name + ": " + Msg, new object[0]);
+        return string.Format("[{0}] {1}: {2}", TimeStamp.ToString("T"), Name, Msg);
 	}
 }

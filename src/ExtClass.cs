@@ -37,9 +37,8 @@ public static class ExtClass
         }
         else if (dict.ContainsKey(key))
         {
-            // Assignment is skipped when the stored value equals the new one. A null stored value
-            // makes the Equals call throw.
-            if (!dict[key].Equals(value))
+            // Assignment is skipped when the stored value equals the new one.
+            if (!Equals(dict[key], value))
                 dict[key] = value;
 
         }

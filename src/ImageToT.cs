@@ -14,6 +14,7 @@ public class ImageToT : MonoBehaviour
 		WWW www = new WWW(url);
 	    yield return www;
 		GetComponent<Renderer>().material.mainTexture = www.texture;
+		www.Dispose();
 	}
 	
 	/// <summary>
@@ -28,6 +29,7 @@ public class ImageToT : MonoBehaviour
 		   // freed.
 		   Destroy(GetComponent<Renderer>().material.mainTexture);
 		GetComponent<Renderer>().material.mainTexture = www.texture;
+		www.Dispose();
 		  worked    = false;
 	}	
 	

@@ -364,7 +364,7 @@ public class MainMenuView : AssignerBase , IAssigner{
 			CurrentState = MenuState.main;
 			SendActiveLogic("btn_HotSeatBtn");
 			break;
-			case "btnOnlineMode":
+			case "btnOnLineMode":
 			CurrentState = MenuState.main;
 			SendActiveLogic("btn_OnlineBtn");
 			break;
@@ -385,7 +385,7 @@ public class MainMenuView : AssignerBase , IAssigner{
 			case "btnHelpOpt":
 			HintsSwitch();
 			break;
-			case "btnRandomOpt":
+			case "btnRandomOrgOpt":
 			RndSwitch();
 			break;
 			case "btnColorOpt":

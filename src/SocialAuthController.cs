@@ -167,7 +167,7 @@ public class SocialAuthController :  GameComponentBase, IGameComponent {
                 AuthType.VK
             }));
         }
-        else{
+        else if (e.method == VkApiMethods.users_get){
             Debug.LogError("VK >> GET USER DATA FAILED");
             OnResult(this, new LogicEventArgs("EventGetDataFAILED"));
         }
@@ -208,7 +208,6 @@ public class SocialAuthController :  GameComponentBase, IGameComponent {
         Debug.Log("doesResponseContainError");
         if (data.error != null && !string.IsNullOrEmpty(data.error.error_code)){
             Debug.Log("HeyHey" + data.error.error_code + " " + data.error.error_msg);
-            OnResult(this, new LogicEventArgs("EventGetDataFAILED"));
             return true;
         }
         return false;
@@ -233,6 +232,7 @@ public class SocialAuthController :  GameComponentBase, IGameComponent {
                 PlayerPrefs.Save();
                 if (avr.image.url.Length > 0){
                     new HTTPRequest(new System.Uri(avr.image.url), (req, resp) => {
+                        if (resp == null) return;
                         Texture2D avatarTexture = resp.DataAsTexture2D;
                         StaticHelpers.MyAvatar = Sprite.Create(avatarTexture, new Rect(0, 0, avatarTexture.width, avatarTexture.height), new Vector2(0.5f, 0.5f), 100);
                     }).Send();

@@ -14,13 +14,18 @@ public class Tester : MonoBehaviour
 	public Downloader downl;
 
 	/// <summary>
-	/// Both handlers are attached once, at start.
+	/// The handlers are attached once, at start.
 	/// </summary>
 	void Start ()
 	{
 
 		vkapi.VkAuthStateChanged += foo1;
 		vkapi.VkResponseRecieved += foo2;
+		downl.DownloadFinished += delegate(object s, DownloaderArgs e) {
+			if (string.IsNullOrEmpty (e.www.error) && e.reqcode == "01") {
+				mr.GetComponent <Renderer> ().material.mainTexture = e.www.texture;
+			}
+		};
 	}
 
 	void foo1 (object sender, VKAuthStateArgs data)
@@ -51,15 +56,9 @@ public class Tester : MonoBehaviour
 			//show the info
 			gt.text = "<b>First Name:</b> " + urc.response [0].first_name + "\n<b>LastName:</b> " + urc.response [0].last_name +
 			"\n<b>City:</b> " + urc.response [0].city.title;
-			// The "01" code marks the photo request. The handler below ignores any other
+			// The "01" code marks the photo request. The handler set at start ignores any other
 			// downloads.
 			downl.download (urc.response [0].photo_50, "01");
-			// A new handler is added for every users.get response received.
-			downl.DownloadFinished += delegate(object s, DownloaderArgs e) {
-				if (string.IsNullOrEmpty (e.www.error) && e.reqcode == "01") {
-					mr.GetComponent <Renderer> ().material.mainTexture = e.www.texture;
-				}
-			};
 		}
 	}
 

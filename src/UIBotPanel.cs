@@ -114,8 +114,7 @@ public class UIBotPanel : UIComponent {
     this.MyAva.sprite = StaticHelpers.MyAvatar;
     this.OppName.text = string.Empty;
     this.OppAva.sprite = StaticHelpers.DefaultAvatar;
-    this.ChatNewMsgSign.gameObject.SetActive(false);
-    this.MenuNewMsgSign.gameObject.SetActive(false);
+    this.SetReadMessage();
   }
 
   private void SetOppName(params object[] args) {

@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 namespace UnityEngine
 {
     /// <summary>Downloads in the background; a coroutine yielding it resumes on a frame after isDone.</summary>
-    public sealed class WWW
+    public sealed class WWW : IDisposable
     {
         static readonly HttpClient client = new HttpClient();
         volatile bool done;
@@ -65,6 +65,12 @@ namespace UnityEngine
                 t.LoadImage(bytes);
                 return t;
             }
+        }
+
+        /// <summary>Lets the downloaded bytes go.</summary>
+        public void Dispose()
+        {
+            data = null;
         }
     }
 }
