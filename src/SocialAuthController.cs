@@ -50,9 +50,9 @@ public class SocialAuthController :  GameComponentBase, IGameComponent {
 
         // "myavatar" is the player's own picture; AvatarController takes "avatar" for the opponent's.
         downl.DownloadFinished += (s1, e1) => {            
-            if (string.IsNullOrEmpty(e1.www.error) && e1.reqcode.StartsWith("myavatar") && null != e1.www.texture){
-                StaticHelpers.MyAvatar = Sprite.Create(e1.www.texture, new Rect(0, 0, e1.www.texture.width, e1.www.texture.height), new Vector2(0.5f, 0.5f), 100);
-                StaticHelpers.SaveTextureToFile(e1.www.texture, "myava");
+            if (string.IsNullOrEmpty(e1.www.error) && e1.reqcode.StartsWith("myavatar") && e1.www.texture is Texture2D texture){
+                StaticHelpers.MyAvatar = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f), 100);
+                StaticHelpers.SaveTextureToFile(texture, "myava");
             }
         };
 	}
