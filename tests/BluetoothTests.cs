@@ -216,6 +216,54 @@ public class BluetoothTests : IDisposable
         Assert.True(Got("on_network_player_turn|EndPlayerTurn"));
     }
 
+    [Fact]
+    public void ALinkDroppedAgainBeforeTheResendArrivedGetsItResentAgain()
+    {
+        Join(new int[0], 6, 5);
+        game.Player.Command("tap 0");
+        device.Drop();
+        game.Player.Command("tap 11");
+        Assert.True(device.Accept());
+        Assert.True(Got("trx|1"));
+        device.Send("trx|1");
+        game.Player.Command("wait 1");
+        Assert.True(Got("on_network_player_turn|EndPlayerTurn"));
+
+        received.Clear();
+        device.Drop();
+        game.Player.Command("wait 2");
+        Assert.True(device.Accept());
+        Assert.True(Got("trx|1"));
+        device.Send("trx|1");
+        game.Player.Command("wait 1");
+        Assert.True(Got("on_network_move_chip|MoveChip|12|23"));
+        Assert.True(Got("on_network_player_turn|EndPlayerTurn"));
+    }
+
+    [Fact]
+    public void TheHostResendsTheFirstRollAsItWasRolled()
+    {
+        TESTNardi.SetChips(new int[0], new int[0]);
+        TESTNardi.FP = TESTNardi.FirstPlayer.White;
+        TESTNardi.D1 = 3;
+        TESTNardi.D2 = 4;
+        TESTNardi.IsTEST = true;
+        Start("Anna");
+        game.Player.Command("click btnBluetoothCreate");
+        Assert.True(device.Connect());
+        device.Send("on_network_send_name|SendName|Boris");
+        device.Drop();
+        game.Player.Command("wait 3");
+        Assert.True(game.Shows("on_network_dice_rolled(DiceRoll, 3, 4)"));
+
+        Assert.True(device.Connect());
+        device.Send("trx|0");
+        System.Threading.Thread.Sleep(100);
+        game.Player.Command("wait 1");
+        Assert.True(Got("on_network_dice_rolled|DiceFirstRoll|6|1"));
+        Assert.True(Got("on_network_dice_rolled|DiceRoll|3|4"));
+    }
+
     public void Dispose()
     {
         device.Close();

@@ -447,6 +447,7 @@ namespace ru.evrevex.nardi
                 return;
             }
             canMenu = true;
+            afterAd = true;
 
             ParentAdvanced.DoGlobalEvent(this, "on_btn_enable_only", new string[] { "MenuOn", "MainMenu" });
 
@@ -463,13 +464,14 @@ namespace ru.evrevex.nardi
         }
 
         /// <summary>
-        /// Also disconnects Photon, as Exit does, so leaving through Exit sends the disconnect
-        /// twice.
+        /// Also disconnects Photon, as Exit does, unless the rematch game was initialised and goes
+        /// on in "mp_start_game" over the same connection.
         /// </summary>
         public override void OnExit(params object[] args)
         {
             ParentAdvanced.DoGlobalEvent(this, "on_gameresult_hide");
-            ParentAdvanced.DoGlobalEvent(this, "on_photon_disconnect");
+            if (!isInitedGame)
+                ParentAdvanced.DoGlobalEvent(this, "on_photon_disconnect");
         }
     }
 }

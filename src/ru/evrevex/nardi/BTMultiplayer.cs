@@ -207,9 +207,6 @@ public class BTMultiplayer : NardiUnityLogicAdvanced {
 			break;
 		case "end_network_reconnected":
 			ResendCommands(PlayerPrefs.GetInt("trx"), (int)objs[0]);
-			// The log is cleared after resending, so a second reconnect can only replay commands
-			// logged after this one.
-			commands.Clear();
 
 			isdisconnected = false;
 			PauseTimeoutTurn(false);
@@ -251,8 +248,7 @@ public class BTMultiplayer : NardiUnityLogicAdvanced {
 		if (cnt <= 0)
 			return;
 		cnt = Mathf.Abs (cnt);
-		// Resends only the newest cnt commands from this session's log, so it assumes the log
-		// still holds at least cnt entries; a larger gap gives a negative start index.
+		// Resends the newest cnt commands of the log, which keeps every command "trx" counts.
 		for (int i = commands.Count - cnt; i < commands.Count; i++) {
 			string[] cmd = commands[i];
 			ResendCommand (cmd);
@@ -278,15 +274,13 @@ public class BTMultiplayer : NardiUnityLogicAdvanced {
 			JsonData jdata = JsonMapper.ToObject (data);
 			switch (ename) {
 			case "on_network_dice_rolled":
-				// A resent dice roll sends the current Dice values rather than the parsed payload,
-				// so it matches only while Dice has not been rolled again since.
-				ParentAdvanced.DoGlobalEvent (this, ename, msg, Dice.D1, Dice.D2);			
+				ParentAdvanced.DoGlobalEvent (this, ename, msg, (int)jdata["dices"][0], (int)jdata["dices"][1]);
 				break;
 			case "on_network_move_chip":
 				ParentAdvanced.DoGlobalEvent (this, ename, msg, (int)jdata["OldPos"], (int)jdata["NewPos"]);
 				break;
 			case "on_network_player_lose":
-				data.Replace ("{", string.Empty).Replace ("}", string.Empty);
+				data = data.Replace ("{", string.Empty).Replace ("}", string.Empty);
 				ParentAdvanced.DoGlobalEvent (this, ename, msg, int.Parse(data));
 				break;
 			}
