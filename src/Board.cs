@@ -114,9 +114,7 @@ public class Board : IEquatable<Board> {
     }
 
     public override int GetHashCode() {
-        // Falls back to reference hashing even though Equals compares units, so equal boards may
-        // hash differently.
-        return base.GetHashCode();
+        return units.Aggregate(17, (hash, unit) => hash * 31 + unit.GetHashCode());
     }
 
     public String ToDebugString() {

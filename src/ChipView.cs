@@ -146,7 +146,7 @@ public class ChipView : MonoBehaviour {
     {
 		// Only x and y are compared, so a difference in z alone never keeps the chip moving.
 		if (Vector2.Distance(transform.position, chipTargetPos) > chipMinDist) {
-            if (line) {
+            if (line || transform.position.x == chipTargetPos.x) {
                 // The target is nudged 0.01 toward the camera during flight so the moving chip
                 // draws over chips that are resting.
                 transform.position = Vector3.Lerp(transform.position, new Vector3(chipTargetPos.x, chipTargetPos.y, chipTargetPos.z - 0.01f), step);
@@ -180,7 +180,8 @@ public class ChipView : MonoBehaviour {
     
     /// <summary>
     /// Fits y = a x² + b x + c through the start, a midpoint at y = 0, and the end. When start and
-    /// end share the same x, x1 - x0 is zero and the division yields no usable curve.
+    /// end share the same x, x1 - x0 is zero and the division yields no usable curve, so MoveChip
+    /// slides such a move in a line.
     /// </summary>
     void GetParabolaCoef(Vector3 startPosition, Vector3 endPosition) {
       float x0 = startPosition.x;

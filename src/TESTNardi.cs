@@ -75,14 +75,14 @@ public static class TESTNardi
             }
         }
 
-        int pos = 0;
-        // Raises heights by 1, or by 2 when the position equals the previous entry. Indexes follow
-        // input order, not the moved slots, so the result depends on sorted input.
+        int pos = -1;
+        // Raises heights by 1, or to one above the previous entry when the position equals it.
+        // Indexes follow input order, not the moved slots, so the result depends on sorted input.
         for (int i = 0; i < whitePos.Length; i++)
         {
             ChipVertPos[i]++;
             if (whitePos[i] == pos)
-                ChipVertPos[i]++;
+                ChipVertPos[i] = ChipVertPos[i - 1] + 1;
             pos = whitePos[i];
         }
 
@@ -99,12 +99,12 @@ public static class TESTNardi
                 bc++;
             }
         }
-        pos = 0;
+        pos = -1;
         for (int i = 0; i < blackPos.Length; i++)
         {
             ChipVertPos[i + 15]++;
             if (blackPos[i] == pos)
-                ChipVertPos[i + 15]++;
+                ChipVertPos[i + 15] = ChipVertPos[i + 14] + 1;
             pos = blackPos[i];
         }
 

@@ -55,7 +55,7 @@ public class Unit : Stack<ChipModel>, System.IEquatable<Unit>
 	
 	public override int GetHashCode ()
 	{	
-		 return base.GetHashCode();		
+		 return Player * 31 + Chips;
 	}
 	private string GetChips(ChipModel[] top) {
 		string[] chip = new string[top.Length];

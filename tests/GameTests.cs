@@ -28,6 +28,14 @@ public class GameTests
     }
 
     [Fact]
+    public void ChipsLaidOnOnePointStandOneAboveAnother()
+    {
+        using Harness game = Harness.Game(new[] { 5, 5, 5 }, new[] { 17, 17, 17 }, 6, 5);
+        foreach (int point in new[] { 5, 17 })
+            Assert.Equal(3, Nardi.Instance.Chips.Where(c => c.Pos == point).Select(c => c.view.transform.position.y).Distinct().Count());
+    }
+
+    [Fact]
     public void BearingOffTheLastChipWinsWithMarsAndCountsIt()
     {
         // White has borne off fourteen chips and has one on point 23; black is still on its head.

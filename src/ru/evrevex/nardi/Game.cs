@@ -58,6 +58,7 @@ namespace ru.evrevex.nardi
             isMenu = false;
             isMoving = false;
             isLoaded = false;
+            isWin = false;
             nardi.Init();
             moveCtr = 0;
             hfirstRoll = new bool[] { true, true };
