@@ -233,6 +233,8 @@ public class SocialAuthController :  GameComponentBase, IGameComponent {
                 PlayerPrefs.Save();
                 if (avr.image.url.Length > 0){
                     new HTTPRequest(new System.Uri(avr.image.url), (req, resp) => {
+                        if (resp == null || !resp.IsSuccess)
+                            return;
                         Texture2D avatarTexture = resp.DataAsTexture2D;
                         StaticHelpers.MyAvatar = Sprite.Create(avatarTexture, new Rect(0, 0, avatarTexture.width, avatarTexture.height), new Vector2(0.5f, 0.5f), 100);
                     }).Send();

@@ -12,7 +12,7 @@ public partial class MatchTests
     /// <summary>The game's turn: the first chip offered to the farthest point offered, until the turn goes over.</summary>
     void PlayMyTurn()
     {
-        Until(() => game.Player.State == "mp_turn");
+        Roll();
         FinishMyTurn(opp.Got.Count(m => m.StartsWith("12|")));
     }
 
@@ -136,7 +136,8 @@ public partial class MatchTests
         opp.Client.OpCustom("13|0005");
         System.Threading.Thread.Sleep(500);
         game.Player.Command("net on");
-        Until(() => game.Player.State == "mp_turn" && game.Output.ToString().Contains("black 12:14 17:1") && opp.Last("17") != null && opp.Last("17").StartsWith("17|1"));
+        Until(() => game.Output.ToString().Contains("black 12:14 17:1") && opp.Last("17") != null && opp.Last("17").StartsWith("17|1"));
+        Roll();
         Assert.Contains("on_room_join(242|", game.Output.ToString());
         Assert.Contains("on_room_reconnect(4|", game.Output.ToString());
         // The opponent was told of the drop and of the return.

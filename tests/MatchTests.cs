@@ -46,9 +46,10 @@ public partial class MatchTests : IDisposable
 
     /// <summary>
     /// The game enters the 25 table and the opponent selects it, switches to the game address and
-    /// sits; both are ready unless told otherwise, and the match starts with the game to move.
+    /// sits; both are ready unless told otherwise, and the match starts with the game to move
+    /// (rolling unless told otherwise).
     /// </summary>
-    void Start(bool ready = true)
+    void Start(bool ready = true, bool roll = true)
     {
         NardiServer.Servers.Start();
         game = new Harness();
@@ -71,6 +72,16 @@ public partial class MatchTests : IDisposable
         // When the opponent has the first turn it passes it, so the game is to move.
         if (!MyTurnFirst)
             opp.Client.OpCustom("13|_");
+        Until(() => game.Player.State == "mp_double_req" || game.Player.State == "mp_turn");
+        if (roll)
+            Roll();
+    }
+
+    /// <summary>At the start of the game's turn, the roll (offered while it holds the cube).</summary>
+    void Roll()
+    {
+        Until(() => game.Player.State == "mp_double_req" || game.Player.State == "mp_turn");
+        game.Player.Command("click RollBtn");
         Until(() => game.Player.State == "mp_turn");
     }
 
@@ -132,8 +143,69 @@ public partial class MatchTests : IDisposable
         Assert.Matches(@"on_end_turn\(13\|00(\d\d)*" + int.Parse(targets.Last()).ToString("D2"), game.Output.ToString());
         // The opponent's move from its head to its point 5 is 12 to 17 here.
         opp.Client.OpCustom("13|0005");
-        Until(() => game.Player.State == "mp_turn" && game.Output.ToString().Contains("black 12:14 17:1"));
+        Until(() => game.Output.ToString().Contains("black 12:14 17:1"));
+        Roll();
         Assert.Contains("on_start_timer(40)", game.Output.ToString());
+    }
+
+    [Fact]
+    public void TheGameFirstAtATableCreatesTheRoom()
+    {
+        Start(ready: false);
+        Assert.Contains("on_room_connect(2|" + opp.Last("1").Split('|')[2] + "|0)", game.Output.ToString());
+    }
+
+    [Fact]
+    public void ATurnTheOpponentPlaysWhileTheBoardIsMadeIsShownAfterTheFirstRoll()
+    {
+        // Matches start again until the opponent has the first turn.
+        for (int tries = 0; game == null || MyTurnFirst; tries++)
+        {
+            Assert.True(tries < 20);
+            if (game != null)
+            {
+                Dispose();
+                opp = new Opponent();
+            }
+            Start(ready: false);
+            game.Player.Command("click Rdy");
+            opp.Client.OpCustom("9");
+            Until(() => opp.Last("11") != null);
+        }
+        // Sent in the game's pause before its board is made (the server answers after relaying it).
+        opp.Client.OpCustom("13|0005");
+        for (Stopwatch clock = Stopwatch.StartNew(); opp.Last("13") == null && clock.ElapsedMilliseconds < 5000; )
+            opp.Client.Service();
+        Until(() => game.Output.ToString().Contains("black 12:14 17:1"));
+        Assert.Contains("on_dice_first_rolled(", game.Output.ToString());
+    }
+
+    [Fact]
+    public void AtItsTurnTheCubesHolderRollsOrOffersADouble()
+    {
+        Start(roll: false);
+        Assert.True(game.Shows("on_show_roll_btn(0)"));
+        game.Player.Command("click DoubleBet");
+        Assert.True(game.Shows("Question: Do you really want to offer double?"));
+        game.Player.Command("click YesDouble");
+        Assert.Contains("on_offer_double(14)", game.Output.ToString());
+        Assert.True(game.Shows("You have offered Double Bet"));
+    }
+
+    [Fact]
+    public void TheOpponentsDoubleOfferShowsEachSidesOwnBalance()
+    {
+        Start();
+        int me = 1 - int.Parse(opp.Last("11").Split('|')[5]);
+        string[] cash = new string[2];
+        cash[me] = "975";
+        cash[1 - me] = "500";
+        // The server's request from the opponent, the cube's owner: owner, sender, multiplier, my index, balances.
+        UnityEngine.Object.FindObjectOfType<GameMainLogic>().Controller.Do("end_request_double", new object[] { true, new[] { (1 - me).ToString(), (1 - me).ToString(), "2", me.ToString(), string.Join(":", cash) } });
+        game.Player.Run(1f);
+        Assert.Equal("mp_double_resp", game.Player.State);
+        Assert.Contains("on_set_mebalance(975)", game.Output.ToString());
+        Assert.Contains("on_set_oppbalance(500)", game.Output.ToString());
     }
 
     [Fact]

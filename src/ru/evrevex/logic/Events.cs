@@ -11,7 +11,7 @@ namespace ru.evrevex.logic
         on_message_show, on_offer_double, on_records_hide, on_records_hide_scroll, on_records_init,
         on_records_show, on_request_double_message_hide, on_request_double_message_show,
         on_response_double, on_roll_statistic_hide, on_roll_statistic_show, on_send_cmd, on_set_bank,
-        on_set_mebalance, on_set_oppbalance, on_show_leaderboard, on_statistics_hide,
+        on_set_mebalance, on_set_oppbalance, on_show_leaderboard, on_show_roll_btn, on_statistics_hide,
         on_statistics_show, on_winners_hide, on_winners_init, on_winners_show
     }
 }

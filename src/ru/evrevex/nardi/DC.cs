@@ -31,7 +31,7 @@ namespace ru.evrevex.nardi
         {
             if (Input.GetKeyDown(KeyCode.Escape))
             {
-                Btn("btn_Menu");
+                Btn(isMenuOpened ? "btn_MenuOff" : "btn_MenuOn");
             }
         }
         public override void Btn(params object[] args)

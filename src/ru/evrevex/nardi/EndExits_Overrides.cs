@@ -13,9 +13,14 @@ public class MPDoubleRequest : GamePlayBaseLogic
     public override void OnEnter(params object[] args)
     {
         base.OnEnter(args);
-        // Entering this state acts like pressing roll at once. Unless btn_DoubleBet is handled
-        // first, the dice are rolled as soon as the state becomes active.
-        Btn("btn_RollBtn");
+        // After our re-double the state waits for the server's reply. Otherwise the human holding
+        // the cube chooses between rolling and offering a double; anyone else rolls at once.
+        if (haveOfferedDouble)
+            return;
+        if (!nardi.IsHotseat && nardi.Player == nardi.Human && nardi.IsDoubleCubeMine && nardi.DoubleMulti < 64)
+            DoGlobalEvent(Events.on_show_roll_btn, 0);
+        else
+            Btn("btn_RollBtn");
     }
 
     public override void Btn(params object[] args)
@@ -35,6 +40,7 @@ public class MPDoubleRequest : GamePlayBaseLogic
                 nardi.UnselectChip();
                 DoGlobalEvent(Events.on_hide_roll_btn);
                 DoGlobalEvent(Events.on_request_double_message_show, TextManager.GetString("Do you really want to offer double?"));
+                DoGlobalEvent(Events.on_btn_enable_only, "YesDouble", "NoDouble");
                 break;
             case "btn_YesDouble":
                 DoGlobalEvent(Events.on_btn_sound);

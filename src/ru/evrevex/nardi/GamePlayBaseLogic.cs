@@ -201,9 +201,9 @@ namespace ru.evrevex.nardi
             nardi.IsDoubleCubeMine = (myIdx == cubeOwner);
             bool isRequest = (cubeOwner == sender);
             string[] cash = prms2[4].Split(':');
-            Controller.Balance = int.Parse(cash[cubeOwner]);
+            Controller.Balance = int.Parse(cash[myIdx]);
             ParentAdvanced.DoGlobalEvent(this, "on_set_mebalance", Controller.Balance);
-            ParentAdvanced.DoGlobalEvent(this, "on_set_oppbalance", int.Parse(cash[1 - cubeOwner]) );
+            ParentAdvanced.DoGlobalEvent(this, "on_set_oppbalance", int.Parse(cash[1 - myIdx]) );
             // The board is locked while the double is pending.
             ActivateMoves(new int[0]);
             nardi.UnselectChip();

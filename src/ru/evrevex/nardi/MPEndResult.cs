@@ -104,7 +104,7 @@ namespace ru.evrevex.nardi
             }
             // objs is null when args has only the tag; the cases that index objs expect args[1] to
             // be an object[] whose first item is a success flag.
-            object[] objs = args[1] as object[];
+            object[] objs = args.Length > 1 ? args[1] as object[] : null;
             switch ((string)args[0])
             {
                 case "end_interstitial_not_loaded":

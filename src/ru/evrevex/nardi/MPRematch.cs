@@ -102,11 +102,9 @@ namespace ru.evrevex.nardi
 		{
 			Debug.Log("-------------------------- " + args[0].ToString());
 			object[] argData = args[1] as object[];
-			// Turn, game-over and double commands are queued only after game initialization, but
-			// double requests and responses are queued at any time because of how the condition
-			// groups. The queue is handed to mp_start_game so that nothing arriving before the
-			// switch is lost.
-			if (this.isInitedGame && ("end_end_turn" == (string)args[0] || "end_game_over" == (string)args[0]) || ("end_request_double" == (string)args[0] || "end_double_response" == (string)args[0]))
+			// Turn, game-over and double commands are queued only after game initialization. The
+			// queue is handed to mp_start_game so that nothing arriving before the switch is lost.
+			if (this.isInitedGame && ("end_end_turn" == (string)args[0] || "end_game_over" == (string)args[0] || "end_request_double" == (string)args[0] || "end_double_response" == (string)args[0]))
 			{
 				this.storedCmdsForMp.Enqueue(args);
 			}
@@ -243,9 +241,9 @@ namespace ru.evrevex.nardi
 					// The player index is unknown until the opponent is set, so -1 is sent when
 					// joining.
 					Controller.MultiplayerID = -1;
-					// The flag is "1" for paid: "1" gives isFree false and room code 2, and "0"
-					// gives 222.
-					bool isFree = !Convert.ToBoolean(int.Parse(parameters[3]));
+					// The flag is "0" for a new room, created with room code 2; "1" joins an open
+					// one with 222.
+					bool isFree = Convert.ToBoolean(int.Parse(parameters[3]));
 					if (!isFree)
 					{
 						this.ParentAdvanced.DoGlobalEvent(this, "on_room_connect", "2|" + this.nardi.RoomUUID + "|" + Controller.MultiplayerID);

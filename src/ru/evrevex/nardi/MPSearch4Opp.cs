@@ -135,13 +135,11 @@ namespace ru.evrevex.nardi
 		{
             Debug.Log("-------------------------- "+args[0].ToString());
             object[] parms = args[1] as object[];
-            // Because && binds tighter than ||, double requests and double responses are queued
-            // even before the game is initialised; only end-turn and game-over wait for
-            // isInitedGame. The queue is handed to "mp_start_game" so nothing arriving in the 2 s
-            // pause is lost.
+            // Once the game is initialised, end-turn, game-over and double commands are queued. The
+            // queue is handed to "mp_start_game" so nothing arriving in the 2 s pause is lost.
             if (isInitedGame &&
-                ("end_end_turn" == (string)args[0] || "end_game_over" == (string)args[0]) ||
-                ("end_request_double" == (string)args[0] || "end_double_response" == (string)args[0])
+                ("end_end_turn" == (string)args[0] || "end_game_over" == (string)args[0] ||
+                "end_request_double" == (string)args[0] || "end_double_response" == (string)args[0])
                 )
             {
                 storedCmdsForMp.Enqueue(args);
@@ -221,9 +219,7 @@ namespace ru.evrevex.nardi
 					}
 				    
 					StaticHelpers.OppAvatar = StaticHelpers.DefaultAvatar;
-					// avatars.Length > 0 does not guard index 1 - mID; a single-entry list with
-					// mID 0 would throw here.
-					if (avatars.Length > 0 && avatars [1 - mID].Length > 0) {
+					if (avatars.Length > 1 - mID && avatars [1 - mID].Length > 0) {
 						ParentAdvanced.DoGlobalEvent(this, "on_download_opp_avatar", avatars [1 - mID]);
 					}
 
@@ -284,7 +280,7 @@ namespace ru.evrevex.nardi
 					// sparms[3] is "0" or "1"; a zero means the room is new, so we connect as
 					// creator with id 0. Otherwise we join with id -1 and wait for the server to
 					// assign one.
-					join = !System.Convert.ToBoolean (int.Parse (sparms [3]));
+					join = System.Convert.ToBoolean (int.Parse (sparms [3]));
 					if (!join) {
 						Controller.MultiplayerID = 0;
 						ParentAdvanced.DoGlobalEvent(this, "on_room_connect", "2|" + nardi.RoomUUID + "|" + Controller.MultiplayerID);

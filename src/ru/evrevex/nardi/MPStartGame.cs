@@ -89,13 +89,11 @@ namespace ru.evrevex.nardi
 				}
 
 				ParentAdvanced.DoGlobalEvent (this, "on_btn_disable_only", new [] {"ChatBtn", "StatBtn"});
-				if(storedCmdsForMp.Count>0)
+				if(storedCmdsForMp.Any(cmd => (string)cmd[0]=="end_game_over"))
 				{
 					foreach(object[] cmd in storedCmdsForMp)
 					{
-						// Compared by reference with the interned literal, so only an identical
-						// string instance matches.
-						if(cmd[0]==(object)"end_game_over") base.End(cmd);
+						if((string)cmd[0]=="end_game_over") base.End(cmd);
 					}
 				}
 				//if we were disconnected at start, last cmd is end_end_turn from wait_for_end

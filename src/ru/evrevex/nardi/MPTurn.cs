@@ -208,6 +208,11 @@ namespace ru.evrevex.nardi
 			{   
 				int newpos = pos;
 				int oldpos = nardi.MovingChip.Pos;
+				//checks
+				if (oldpos == 26) //from homeboard (point 0)
+					oldpos = -1;
+				if (oldpos == 27) //from homenboard (point 13)
+					oldpos = 24;
 				if (newpos <= oldpos) {	//deselected
 					nardi.UnselectChip ();
 					ActivateMoves (new int[0]);
@@ -215,11 +220,6 @@ namespace ru.evrevex.nardi
 					EnableUndoBtn ();
 					return;
 				}
-				//checks
-				if (oldpos == 26) //from homeboard (point 0)
-					oldpos = -1;
-				if (oldpos == 27) //from homenboard (point 13)
-					oldpos = 24;
 				
 				int move = newpos - oldpos;
 				List<int> positions = nardi.MoveRules.SplitMove (nardi.MovingChip, newpos, move); 

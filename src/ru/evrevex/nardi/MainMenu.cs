@@ -172,6 +172,9 @@ namespace ru.evrevex.nardi
                                 // MyAvatar keeps its old value.
                                 var new_req = new HTTPRequest(new Uri(initData.ava_url), delegate(HTTPRequest req, HTTPResponse resp)
                                 {
+                                    // A failed download leaves the avatar as it is.
+                                    if (resp == null || !resp.IsSuccess)
+                                        return;
                                     var wwwTexture = resp.DataAsTexture2D;
                                     // The pivot (0.5, 0.5) centres the sprite over the full
                                     // texture size.

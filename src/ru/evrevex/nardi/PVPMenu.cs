@@ -123,7 +123,7 @@ namespace ru.evrevex.nardi
                         ParentAdvanced.DoGlobalEvent(this, "on_main_connect", MainSettings.MasterServer, MainSettings.MASTER);
                     break;
                 case "end_internet_status_changed":
-                    if (!(bool)(param[0]) && !gotresponse)
+                    if ((bool)(param[0]) && !gotresponse)
                         End("end_transition_btns", new object[1]);
                     break;
             }
@@ -206,8 +206,9 @@ namespace ru.evrevex.nardi
                                 new BestHTTP.HTTPRequest(new Uri(init.ava_url),
                                     (req, resp) =>
                                     {
-                                        // No status check is done on the response; a failed
-                                        // download would leave resp or the texture null.
+                                        // A failed download leaves the avatar as it is.
+                                        if (resp == null || !resp.IsSuccess)
+                                            return;
                                         UnityEngine.Texture2D texture = resp.DataAsTexture2D;
                                         StaticHelpers.MyAvatar =
                                             UnityEngine.Sprite.Create(texture,
