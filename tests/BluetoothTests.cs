@@ -214,21 +214,8 @@ public class BluetoothTests : IDisposable
         game.Player.Command("wait 1");
         Assert.True(Got("on_network_move_chip|MoveChip|12|23"));
         Assert.True(Got("on_network_player_turn|EndPlayerTurn"));
-    }
 
-    [Fact]
-    public void ALinkDroppedAgainBeforeTheResendArrivedGetsItResentAgain()
-    {
-        Join(new int[0], 6, 5);
-        game.Player.Command("tap 0");
-        device.Drop();
-        game.Player.Command("tap 11");
-        Assert.True(device.Accept());
-        Assert.True(Got("trx|1"));
-        device.Send("trx|1");
-        game.Player.Command("wait 1");
-        Assert.True(Got("on_network_player_turn|EndPlayerTurn"));
-
+        // Dropped again before the resend was confirmed: the same commands go out again.
         received.Clear();
         device.Drop();
         game.Player.Command("wait 2");
