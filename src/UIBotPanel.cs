@@ -35,8 +35,8 @@ public class UIBotPanel : UIComponent {
   public Text BetMulti;
   public TextMesh BankText, BankAmount;
 
-  private Boolean isMenu, unrdMsg;
-  private Button restatrtBtn, chatBtn, menuOnBtn, menuOffBtn;
+  private Boolean isMenu, unreadMsg;
+  private Button restartBtn, chatBtn, menuOnBtn, menuOffBtn;
 
   public Boolean IsOffline = true;
   /// <summary>
@@ -45,7 +45,7 @@ public class UIBotPanel : UIComponent {
   /// </summary>
   private readonly Dictionary<String, Boolean> menuBtnsState = new Dictionary<String, Boolean>();
 
-  #region counstruction
+  #region construction
   public override void _Start() {
     // Every button is keyed by name in both dictionaries, so two buttons with the same name make
     // Add throw here.
@@ -60,7 +60,7 @@ public class UIBotPanel : UIComponent {
         this.chatBtn = b;
       }
       if (b.name == "Restart") {
-        this.restatrtBtn = b;
+        this.restartBtn = b;
       }
       this.menuBtnsState.Add(b.name, true);
       this.buttonsDict.Add(b.gameObject.name, b);
@@ -71,7 +71,7 @@ public class UIBotPanel : UIComponent {
       this.ThisUIObject = this.GetComponentInChildren<UIObject>().gameObject;
     }
 
-    // ShowMenu needs menuOnBtn, menuOffBtn, chatBtn and restatrtBtn found above; a missing one
+    // ShowMenu needs menuOnBtn, menuOffBtn, chatBtn and restartBtn found above; a missing one
     // throws here.
     this.Show();
     this.ShowMenu(false);
@@ -274,16 +274,16 @@ public class UIBotPanel : UIComponent {
     this.menuOffBtn.gameObject.SetActive(status);
     if (this.IsOffline) {
       this.chatBtn.gameObject.SetActive(false);
-      this.restatrtBtn.interactable = status;
+      this.restartBtn.interactable = status;
     }
     if (!this.IsOffline) {
-      this.restatrtBtn.gameObject.SetActive(false);
+      this.restartBtn.gameObject.SetActive(false);
     }
 
     if (isMenu) {
       this.MenuNewMsgSign.gameObject.SetActive(false);
     }
-    if (!isMenu && this.unrdMsg && !this.IsOffline) {
+    if (!isMenu && this.unreadMsg && !this.IsOffline) {
       this.MenuNewMsgSign.gameObject.SetActive(true);
     }
   }
@@ -298,7 +298,7 @@ public class UIBotPanel : UIComponent {
       if (!isMenu) {
         this.MenuNewMsgSign.gameObject.SetActive(true);
       }
-      this.unrdMsg = true;
+      this.unreadMsg = true;
     } else {
       this.SetReadMessage();
     }
@@ -308,7 +308,7 @@ public class UIBotPanel : UIComponent {
     this.ChatBtn.sprite = ChatBtnRead;
     this.ChatNewMsgSign.gameObject.SetActive(false);
     this.MenuNewMsgSign.gameObject.SetActive(false);
-    this.unrdMsg = false;
+    this.unreadMsg = false;
   }
 
   /// <summary>
