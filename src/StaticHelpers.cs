@@ -59,8 +59,8 @@ public static class StaticHelpers
 	/// Fills the controller's profile fields from the social-network JSON for the given auth type.
 	/// Fields missing from the JSON keep whatever the controller already held.
 	/// </summary>
-	public static void GetUserData(NardiController controller, AuthType at, string json) {
-		switch (at) {
+	public static void GetUserData(NardiController controller, AuthType authType, string json) {
+		switch (authType) {
 		case AuthType.VK:
 			// Populate sets missing JSON members to their default values instead of leaving them
 			// unset.
@@ -146,9 +146,9 @@ public static class StaticHelpers
 				controller.UserInterests = gpData.occupation ?? string.Empty;
 				if (gpData.organizations != null) {
 					// Single throws unless exactly one organization is primary.
-					var primaryOrgazation = gpData.organizations.Single(g => g.primary);
-					controller.UserOccupationName = primaryOrgazation.name;
-					controller.UserOccupationType = primaryOrgazation.type;
+					var primaryOrganization = gpData.organizations.Single(g => g.primary);
+					controller.UserOccupationName = primaryOrganization.name;
+					controller.UserOccupationType = primaryOrganization.type;
 				}
 				switch (gpData.gender) {
 				case "female": 
