@@ -35,7 +35,7 @@ public static class ExtClass
         {
             dict.Add(key, value);
         }
-        else if (dict.ContainsKey(key))
+        else
         {
             // Assignment is skipped when the stored value equals the new one.
             if (!Equals(dict[key], value))

@@ -44,7 +44,7 @@ public static class StaticHelpers
 	static StaticHelpers()
 	{
 		// Loads the fast-move setting once, when the class is first used.
-		FastMove = (PlayerPrefs.GetInt("rnd", 0) == 1) ? true : false;
+		FastMove = PlayerPrefs.GetInt("rnd", 0) == 1;
 	}
 
 	/// <summary>

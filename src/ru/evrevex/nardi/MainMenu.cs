@@ -281,7 +281,7 @@ namespace ru.evrevex.nardi
                 case "end_main_connect":
                     // Stats are requested only after the main connection succeeds. A failed
                     // connect leaves IsInitedCloud as it was.
-                    if ((bool)subArgs[0] == true)
+                    if ((bool)subArgs[0])
                     {
                         Controller.IsInitedCloud = true;
                         ParentAdvanced.DoGlobalEvent(this, "on_afapi_request", "send_lb", new GetStatisticRequest().ToDictionary(), "GET");
