@@ -25,8 +25,8 @@ public class QueueController : GameComponentBase, IGameComponent
         {
             // Messages are pipe-separated and the first field is the message code.
             string[] data = strMessage.Split("|".ToCharArray());
-            string castingValue = data[0].ToString();
-            switch (castingValue)
+            string code = data[0];
+            switch (code)
             {
                 // Codes "75" and "DC" both report that the connection is lost.
                 case "75":
