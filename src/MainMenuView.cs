@@ -17,11 +17,11 @@ public class MainMenuView : AssignerBase , IAssigner{
 
 	private enum MenuState {main,two_player,options,bluetooth,records,online,other};
 	private MenuState currentState,lastState;
-	private bool isHide;
+	private bool runEnded;
 	private int currBtnIndex;
 	private bool transition;
-	private float df;
-	private GameObject[] tempMassBtns;
+	private float animTimer;
+	private GameObject[] runBtns;
 
 	private string typeAnim = string.Empty;
 	private bool blocked;
@@ -83,11 +83,11 @@ public class MainMenuView : AssignerBase , IAssigner{
 
 		// Announced both on creation and on every Show.
 		SendActiveLogic("end_menu_created");
-		NativeButtonsBase tempRef = GameObject.Find("Buttons").GetComponent<NativeButtonsBase>();
+		NativeButtonsBase nativeButtons = GameObject.Find("Buttons").GetComponent<NativeButtonsBase>();
 		// Replaces the button list with an empty one. Find returns null if no "Buttons" object
 		// exists, and the GetComponent call then throws before this check.
-		if(tempRef!=null)
-			tempRef.buttons = new System.Collections.Generic.List<Native2dSimpleButton>();
+		if(nativeButtons!=null)
+			nativeButtons.buttons = new System.Collections.Generic.List<Native2dSimpleButton>();
 		
 		InitTexts();
 	}
@@ -206,18 +206,18 @@ public class MainMenuView : AssignerBase , IAssigner{
 	/// </summary>
 	private void Update(){
 		if(transition){
-			df += Time.deltaTime;
-			if(df > 0.1f){
-				df = 0f;
-				AnimBtn(tempMassBtns[currBtnIndex]);
+			animTimer += Time.deltaTime;
+			if(animTimer > 0.1f){
+				animTimer = 0f;
+				AnimBtn(runBtns[currBtnIndex]);
 				CheckEnd();
 			}
 		}
-		if(isHide){
-			df += Time.deltaTime;
-			if(df > 0.5f){
-				df = 0f;
-				isHide = false;
+		if(runEnded){
+			animTimer += Time.deltaTime;
+			if(animTimer > 0.5f){
+				animTimer = 0f;
+				runEnded = false;
 				if(typeAnim == "Hide")
 					EndOfAnim();
 				else
@@ -279,12 +279,12 @@ public class MainMenuView : AssignerBase , IAssigner{
 	/// Hide runs go in array order.
 	/// </summary>
 	private void StartHideBtns(GameObject[] go){
-		tempMassBtns = new GameObject[go.Length];
+		runBtns = new GameObject[go.Length];
 		for(int i = 0;i<go.Length;i++){
-			tempMassBtns[i] = go[i];
+			runBtns[i] = go[i];
 		}
 		// currBtnIndex is 0 here, because CheckEnd resets it when a run ends.
-		AnimBtn(tempMassBtns[currBtnIndex]);
+		AnimBtn(runBtns[currBtnIndex]);
 		transition = true;
 	}
 
@@ -293,13 +293,13 @@ public class MainMenuView : AssignerBase , IAssigner{
 	/// appears last.
 	/// </summary>
 	private void StartShowBtns(GameObject[] go){
-		tempMassBtns = new GameObject[go.Length];
+		runBtns = new GameObject[go.Length];
 		int count = 0;
 		for(int i = go.Length - 1;i>=0;i--){
-			tempMassBtns[count] = go[i];
+			runBtns[count] = go[i];
 			count++;
 		}
-			AnimBtn(tempMassBtns[currBtnIndex]);
+			AnimBtn(runBtns[currBtnIndex]);
 			transition = true;
 	}
 
@@ -421,10 +421,10 @@ public class MainMenuView : AssignerBase , IAssigner{
 
 	private void CheckEnd(){
 		currBtnIndex++;
-		if(currBtnIndex >= tempMassBtns.Length){
+		if(currBtnIndex >= runBtns.Length){
 			transition = false;
 			currBtnIndex = 0;
-			isHide = true;
+			runEnded = true;
 		}
 	}
 
@@ -437,8 +437,8 @@ public class MainMenuView : AssignerBase , IAssigner{
 	private void VolumeSwitch(){
 		// Toggles between 0 and 1 and writes the result back, so the label and the stored value
 		// stay in step.
-		float a = PlayerPrefs.GetInt("audio",1);
-		AudioListener.volume = a == 1f ? 0 : 1;
+		float volume = PlayerPrefs.GetInt("audio",1);
+		AudioListener.volume = volume == 1f ? 0 : 1;
 		PlayerPrefs.SetInt("audio",(Mathf.RoundToInt(AudioListener.volume)));
 		PlayerPrefs.Save();
 		if(AudioListener.volume == 1)
@@ -448,8 +448,8 @@ public class MainMenuView : AssignerBase , IAssigner{
 	}
 	
 	private void HintsSwitch(){
-		float a = PlayerPrefs.GetInt("help",1);
-		PlayerPrefs.SetInt("help",a == 1f ? 0 : 1);
+		float hints = PlayerPrefs.GetInt("help",1);
+		PlayerPrefs.SetInt("help",hints == 1f ? 0 : 1);
 		PlayerPrefs.Save();
 		if(PlayerPrefs.GetInt("help",1) == 1)
 			helpOptText.text = TextManager.GetString("Hints On");
@@ -459,8 +459,8 @@ public class MainMenuView : AssignerBase , IAssigner{
 	}
 	
 	private void RndSwitch(){
-		int a = PlayerPrefs.GetInt("rnd",0);
-		PlayerPrefs.SetInt("rnd",a == 1 ? 0 : 1);
+		int fastMove = PlayerPrefs.GetInt("rnd",0);
+		PlayerPrefs.SetInt("rnd",fastMove == 1 ? 0 : 1);
 		PlayerPrefs.Save();
 		if(PlayerPrefs.GetInt("rnd",0) == 1)
 		{
@@ -475,8 +475,8 @@ public class MainMenuView : AssignerBase , IAssigner{
 	}
 	
 	private void ColorSwitch(){
-		int a = PlayerPrefs.GetInt("side",0);
-		PlayerPrefs.SetInt("side",a == 1 ? 0 : 1);
+		int side = PlayerPrefs.GetInt("side",0);
+		PlayerPrefs.SetInt("side",side == 1 ? 0 : 1);
 		PlayerPrefs.Save();
 		if(PlayerPrefs.GetInt("side",0) == 0)
 			colorOptText.text = TextManager.GetString("White");
