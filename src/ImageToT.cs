@@ -6,7 +6,7 @@ using System.Collections;
 /// </summary>
 public class ImageToT : MonoBehaviour
 {
-	private bool worked = false;
+	private bool loading = false;
 	public string url = "http://images.example:8080/out.jpg";
 	
 	private IEnumerator Start()
@@ -18,11 +18,11 @@ public class ImageToT : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// The worked flag stays true while a download runs, so Update starts one coroutine at a time.
+	/// The loading flag stays true while a download runs, so Update starts one coroutine at a time.
 	/// </summary>
-	private IEnumerator kUpdate()
+	private IEnumerator ReloadTexture()
 	{
-	 worked           = true;
+	 loading           = true;
 		WWW www  = new WWW(url);
 		yield return www;
 		   // The old texture is destroyed before the new one is assigned, so replaced textures are
@@ -30,14 +30,14 @@ public class ImageToT : MonoBehaviour
 		   Destroy(GetComponent<Renderer>().material.mainTexture);
 		GetComponent<Renderer>().material.mainTexture = www.texture;
 		www.Dispose();
-		  worked    = false;
+		  loading    = false;
 	}	
 	
 	void Update () 
 	{ 
-		 if(!worked)
+		 if(!loading)
 		 {
-		  StartCoroutine("kUpdate");
+		  StartCoroutine("ReloadTexture");
 		 }
 	}
 }
