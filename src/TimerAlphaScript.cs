@@ -28,10 +28,10 @@ public class TimerAlphaScript : MonoBehaviour
         start = true;
     }
 
-    public void PauseAlphaTimer(bool p)
+    public void PauseAlphaTimer(bool paused)
     {
-        Debug.Log("timer paused " + p);
-        isPause = p;
+        Debug.Log("timer paused " + paused);
+        isPause = paused;
     }
 
     public void StopAlphaTimer()
