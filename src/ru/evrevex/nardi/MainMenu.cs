@@ -170,17 +170,17 @@ namespace ru.evrevex.nardi
                             {
                                 // The download completes asynchronously. Until the callback runs,
                                 // MyAvatar keeps its old value.
-                                var new_req = new HTTPRequest(new Uri(initData.ava_url), delegate(HTTPRequest req, HTTPResponse resp)
+                                var avatarRequest = new HTTPRequest(new Uri(initData.ava_url), delegate(HTTPRequest req, HTTPResponse resp)
                                 {
                                     // A failed download leaves the avatar as it is.
                                     if (resp == null || !resp.IsSuccess)
                                         return;
-                                    var wwwTexture = resp.DataAsTexture2D;
+                                    var texture = resp.DataAsTexture2D;
                                     // The pivot (0.5, 0.5) centres the sprite over the full
                                     // texture size.
-                                    StaticHelpers.MyAvatar = Sprite.Create(wwwTexture, new Rect(0, 0, wwwTexture.width, wwwTexture.height), new Vector2(0.5f, 0.5f));
+                                    StaticHelpers.MyAvatar = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
                                 });
-                                new_req.Send();
+                                avatarRequest.Send();
                             }
                             else
                             {
