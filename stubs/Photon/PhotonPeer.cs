@@ -51,7 +51,6 @@ namespace ExitGames.Client.Photon
     public class PhotonPeer
     {
         readonly IPhotonPeerListener listener;
-        readonly ConnectionProtocol protocol;
         readonly Queue<Action> arrived = new Queue<Action>();
         TcpClient client;
         Stream stream;
@@ -61,7 +60,6 @@ namespace ExitGames.Client.Photon
         public PhotonPeer(IPhotonPeerListener listener, ConnectionProtocol protocol)
         {
             this.listener = listener;
-            this.protocol = protocol;
         }
 
         /// <summary>
