@@ -110,7 +110,7 @@ public partial class MatchTests : IDisposable
         string[] init = opp.Last("11").Split('|');
         int[] pair = { init[2][0] - '0', init[2][1] - '0' };
         Assert.Contains("on_dice_first_rolled(" + (MyTurnFirst ? pair.Max() + ", " + pair.Min() : pair.Min() + ", " + pair.Max()) + ")", game.Output.ToString());
-        Assert.Equal(1000 - 25, NardiServer.Players.Get(AfApi.UUID).Balance);
+        Assert.Equal(NardiServer.Players.StartingBalance - 25, NardiServer.Players.Get(AfApi.UUID).Balance);
     }
 
     [Fact]
