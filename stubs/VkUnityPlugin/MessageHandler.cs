@@ -1,13 +1,12 @@
 // Stand-in for the VK plugin's message handler component, the receiver of what the VK login dialog
-// reports: the redirect URL with the token or the error in its fragment, or that it closed. The
-// class name is spelled with a Cyrillic 'е' (U+0435), as the game's Emulator.cs names it.
+// reports: the redirect URL with the token or the error in its fragment, or that it closed.
 using UnityEngine;
 using System;
 using System.Collections.Generic;
 
 namespace com.calroRix.VkUnityPlugin
 {
-	public class MessagеHandler : MonoBehaviour
+	public class MessageHandler : MonoBehaviour
 	{
 		public void DilogClosed (string message)
 		{

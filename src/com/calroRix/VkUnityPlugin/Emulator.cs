@@ -4,13 +4,13 @@ using com.calroRix.VkUnityPlugin;
 namespace com.calroRix.VkUnityPlugin
 {
 	/// <summary>
-	/// Test strip that feeds fake sign-in dialog events into MessagеHandler and VkApi, without a
+	/// Test strip that feeds fake sign-in dialog events into MessageHandler and VkApi, without a
 	/// real dialog.
 	/// </summary>
 	public class Emulator : MonoBehaviour
 	{
 		private VkApi vkapi;
-		private MessagеHandler mh;
+		private MessageHandler mh;
 		private string error =  "https://oauth.vk.com/blank.html#error=access_denied&error_reason=user_denied&error_description=User%20denied%20your%20request";
 		
 		public bool isOn = true;
@@ -27,7 +27,7 @@ namespace com.calroRix.VkUnityPlugin
 		void Awake ()
 		{
 			vkapi = GetComponent<VkApi> ();
-			mh = GetComponent<MessagеHandler>();		
+			mh = GetComponent<MessageHandler>();		
 		}
 		
 		void OnGUI ()
