@@ -43,7 +43,7 @@ public class OtherRecordModel : RecordModel
 
 public class RecordCollection : List<RecordModel>
 {
-	public bool ContaiansByPlace (int place)
+	public bool ContainsByPlace (int place)
 	{
 		return Exists(r => r.Place == place);
 	}

@@ -122,7 +122,7 @@ namespace ru.evrevex.nardi
 							tmp.Add(resp.scores[i]);
 							// Scores already in the top table are skipped. Other rows keep their
 							// 1-based rank.
-							if(!winners.ContaiansByPlace(tmp[i].rank - 1))
+							if(!winners.ContainsByPlace(tmp[i].rank - 1))
 							{
 								records.Add(new OtherRecordModel(tmp[i].rank, 12345, (int)tmp[i].score, tmp[i].username, tmp[i].avatar));
 							}
