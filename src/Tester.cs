@@ -19,8 +19,8 @@ public class Tester : MonoBehaviour
 	void Start ()
 	{
 
-		vkapi.VkAuthStateChanged += foo1;
-		vkapi.VkResponseRecieved += foo2;
+		vkapi.VkAuthStateChanged += HandleVkAuthStateChanged;
+		vkapi.VkResponseRecieved += HandleVkResponseRecieved;
 		downl.DownloadFinished += delegate(object s, DownloaderArgs e) {
 			if (string.IsNullOrEmpty (e.www.error) && e.reqcode == "01") {
 				mr.GetComponent <Renderer> ().material.mainTexture = e.www.texture;
@@ -28,7 +28,7 @@ public class Tester : MonoBehaviour
 		};
 	}
 
-	void foo1 (object sender, VKAuthStateArgs data)
+	void HandleVkAuthStateChanged (object sender, VKAuthStateArgs data)
 	{
 		gt.text = data.astate.tokenRecieved.ToString ();
 	}
@@ -47,7 +47,7 @@ public class Tester : MonoBehaviour
 		}
 	}
 
-	void foo2 (object sender, VkResponseArgs data)
+	void HandleVkResponseRecieved (object sender, VkResponseArgs data)
 	{
 		Debug.Log ("123 foo2 has been called");
 		// Every response is parsed twice: once as an error, once as the typed result.
