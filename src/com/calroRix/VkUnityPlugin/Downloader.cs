@@ -23,23 +23,22 @@ namespace com.calroRix.VkUnityPlugin
 		}
 		
 		//public accesor for coroutine
-		public void download (string murl, string mreqcode)
+		public void download (string url, string reqcode)
 		{
 			// Runs on this MonoBehaviour, so disabling or destroying it stops the download.
-			StartCoroutine (_download (murl, mreqcode));
+			StartCoroutine (_download (url, reqcode));
 		}
 		
 		//coroutien where all the magic going on
-		IEnumerator _download (string url, string _reqcode)
+		IEnumerator _download (string url, string reqcode)
 		{
-			string _request = url;			
 			//create a new WWW request with Escaping URi
-			WWW www = new WWW (System.Uri.EscapeUriString (_request));
+			WWW www = new WWW (System.Uri.EscapeUriString (url));
 			//waiting for response
 			yield return www;
 			//fire an event response recieved	
 			DownloaderArgs da = new DownloaderArgs ();
-			da.reqcode = _reqcode;
+			da.reqcode = reqcode;
 			da.www = www;		
 			onDownloadFinished (da);						
 		}
