@@ -12,12 +12,12 @@ namespace com.calroRix.VkUnityPlugin
 		/// </summary>
 		public void callbufferProcess (List<BufferedCall> buffer, VkApi vkapi)
 		{
-			foreach (var ar in buffer) {
+			foreach (var call in buffer) {
 				Debug.Log ("123 inside callbuffer");
-				Debug.Log ("123 " + ar.request.Split (new char[]{'?'}) [0]);
-				Debug.Log ("123 " + ar.methodn);
-				string r = requestTokenAndUserIdChanger (ar.request, vkapi);
-				StartCoroutine (vkapi.Call (r, ar.methodn));
+				Debug.Log ("123 " + call.request.Split (new char[]{'?'}) [0]);
+				Debug.Log ("123 " + call.methodn);
+				string request = requestTokenAndUserIdChanger (call.request, vkapi);
+				StartCoroutine (vkapi.Call (request, call.methodn));
 			}
 			
 			vkapi.callbuffer.Clear ();
