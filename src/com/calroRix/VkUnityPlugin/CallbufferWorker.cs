@@ -29,7 +29,7 @@ namespace com.calroRix.VkUnityPlugin
 			string[] paramsReq = splittedReq[1].Split(new char[]{'&'});
 			// True if any parameter anywhere has an empty value. In that case the first
 			// parameter's value is replaced by the user id.
-			bool userIdFound = req.Contains("=&")?true:false;
+			bool userIdFound = req.Contains("=&");
 			
 			string formedRequest = splittedReq[0]+"?";
 			foreach (var str in paramsReq) 
