@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 using ru.evrevex.nardi;
 using ru.evrevex.logic;
@@ -109,22 +108,18 @@ namespace ru.evrevex.nardi
 						gotResp = true;
 						winners.Clear();
 						records.Clear();
-						List<ScoreTableItem> tmp = new List<ScoreTableItem>();
 						for(int i=0;i<resp.top.Length;i++)
 						{
-							tmp.Add(resp.top[i]);
                             // Winner places are stored 0-based, as rank - 1.
-                            winners.Add(new WinnerRecordModel(tmp[i].rank - 1, 12345, (int)tmp[i].score, tmp[i].username, tmp[i].avatar));
+                            winners.Add(new WinnerRecordModel(resp.top[i].rank - 1, 12345, (int)resp.top[i].score, resp.top[i].username, resp.top[i].avatar));
 						}
-						tmp = new List<ScoreTableItem>();
 						for(int i=0;i<resp.scores.Length;i++)
 						{
-							tmp.Add(resp.scores[i]);
 							// Scores already in the top table are skipped. Other rows keep their
 							// 1-based rank.
-							if(!winners.ContainsByPlace(tmp[i].rank - 1))
+							if(!winners.ContainsByPlace(resp.scores[i].rank - 1))
 							{
-								records.Add(new OtherRecordModel(tmp[i].rank, 12345, (int)tmp[i].score, tmp[i].username, tmp[i].avatar));
+								records.Add(new OtherRecordModel(resp.scores[i].rank, 12345, (int)resp.scores[i].score, resp.scores[i].username, resp.scores[i].avatar));
 							}
 						}
 					}
