@@ -52,7 +52,7 @@ namespace ru.evrevex.nardi
 			{
 				sentReq = true;
 				ReqTime = 3;
-				ParentAdvanced.DoGlobalEvent (Events.on_afapi_request, ("send_lb"), (new GetAroundRequest(10).ToDictionary()), ("GET"));
+				ParentAdvanced.DoGlobalEvent (Events.on_afapi_request, "send_lb", new GetAroundRequest(10).ToDictionary(), "GET");
 			}
 		}
 
