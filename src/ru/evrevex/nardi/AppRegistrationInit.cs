@@ -71,10 +71,9 @@ namespace ru.evrevex.nardi
             switch ((string) args[0])
             {
                 case "end_auth_ok":
-                    // Expects param[0] to hold the user info JSON and param[1] the auth type as an
-                    // int. The auth type is set first, because GetUserData and AuthToServer both
-                    // read it.
-                    Controller.AuthType = (AuthType) ((int)param[1]);
+                    // Expects param[0] to hold the user info JSON and param[1] the AuthType. The
+                    // auth type is set first, because GetUserData and AuthToServer both read it.
+                    Controller.AuthType = (AuthType)param[1];
                     StaticHelpers.GetUserData(Controller, Controller.AuthType,(string)param[0]);
                     ParentAdvanced.DoGlobalEvent(this, "on_set_myname", Controller.UserName);
                     ParentAdvanced.DoGlobalEvent(this, "on_afapi_request", "send_init",
