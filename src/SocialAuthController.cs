@@ -150,16 +150,16 @@ public class SocialAuthController :  GameComponentBase, IGameComponent {
 
     void HandleVkResponseRecieved (object sender, VkResponseArgs e){
         if (e.method == VkApiMethods.users_get && e.response != null && !doesResponseContainError(e.response)){
-            VKDataModel VKDataModel = Newtonsoft.Json.JsonConvert.DeserializeObject<VKResponse>(e.response, new Newtonsoft.Json.JsonSerializerSettings{
+            VKDataModel vk_user = Newtonsoft.Json.JsonConvert.DeserializeObject<VKResponse>(e.response, new Newtonsoft.Json.JsonSerializerSettings{
                DefaultValueHandling = Newtonsoft.Json.DefaultValueHandling.Populate 
             }).response[0];
-            string vk_user_info = Newtonsoft.Json.JsonConvert.SerializeObject(VKDataModel);
+            string vk_user_info = Newtonsoft.Json.JsonConvert.SerializeObject(vk_user);
             PlayerPrefs.SetString("vk_user_info", vk_user_info);
             PlayerPrefs.Save();
 
             string avatarPath = "myavatar";
-            if (!string.IsNullOrEmpty(VKDataModel.photo_200)){
-                downl.download(VKDataModel.photo_200 , avatarPath);
+            if (!string.IsNullOrEmpty(vk_user.photo_200)){
+                downl.download(vk_user.photo_200 , avatarPath);
             }
 
             OnResult(this, new LogicEventArgs("EventAuthed", new object[]{
@@ -221,17 +221,17 @@ public class SocialAuthController :  GameComponentBase, IGameComponent {
             if (successAuthenticate){
                 PlayerPrefs.SetString("useravatarurl", string.Empty);
                 StaticHelpers.MyAvatar = StaticHelpers.DefaultAvatar;
-                var avr = new GPDataModel{
+                var gp_avatar = new GPDataModel{
                     displayName = PlayGamesPlatform.Instance.localUser.userName,
                     id = PlayGamesPlatform.Instance.localUser.id,
                     image = new GPDataModelPicture{
                         url = PlayGamesPlatform.Instance.GetUserImageUrl()
                     }
                 };
-                PlayerPrefs.SetString("gp_user_info", Newtonsoft.Json.JsonConvert.SerializeObject(avr));
+                PlayerPrefs.SetString("gp_user_info", Newtonsoft.Json.JsonConvert.SerializeObject(gp_avatar));
                 PlayerPrefs.Save();
-                if (avr.image.url.Length > 0){
-                    new HTTPRequest(new System.Uri(avr.image.url), (req, resp) => {
+                if (gp_avatar.image.url.Length > 0){
+                    new HTTPRequest(new System.Uri(gp_avatar.image.url), (req, resp) => {
                         if (resp == null || !resp.IsSuccess)
                             return;
                         Texture2D avatarTexture = resp.DataAsTexture2D;
@@ -242,7 +242,7 @@ public class SocialAuthController :  GameComponentBase, IGameComponent {
                     StaticHelpers.MyAvatar = StaticHelpers.DefaultAvatar;
                 }
                 OnResult(this, new LogicEventArgs("EventAuthed", new object[]{
-                    Newtonsoft.Json.JsonConvert.SerializeObject(avr),
+                    Newtonsoft.Json.JsonConvert.SerializeObject(gp_avatar),
                     AuthType.GPGS
                 }));
             }
