@@ -78,9 +78,8 @@ public class SocialAuthController :  GameComponentBase, IGameComponent {
                     PlayerPrefs.SetString("fb_user_info", Newtonsoft.Json.JsonConvert.SerializeObject(fb_user_info));
                     PlayerPrefs.Save();
 
-                    string avatarPath = "myavatar";
                     if (!string.IsNullOrEmpty(fb_user_info.picture.data.url)){
-                        downl.download(fb_user_info.picture.data.url , avatarPath);
+                        downl.download(fb_user_info.picture.data.url, "myavatar");
                     }
                     OnResult(this, new LogicEventArgs("EventAuthed", new object[]{
                         param[2],
@@ -157,9 +156,8 @@ public class SocialAuthController :  GameComponentBase, IGameComponent {
             PlayerPrefs.SetString("vk_user_info", vk_user_info);
             PlayerPrefs.Save();
 
-            string avatarPath = "myavatar";
             if (!string.IsNullOrEmpty(vk_user.photo_200)){
-                downl.download(vk_user.photo_200 , avatarPath);
+                downl.download(vk_user.photo_200, "myavatar");
             }
 
             OnResult(this, new LogicEventArgs("EventAuthed", new object[]{
