@@ -44,9 +44,8 @@ public class FbApi : MonoBehaviour {
 	public void loginOnFb(){
 		if(FB.IsLoggedIn){
 			Debug.Log("IS LOGGED IN");
-			string ret = "auth|ok";
 			// Raising the event throws NullReferenceException if no handler is subscribed.
-			FbAuthStateChanged(this,ret);
+			FbAuthStateChanged(this,"auth|ok");
 		}
 	}
 
@@ -93,14 +92,12 @@ public class FbApi : MonoBehaviour {
 		// Success is judged by the SDK login state, not by the result object.
 		if(FB.IsLoggedIn){
 			Debug.Log("Loggin OK");
-			string ret = "auth|ok";
-			FbAuthStateChanged(this,ret);
+			FbAuthStateChanged(this,"auth|ok");
 		}
 		else
 		{
 			Debug.Log("Loggin FAIL");
-			string ret = "auth|fail";
-			FbAuthStateChanged(this,ret);
+			FbAuthStateChanged(this,"auth|fail");
 		}
 	}
 
@@ -109,16 +106,13 @@ public class FbApi : MonoBehaviour {
 	}
 
 	private void GetUserDataCallback(IGraphResult result){
-		string ret = string.Empty;
 		if(result.Error != null){
 			Debug.LogError(result.Error);
-			ret = "get_user_data|error";
-			FbAuthStateChanged(this,ret);
+			FbAuthStateChanged(this,"get_user_data|error");
 			return;
 		}
 		// The payload is the raw Graph JSON appended after the second separator.
-		ret = "get_user_data|ok|" + result.RawResult;
-		FbAuthStateChanged(this,ret);
+		FbAuthStateChanged(this,"get_user_data|ok|" + result.RawResult);
 	}
 
 
