@@ -10,7 +10,7 @@ namespace com.calroRix.VkUnityPlugin
 	public class Emulator : MonoBehaviour
 	{
 		private VkApi vkapi;
-		private MessageHandler mh;
+		private MessageHandler messageHandler;
 		private string error =  "https://oauth.vk.com/blank.html#error=access_denied&error_reason=user_denied&error_description=User%20denied%20your%20request";
 		
 		public bool isOn = true;
@@ -27,7 +27,7 @@ namespace com.calroRix.VkUnityPlugin
 		void Awake ()
 		{
 			vkapi = GetComponent<VkApi> ();
-			mh = GetComponent<MessageHandler>();		
+			messageHandler = GetComponent<MessageHandler>();		
 		}
 		
 		void OnGUI ()
@@ -72,17 +72,17 @@ namespace com.calroRix.VkUnityPlugin
 		
 		void dialogClosed ()
 		{
-			mh.DilogClosed("closed");  
+			messageHandler.DilogClosed("closed");  
 		}
 		
 		void gotToken ()
 		{
-			mh.GotTokenMessage(t);
+			messageHandler.GotTokenMessage(t);
 			
 		}
 		void gotError ()
 		{
-			mh.GotErrorMessage(error);
+			messageHandler.GotErrorMessage(error);
 		}
 	}	
 }
