@@ -16,7 +16,7 @@ public class AIBackgammon : IAI {
 	int curPlayer = 0;
 	int throwMove = 0;
 	
-	int AIEnemyBottmoPos = 0;
+	int AIEnemyBottomPos = 0;
 	int AIEnemyTopPos = 0;
 	public BGBoard ba;
 	bool allowTwoHead = false; // allowing or disallowing to step from head more than 2 times
@@ -512,7 +512,7 @@ public class AIBackgammon : IAI {
 		}
 		
 		#region clearPostiions
-		AIEnemyBottmoPos = 0;
+		AIEnemyBottomPos = 0;
 		AIEnemyTopPos = 25;
 		#endregion
 		
@@ -587,8 +587,8 @@ public class AIBackgammon : IAI {
                     AIEnemyTopPos = x;
 				}
 				
-                if (x < 12 && AIEnemyBottmoPos < x) {
-                    AIEnemyBottmoPos = x;
+                if (x < 12 && AIEnemyBottomPos < x) {
+                    AIEnemyBottomPos = x;
 				}
 				
 			}

@@ -17,7 +17,7 @@ public class ChipView : MonoBehaviour {
     float a, b, c;
     ChipModel model;   
     const float chipMinDist = 0.001f;
-    bool isMovinLine = false;
+    bool isMovingLine = false;
 
     float moveChipLerpStep;
     Vector3 chipTargetPos;
@@ -68,7 +68,7 @@ public class ChipView : MonoBehaviour {
             // The lerp step grows every frame and is used as the lerp factor against the current
             // position, so movement eases out rather than keeping a constant speed.
             moveChipLerpStep += Time.deltaTime * MoveChipLerpSpeed;            
-            MoveChip(moveChipLerpStep, isMovinLine);
+            MoveChip(moveChipLerpStep, isMovingLine);
 		} else if (moveQueue.Count > 0 && !isDelaying) {
 		    var move = moveQueue.Dequeue();
 		    // The delay scales with NumInRow, so a move with NumInRow 2 and MoveDelay 0.5 waits 1
@@ -112,7 +112,7 @@ public class ChipView : MonoBehaviour {
     
     public void Move(Vector3 newPos, bool line, int num)
     {
-        isMovinLine = line;
+        isMovingLine = line;
         moveChipLerpStep = 0f;
         chipTargetPos = newPos;        
         if (!line) {
@@ -128,7 +128,7 @@ public class ChipView : MonoBehaviour {
 	
 	IEnumerator StartMovingWithDelay(Vector3 newPos, bool line, int num)
 	{
-        isMovinLine = line;
+        isMovingLine = line;
         moveChipLerpStep = 0f;
         chipTargetPos = newPos;
         if (!line) {

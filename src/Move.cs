@@ -10,7 +10,7 @@ using ru.evrevex.utils;
 [JsonObject(MemberSerialization.OptIn)]
 public class Move
 {
-    private int oldPOs;
+    private int oldPos;
     private int newPos;
     private ChipModel chip;
     private Move hitMove;
@@ -34,8 +34,8 @@ public class Move
     [JsonProperty]
     public int OldPos
     {
-        get { return oldPOs; }
-        set { oldPOs = value; }
+        get { return oldPos; }
+        set { oldPos = value; }
     }
 
     [JsonProperty]

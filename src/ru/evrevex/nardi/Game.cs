@@ -841,7 +841,7 @@ namespace ru.evrevex.nardi
             var move = nardi.MovesStack.Pop();
             MoveChip(move.Chip, move.OldPos, true);
             if (move.HitMove != null)
-                MoveChip(move.HitMove.Chip, move.HitMove.OldPos, true, isUnodHit: true);
+                MoveChip(move.HitMove.Chip, move.HitMove.OldPos, true, isUndoHit: true);
             // While doubles are being played, the dice count is restored from the undone distance.
             // The player-1 and bear-off cases adjust for the shifted track. Otherwise, the first
             // missing die is put back.
@@ -931,7 +931,7 @@ namespace ru.evrevex.nardi
             }
         }
 
-        public virtual bool MoveChip(ChipModel chip, int pos, bool isUndo = false, int num = 0, bool isUnodHit = false)
+        public virtual bool MoveChip(ChipModel chip, int pos, bool isUndo = false, int num = 0, bool isUndoHit = false)
         {
             if (chip.Equals(null))
                 return false;
@@ -955,7 +955,7 @@ namespace ru.evrevex.nardi
             ParentAdvanced.DoGlobalEvent(this, "on_hide_roll_btn");
 
             Move hitChip = null;
-            ParentAdvanced.DoGlobalEvent(this, "on_mv_ch", chip, pos, nardi.Board.units[pos].Count, isHitOpp || isUnodHit);
+            ParentAdvanced.DoGlobalEvent(this, "on_mv_ch", chip, pos, nardi.Board.units[pos].Count, isHitOpp || isUndoHit);
             nardi.Board.units[pos].Push(chip);
             // CPos is the chip's stack index on its new point, and the view uses it to place the
             // chip.
