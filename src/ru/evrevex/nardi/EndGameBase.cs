@@ -125,8 +125,8 @@ namespace ru.evrevex.nardi
                             myStat[i] = myData[i + 2].Split(',')[myNumber];
                             oppData[i] = myData[i + 2].Split(',')[1 - myNumber];
                         }
-                        ParentAdvanced.DoGlobalEvent(this, "on_set_my_stat", (object[]) myStat);
-                        ParentAdvanced.DoGlobalEvent(this, "on_set_opp_stat", (object[]) oppData);
+                        ParentAdvanced.DoGlobalEvent(this, "on_set_my_stat", myStat);
+                        ParentAdvanced.DoGlobalEvent(this, "on_set_opp_stat", oppData);
                     }
                     break;
                 case "end_get_count_players":

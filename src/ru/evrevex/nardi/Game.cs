@@ -122,7 +122,7 @@ namespace ru.evrevex.nardi
                     isMenu = false;
                     ParentAdvanced.DoGlobalEvent(this, "on_pause", isPause);
                     if (!nardi.IsHotseat)
-                        ParentAdvanced.DoGlobalEvent(this, "on_btn_enable_only", (object[])(new string[] { "StatBtn" }));
+                        ParentAdvanced.DoGlobalEvent(this, "on_btn_enable_only", new string[] { "StatBtn" });
                     ParentAdvanced.DoGlobalEvent(this, "on_message_menu_hide");
                     break;
                 case "btn_MenuOn":
@@ -131,7 +131,7 @@ namespace ru.evrevex.nardi
                     if (isMenu)
                     {
                         // An earlier on_btn_disable (leaving PVPMenu, a game's end) turned these off.
-                        ParentAdvanced.DoGlobalEvent(this, "on_btn_enable_only", (object[])(new string[] { "Resume", "MainMenu" }));
+                        ParentAdvanced.DoGlobalEvent(this, "on_btn_enable_only", new string[] { "Resume", "MainMenu" });
                         ParentAdvanced.DoGlobalEvent(this, "on_message_menu_show");
                     }
                     else
@@ -154,8 +154,8 @@ namespace ru.evrevex.nardi
                         nardi.UnselectChip();
                         isPause = true;
                         ParentAdvanced.DoGlobalEvent(this, "on_disp_show_player", Dice.DispGame, Dice.NumOfRollsGame);
-                        ParentAdvanced.DoGlobalEvent(this, "on_btn_enable_only", (object[])(new string[] { "CloseStat", "StatBtn", "Player", "AI" }));
-                        ParentAdvanced.DoGlobalEvent(this, "on_btn_disable_only", (object[])(new string[] { "Undo" }));
+                        ParentAdvanced.DoGlobalEvent(this, "on_btn_enable_only", new string[] { "CloseStat", "StatBtn", "Player", "AI" });
+                        ParentAdvanced.DoGlobalEvent(this, "on_btn_disable_only", new string[] { "Undo" });
                     }
                     else
                         Btn("btn_CloseStat");
@@ -165,7 +165,7 @@ namespace ru.evrevex.nardi
                     ParentAdvanced.DoGlobalEvent(this, "on_disp_hide");
                     EnableUndoBtn();
                     if (!nardi.IsHotseat)
-                        ParentAdvanced.DoGlobalEvent(this, "on_btn_enable_only", (object[])(new string[] { "StatBtn" }));
+                        ParentAdvanced.DoGlobalEvent(this, "on_btn_enable_only", new string[] { "StatBtn" });
                     isPause = false;
                     isDisp = false;
                     ActivatePlayer(nardi.Player);
@@ -278,7 +278,7 @@ namespace ru.evrevex.nardi
                         ActivateMoves(new int[0]);
                     ParentAdvanced.DoGlobalEvent(this, "on_message_hide");
                     ParentAdvanced.DoGlobalEvent(this, "on_message_menu_hide");
-                    ParentAdvanced.DoGlobalEvent(this, "on_btn_disable_only", (object[])(new string[] { "Undo" }));
+                    ParentAdvanced.DoGlobalEvent(this, "on_btn_disable_only", new string[] { "Undo" });
 
                     CallInterstitial();
                     // Names longer than 15 characters are cut to 15 plus "..."; an empty name gets
@@ -289,11 +289,11 @@ namespace ru.evrevex.nardi
                         my = "Player_" + UnityEngine.Random.Range(0, 99999);
                     if (maxLen < my.Length)
                         my = my.Substring(0, maxLen) + "...";
-                    ParentAdvanced.DoGlobalEvent(this, "on_set_myname", (object)(string.Empty));
-                    ParentAdvanced.DoGlobalEvent(this, "on_set_name", (object)(string.Empty));
-                    ParentAdvanced.DoGlobalEvent(this, "on_set_my_stat", (object)(Controller.Games), Controller.Wins, Controller.Mars, Controller.Balance);
-                    ParentAdvanced.DoGlobalEvent(this, "on_set_opp_stat", (object)(Controller.Games), Controller.Lose, Controller.AIMars, 0);
-                    ParentAdvanced.DoGlobalEvent(this, "on_set_bank", (object)(string.Empty), (object)(string.Empty));
+                    ParentAdvanced.DoGlobalEvent(this, "on_set_myname", string.Empty);
+                    ParentAdvanced.DoGlobalEvent(this, "on_set_name", string.Empty);
+                    ParentAdvanced.DoGlobalEvent(this, "on_set_my_stat", Controller.Games, Controller.Wins, Controller.Mars, Controller.Balance);
+                    ParentAdvanced.DoGlobalEvent(this, "on_set_opp_stat", Controller.Games, Controller.Lose, Controller.AIMars, 0);
+                    ParentAdvanced.DoGlobalEvent(this, "on_set_bank", string.Empty, string.Empty);
                     ParentAdvanced.DoGlobalEvent(this, "on_offline_ui_mode", args: new object[] { true });
                     ParentAdvanced.DoGlobalEvent(this, "on_double_reset_multi");
                     InitAI(nardi.Chips);
@@ -309,7 +309,7 @@ namespace ru.evrevex.nardi
                     break;
                 case "end_chip_restored":
                     if (!nardi.IsHotseat)
-                        ParentAdvanced.DoGlobalEvent(this, "on_btn_enable_only", (object[])(new string[] { "StatBtn" }));
+                        ParentAdvanced.DoGlobalEvent(this, "on_btn_enable_only", new string[] { "StatBtn" });
                     break;
                 case "end_position_clicked":
                     ParentAdvanced.DoGlobalEvent(this, "on_ui_message_hide", string.Empty);
@@ -334,7 +334,7 @@ namespace ru.evrevex.nardi
                     if (ai.OfferDouble(nardi.DoubleMulti * 2))
                     {
                         doubleState = DoubleState.ResponseDouble;
-                        ParentAdvanced.DoGlobalEvent(this, "on_btn_enable_only", (object[])(new string[] { "DoubleDouble" }));
+                        ParentAdvanced.DoGlobalEvent(this, "on_btn_enable_only", new string[] { "DoubleDouble" });
                         ParentAdvanced.DoGlobalEvent(this, "on_double_message_show", nardi.DoubleMulti * 2);
                         ParentAdvanced.DoGlobalEvent(this, "on_message_hide");
                     }
@@ -350,7 +350,7 @@ namespace ru.evrevex.nardi
                 case "end_dice_first_rolled":
                     endOfTurn = true;
                     if (!nardi.IsHotseat)
-                        ParentAdvanced.DoGlobalEvent(this, "on_btn_enable_only", (object[])(new string[] { "StatBtn" }));
+                        ParentAdvanced.DoGlobalEvent(this, "on_btn_enable_only", new string[] { "StatBtn" });
                     break;
                 case "end_app_save":
                     SaveGame();
@@ -376,7 +376,7 @@ namespace ru.evrevex.nardi
                                 // the source point, then two digits for the target. For example
                                 // "0013" moves the top chip of point 0 to point 13. Every call
                                 // counts one pending animation via moveCtr.
-                                MoveChip(this.nardi.Board.units[index].Peek(), (int)val, false, n, false);
+                                MoveChip(this.nardi.Board.units[index].Peek(), val, false, n, false);
                             }
                         }
                         else
@@ -442,7 +442,7 @@ namespace ru.evrevex.nardi
                 endOfTurn = false;
                 ActivateMoves(new int[0]);
                 nardi.MovesStack.Clear();
-                ParentAdvanced.DoGlobalEvent(this, "on_btn_disable_only", (object[])(new string[] { "Undo" }));
+                ParentAdvanced.DoGlobalEvent(this, "on_btn_disable_only", new string[] { "Undo" });
                 // Unit 24 + player is that player's borne-off tray; holding all 15 chips there
                 // ends the game before any new roll.
                 if (nardi.Board.units[24 + nardi.Player].Chips == 15)
@@ -495,7 +495,7 @@ namespace ru.evrevex.nardi
                     nardi.DoubleMulti *= 2;
                     doubleState = DoubleState.ResponseBeaver;
                     this.isBeaver = true;
-                    ParentAdvanced.DoGlobalEvent(this, "on_btn_disable_only", (object[])(new string[] { "DoubleDouble" }));
+                    ParentAdvanced.DoGlobalEvent(this, "on_btn_disable_only", new string[] { "DoubleDouble" });
                     ParentAdvanced.DoGlobalEvent(this, "on_double_message_show", nardi.DoubleMulti * 2);
                     ParentAdvanced.DoGlobalEvent(this, "on_message_hide");
                 }
@@ -636,7 +636,7 @@ namespace ru.evrevex.nardi
                     // there is no target, and the selection is dropped.
                     if (posMoves.Length > 1)
                     {
-                        ParentAdvanced.DoGlobalEvent(this, "on_btn_disable_only", (object[])(new string[] { "Undo" }));
+                        ParentAdvanced.DoGlobalEvent(this, "on_btn_disable_only", new string[] { "Undo" });
                         nardi.MovingChip.Select = true;
                         ActivateMoves(posMoves);
                     }
@@ -686,7 +686,7 @@ namespace ru.evrevex.nardi
                 {
                     MoveChip(nardi.Board.units[listMoves[i]].Peek(), listMoves[i + 1]);
                 }
-                ParentAdvanced.DoGlobalEvent(this, "on_btn_disable_only", (object[])(new string[] { "Undo" }));
+                ParentAdvanced.DoGlobalEvent(this, "on_btn_disable_only", new string[] { "Undo" });
                 ActivateMoves(new int[0]);
                 if (nardi.Dices.Count == 2 || (nardi.Dices.Count == 1 && nardi.DoubleCntr == 0))
                 {
@@ -750,7 +750,7 @@ namespace ru.evrevex.nardi
                 else
                 {
                     if (!nardi.IsHotseat)
-                        ParentAdvanced.DoGlobalEvent(this, "on_btn_enable_only", (object[])(new string[] { "StatBtn" }));
+                        ParentAdvanced.DoGlobalEvent(this, "on_btn_enable_only", new string[] { "StatBtn" });
                     EnableUndoBtn();
                 }
             }
@@ -781,7 +781,7 @@ namespace ru.evrevex.nardi
             Load(nardi.IsHotseat);
             if (isLoaded)
             {
-                ParentAdvanced.DoGlobalEvent(this, "on_restore_chips", (object[])(nardi.Chips));
+                ParentAdvanced.DoGlobalEvent(this, "on_restore_chips", nardi.Chips);
                 if (nardi.DoubleMulti > 1)
                 {
                     ParentAdvanced.DoGlobalEvent(this, "on_double_set_multi", nardi.DoubleMulti, PlayerPrefs.GetInt("side", 0) == 0 ? nardi.IsDoubleCubeMine : !nardi.IsDoubleCubeMine);
@@ -789,16 +789,16 @@ namespace ru.evrevex.nardi
             }
             else
             {
-                ParentAdvanced.DoGlobalEvent(this, "on_btn_disable_only", (object[])(new string[] { "Undo" }));
+                ParentAdvanced.DoGlobalEvent(this, "on_btn_disable_only", new string[] { "Undo" });
                 Dice.ResetGameStat();
             }
             ai.Init();
             if (isLoaded)
             {
                 if ((!nardi.IsHotseat && nardi.MovesStack.Count > 0 && nardi.Player == 0) || (nardi.IsHotseat && nardi.MovesStack.Count > 0))
-                    ParentAdvanced.DoGlobalEvent(this, "on_btn_enable_only", (object[])(new string[] { "Undo" }));
+                    ParentAdvanced.DoGlobalEvent(this, "on_btn_enable_only", new string[] { "Undo" });
                 else
-                    ParentAdvanced.DoGlobalEvent(this, "on_btn_disable_only", (object[])(new string[] { "Undo" }));
+                    ParentAdvanced.DoGlobalEvent(this, "on_btn_disable_only", new string[] { "Undo" });
                 if (!nardi.IsHotseat)
                 {
                     // A restored computer turn, or a human turn with no legal move, goes to the
@@ -825,7 +825,7 @@ namespace ru.evrevex.nardi
             }
             else
             {
-                ParentAdvanced.DoGlobalEvent(this, "on_btn_disable_only", (object[])(new string[] { "Undo" }));
+                ParentAdvanced.DoGlobalEvent(this, "on_btn_disable_only", new string[] { "Undo" });
             }
         }
 
@@ -875,13 +875,13 @@ namespace ru.evrevex.nardi
                     nardi.TakenFromHead--;
             }
             ActivatePlayer(nardi.Player);
-            ParentAdvanced.DoGlobalEvent(this, "on_btn_disable_only", (object[])(new string[] { "Undo" }));
+            ParentAdvanced.DoGlobalEvent(this, "on_btn_disable_only", new string[] { "Undo" });
         }
 
         private void EnableUndoBtn()
         {
             if ((!nardi.IsHotseat && nardi.MovesStack.Count > 0 && nardi.Player == 0) || (nardi.IsHotseat && nardi.MovesStack.Count > 0))
-                ParentAdvanced.DoGlobalEvent(this, "on_btn_enable_only", (object[])(new string[] { "Undo" }));
+                ParentAdvanced.DoGlobalEvent(this, "on_btn_enable_only", new string[] { "Undo" });
         }
 
         private void DoAI(bool test = false)
