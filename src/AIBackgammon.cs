@@ -292,10 +292,10 @@ public class AIBackgammon : IAI {
 		if(lvl > 4)
 			return true;
 		
-		for (int rCuri = 0; rCuri < moves.Length; rCuri++) {
+		for (int moveIdx = 0; moveIdx < moves.Length; moveIdx++) {
 			
 			// P = movement value
-			int P = moves[rCuri];
+			int P = moves[moveIdx];
 			
 			if (P <= 0) continue;
 			
@@ -363,7 +363,7 @@ public class AIBackgammon : IAI {
 							
 							// Without doubles each die is used once, so it is blanked for the
 							// deeper levels and restored after.
-							if(!isDouble) moves[rCuri] = 0; // remove the current move from moves batch
+							if(!isDouble) moves[moveIdx] = 0; // remove the current move from moves batch
 								
 							bool _head = false;
 							int _takenFromHead = 0;
@@ -392,7 +392,7 @@ public class AIBackgammon : IAI {
 							AImovesBuf.RemoveAt(AImovesBuf.Count -1);
 							AImovesBuf.RemoveAt(AImovesBuf.Count -1);
 															
-							if(!isDouble) moves[rCuri] = P;
+							if(!isDouble) moves[moveIdx] = P;
 							
 							// Must run after the recursion so every level undoes exactly its own
 							// check.
@@ -470,18 +470,18 @@ public class AIBackgammon : IAI {
 		foreach (KeyValuePair<int, List<MovesTree>> nm in ptr) {
 			last = false;
 				
-				int _nmk = nm.Key;
+				int from = nm.Key;
 			
 			// add first unit level
-			AImovesBuf.Add(_nmk);
+			AImovesBuf.Add(from);
 			
-			foreach (MovesTree sndnm in ptr[_nmk]) {
+			foreach (MovesTree node in ptr[from]) {
 
-				AImovesBuf.Add(sndnm.CurPos);
+				AImovesBuf.Add(node.CurPos);
 				
 				// this is for level adapting
-				if (BoardPostpass(sndnm.Tree, lvl + 1, test) && sndnm.Score > AIBestScore && lvl == maxChain) {
-					AIBestScore = sndnm.Score;
+				if (BoardPostpass(node.Tree, lvl + 1, test) && node.Score > AIBestScore && lvl == maxChain) {
+					AIBestScore = node.Score;
 						
 					moves = AImovesBuf.ToArray();
 				}

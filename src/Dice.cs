@@ -189,7 +189,7 @@ public static class Dice {
     }
     
     static void SetStat(string stat, int d1, int d2, int player) {        
-        string[] stt = new string[Disp.Length];
+        string[] rows = new string[Disp.Length];
 
         int c = 0;
         // Player 1 writes to Disp or DispGame and any other player to the AI tables; stat "game"
@@ -218,7 +218,7 @@ public static class Dice {
                 }
                 // Each row is saved as "die1:die2:count" entries joined by commas, and rows are
                 // joined by commas too, so the whole value is one flat comma list.
-                stt[k] = string.Join(",", p);
+                rows[k] = string.Join(",", p);
                 k++;
             }
         } else {
@@ -242,14 +242,14 @@ public static class Dice {
                         p[j] = (i + 1).ToString() + ":" + (j + 1).ToString() + ":" + DispAI[i][j].ToString();
                     }
                 }
-                stt[k] = string.Join(",", p);
+                rows[k] = string.Join(",", p);
                 k++;
             }
         }
 
         // The key is the prefix plus the stat name plus the player number, for example
         // "dispers_game1".
-        PlayerPrefs.SetString("dispers_" + stat + player, string.Join(",", stt));
+        PlayerPrefs.SetString("dispers_" + stat + player, string.Join(",", rows));
         PlayerPrefs.SetString("dispers_ctr_" + stat + player, c.ToString());
         PlayerPrefs.Save();
     }
@@ -259,31 +259,31 @@ public static class Dice {
     }
 
     static void GetStat(string stat, int player) {
-        string stt = PlayerPrefs.GetString("dispers_" + stat + player, string.Empty);
+        string saved = PlayerPrefs.GetString("dispers_" + stat + player, string.Empty);
         string c = PlayerPrefs.GetString("dispers_ctr_" + stat + player, "0");
         // An empty saved value leaves the tables as they are; the stored count is applied once for
         // each parsed entry.
-        if (stt.Length > 0) {
-            string[] sss = stt.Split(',');
-            for (int i = 0; i < sss.Length; i++) {
-                if (sss[i].Length > 0) {
-                    var temp = sss[i].Split(':');
+        if (saved.Length > 0) {
+            string[] entries = saved.Split(',');
+            for (int i = 0; i < entries.Length; i++) {
+                if (entries[i].Length > 0) {
+                    var fields = entries[i].Split(':');
                     if (player == 1) {
                         if (stat == "game") {
                             // A saved entry with fewer than three fields, or fields that are not
                             // numbers, makes int.Parse or the indexer throw.
-                            DispGame[int.Parse(temp[0]) - 1][int.Parse(temp[1]) - 1] = int.Parse(temp[2]);
+                            DispGame[int.Parse(fields[0]) - 1][int.Parse(fields[1]) - 1] = int.Parse(fields[2]);
                             NumOfRollsGame[player] = int.Parse(c);
                         } else {
-                            Disp[int.Parse(temp[0]) - 1][int.Parse(temp[1]) - 1] = int.Parse(temp[2]);
+                            Disp[int.Parse(fields[0]) - 1][int.Parse(fields[1]) - 1] = int.Parse(fields[2]);
                             NumOfRolls[player] = int.Parse(c);
                         }
                     } else {
                         if (stat == "game") {
-                            DispAIGame[int.Parse(temp[0]) - 1][int.Parse(temp[1]) - 1] = int.Parse(temp[2]);
+                            DispAIGame[int.Parse(fields[0]) - 1][int.Parse(fields[1]) - 1] = int.Parse(fields[2]);
                             NumOfRollsGame[player] = int.Parse(c);
                         } else {
-                            DispAI[int.Parse(temp[0]) - 1][int.Parse(temp[1]) - 1] = int.Parse(temp[2]);
+                            DispAI[int.Parse(fields[0]) - 1][int.Parse(fields[1]) - 1] = int.Parse(fields[2]);
                             NumOfRolls[player] = int.Parse(c);
                         }
                     }

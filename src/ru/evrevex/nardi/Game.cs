@@ -27,7 +27,7 @@ namespace ru.evrevex.nardi
         private bool isWin = false;
         protected IAI ai = null;
         private List<int> playersActiveChips = new List<int>();
-        bool[] hfirstRoll;
+        bool[] hotseatFirstRoll;
         protected Dictionary<int, List<MovesTree>> movesTree;
         protected bool isPause = false;
         protected bool isDisp = false;
@@ -61,7 +61,7 @@ namespace ru.evrevex.nardi
             isWin = false;
             nardi.Init();
             moveCtr = 0;
-            hfirstRoll = new bool[] { true, true };
+            hotseatFirstRoll = new bool[] { true, true };
             doubleState = DoubleState.None;
             isBeaver = false;
             side = PlayerPrefs.GetInt("side", 0);
@@ -565,7 +565,7 @@ namespace ru.evrevex.nardi
         private void Save(INardiGame n, int[] dices)
         {
             PlayerPrefs.SetString("savegamevar_hs_" + n.IsHotseat.ToString().ToLower(),
-                JsonConvert.SerializeObject(new sgm
+                JsonConvert.SerializeObject(new SaveGameVars
                 {
                     Dices = dices,
                     DoubleState = doubleState,
@@ -589,11 +589,11 @@ namespace ru.evrevex.nardi
                 // so a fresh game can start.
                 if (varGame.Length > 0 && objGame.Length > 0)
                 {
-                    var sgm = JsonConvert.DeserializeObject<sgm>(varGame);
-                    Dice.D1 = sgm.Dices[0];
-                    Dice.D2 = sgm.Dices[1];
-                    doubleState = sgm.DoubleState;
-                    isBeaver = sgm.IsBeaver;
+                    var vars = JsonConvert.DeserializeObject<SaveGameVars>(varGame);
+                    Dice.D1 = vars.Dices[0];
+                    Dice.D2 = vars.Dices[1];
+                    doubleState = vars.DoubleState;
+                    isBeaver = vars.IsBeaver;
                     var jnardi = JsonConvert.DeserializeObject<JNardi>(objGame);
                     ((Nardi)nardi).RestoreFromJson(jnardi);
                     RestoreDices();
@@ -769,8 +769,8 @@ namespace ru.evrevex.nardi
             {
                 // In hotseat the first-roll flag is cleared only after both players have taken
                 // their first turn.
-                hfirstRoll[nardi.Player] = false;
-                if (hfirstRoll.All(f => !f))
+                hotseatFirstRoll[nardi.Player] = false;
+                if (hotseatFirstRoll.All(f => !f))
                     nardi.FirstRoll = false;
             }
         }
@@ -985,13 +985,13 @@ namespace ru.evrevex.nardi
             {
                 playersActiveChips = nardi.MoveRules.GenerateAllAvailableMoves(playersActiveChips);
             }
-            var uniq = check ? pchips : playersActiveChips;
+            var active = check ? pchips : playersActiveChips;
             if (!check)
-                ParentAdvanced.DoGlobalEvent(this, "on_active_player", uniq.ToArray());
-            return uniq.ToArray();
+                ParentAdvanced.DoGlobalEvent(this, "on_active_player", active.ToArray());
+            return active.ToArray();
         }
 
-        private class sgm
+        private class SaveGameVars
         {
             public int[] Dices { get; set; }
             public List<byte[]> DicePool_0 { get; set; }

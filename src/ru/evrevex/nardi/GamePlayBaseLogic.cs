@@ -167,19 +167,19 @@ namespace ru.evrevex.nardi
         case ("end_stat_set_game"):
           if ((bool)prms[0])
           {
-            string[] prms2 = (string[])prms[1];
-            int myPlIdx = int.Parse(prms2[0]);
+            string[] reply = (string[])prms[1];
+            int myPlIdx = int.Parse(reply[0]);
             string[] me = new string[4];
             string[] opp = new string[4];
             // Fields hold two comma-separated values, one per player. The first is experience,
             // turned into a level, and fields 3 to 5 are copied as they stand.
-            me[0] = new MyXpController().XpToLvl(int.Parse(prms2[2].Split(',')[myPlIdx])).ToString();
-            opp[0] = new MyXpController().XpToLvl(int.Parse(prms2[2].Split(',')[1 - myPlIdx])).ToString();
+            me[0] = new MyXpController().XpToLvl(int.Parse(reply[2].Split(',')[myPlIdx])).ToString();
+            opp[0] = new MyXpController().XpToLvl(int.Parse(reply[2].Split(',')[1 - myPlIdx])).ToString();
 
             for (int i = 1; i < me.Length; i++)
             {
-              me[i] = prms2[i + 2].Split(',')[myPlIdx];
-              opp[i] = prms2[i + 2].Split(',')[1 - myPlIdx];
+              me[i] = reply[i + 2].Split(',')[myPlIdx];
+              opp[i] = reply[i + 2].Split(',')[1 - myPlIdx];
             }
             
             ParentAdvanced.DoGlobalEvent(this, "on_set_my_stat", me);
@@ -191,16 +191,16 @@ namespace ru.evrevex.nardi
           try
           {
             HideWaitOpp();
-            string[] prms2 = (string[])prms[1];
+            string[] reply = (string[])prms[1];
             // The reply fields are cube owner, sender, multiplier, my index, then balances split
             // by ':' and indexed by player.
-            int cubeOwner = int.Parse(prms2[0]);
-            int sender = int.Parse(prms2[1]);
-            nardi.DoubleMulti = int.Parse(prms2[2]);
-            int myIdx = int.Parse(prms2[3]);
+            int cubeOwner = int.Parse(reply[0]);
+            int sender = int.Parse(reply[1]);
+            nardi.DoubleMulti = int.Parse(reply[2]);
+            int myIdx = int.Parse(reply[3]);
             nardi.IsDoubleCubeMine = (myIdx == cubeOwner);
             bool isRequest = (cubeOwner == sender);
-            string[] cash = prms2[4].Split(':');
+            string[] cash = reply[4].Split(':');
             Controller.Balance = int.Parse(cash[myIdx]);
             ParentAdvanced.DoGlobalEvent(this, "on_set_mebalance", Controller.Balance);
             ParentAdvanced.DoGlobalEvent(this, "on_set_oppbalance", int.Parse(cash[1 - myIdx]) );
@@ -237,9 +237,9 @@ namespace ru.evrevex.nardi
         // The score stays 1 unless the game type is 0.
         int myScore = 1;
         GameResultState resultState = GameResultState.TimeOut;
-        int _gameType = int.Parse(prms[3]);
+        int gameType = int.Parse(prms[3]);
         bool isSuddenList = false;
-        switch (_gameType)
+        switch (gameType)
         {
           case 0:
             resultState = isMyGame ? GameResultState.Win : GameResultState.Lose;
@@ -260,7 +260,7 @@ namespace ru.evrevex.nardi
         // Winner and loser read their own cash fields, 4 and 5. Only the winner gets the
         // experience in field 6.
         float cashSum = isMyGame ? int.Parse(prms[4]) : int.Parse(prms[5]);
-        ParentAdvanced.SetActiveLogic("mp_end", new GameResult(isMyGame, resultState, StaticHelpers.MyName, StaticHelpers.OpponentName, string.Empty, cashSum, myScore, _gameType > 0 ? Controller.Balance - Controller.CurrentMoneyGame.Cost : Controller.Balance, new EndGameData() { PlayerIdx = myPlayerIdx, Rolls = prms[7] }), DateTime.UtcNow - StaticHelpers.OnlineStartTime);
+        ParentAdvanced.SetActiveLogic("mp_end", new GameResult(isMyGame, resultState, StaticHelpers.MyName, StaticHelpers.OpponentName, string.Empty, cashSum, myScore, gameType > 0 ? Controller.Balance - Controller.CurrentMoneyGame.Cost : Controller.Balance, new EndGameData() { PlayerIdx = myPlayerIdx, Rolls = prms[7] }), DateTime.UtcNow - StaticHelpers.OnlineStartTime);
       }
     }
 
@@ -364,12 +364,12 @@ namespace ru.evrevex.nardi
           nardi.PlMoves.Clear();
           for (int i = 0; i < movesCount; i++)
           {
-            int dIndx = i*4;
-            int cIndx = int.Parse(prms[3].Substring(0 + dIndx, 2));
-            int p = int.Parse(prms[3].Substring(2 + dIndx, 2));
-            nardi.PlMoves.Add(cIndx);
-            nardi.PlMoves.Add(p);
-            MoveChip(nardi.Board.units[cIndx].Peek(), p, i);
+            int offset = i*4;
+            int from = int.Parse(prms[3].Substring(0 + offset, 2));
+            int to = int.Parse(prms[3].Substring(2 + offset, 2));
+            nardi.PlMoves.Add(from);
+            nardi.PlMoves.Add(to);
+            MoveChip(nardi.Board.units[from].Peek(), to, i);
           }
          
          // With no moves to animate, ChipMoved never reaches zero, so the turn is started here.
