@@ -8,7 +8,7 @@ using System;
 /// </summary>
 public class AIBackgammon : IAI {
 	
-	System.Collections.Generic.List<int> AImovesBuf = new System.Collections.Generic.List<int>();	
+	List<int> AImovesBuf = new List<int>();	
 	public Weights weights = new Weights();
 	
 	public int maxChain { get; set; }
@@ -365,10 +365,7 @@ public class AIBackgammon : IAI {
 							// deeper levels and restored after.
 							if(!isDouble) moves[moveIdx] = 0; // remove the current move from moves batch
 								
-							bool _head = false;
-							int _takenFromHead = 0;
-							
-							if (GenerateMoves(lvl+1, _head, _takenFromHead, ar[chipPos][addChainNum].Tree, test)) { 
+							if (GenerateMoves(lvl+1, false, 0, ar[chipPos][addChainNum].Tree, test)) { 
 								 
 								if (SixInRow()) {									
 								

@@ -106,13 +106,13 @@ public class BackgammonWeightFunc {
 				_x[5 * pCUR + 3] = 1.0f;
 								
 			if (noOfChips >= 4)
-				_x[5 * pCUR + 4] = ((float)noOfChips - 3.0f) / 2.0f;
+				_x[5 * pCUR + 4] = (noOfChips - 3.0f) / 2.0f;
 			
 		}
 
 		// Chips on the bar count negative, half a point each; borne-off chips are scaled by 15.
-		_x[120] = -((float)pos[0] / 2.0f);
-		_x[121] = ((float)pos[26] / 15f);
+		_x[120] = -(pos[0] / 2.0f);
+		_x[121] = (pos[26] / 15f);
 		
 		return _x;
 	}

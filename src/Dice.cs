@@ -46,7 +46,6 @@ public static class Dice {
         public int Pips;
     }
     
-    static bool isAfterFirts = false;
     static Dice() {
         // The twister is seeded from the clock, so each launch gives a different roll sequence.
         mt = new MersenneTwister((ulong)System.DateTime.Now.ToFileTimeUtc());
@@ -90,7 +89,7 @@ public static class Dice {
 
     public static int D1
     {
-        get { if (isAfterFirts) { return d1; } else { return d1; } }
+        get { return d1; }
         set {
             d1 = value;
         }
@@ -98,7 +97,7 @@ public static class Dice {
 
     public static int D2
     {
-        get { if (isAfterFirts) { return d2; } else { return d2; } }
+        get { return d2; }
         set {
             d2 = value;
         }
