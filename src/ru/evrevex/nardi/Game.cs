@@ -94,8 +94,8 @@ namespace ru.evrevex.nardi
         private void DiceFirstRoll()
         {
             Dice.FirstRoll();
-            // The higher first die decides who starts. On equal dice the player is left unchanged,
-            // and the roll presumably repeats through the view event.
+            // The higher first die decides who starts. Dice.FirstRoll rerolls a pair, so only test dice
+            // can be equal, and then the player is left unchanged.
             if (Dice.D1 > Dice.D2)
                 nardi.Player = nardi.Computer;
             else if (Dice.D1 < Dice.D2)
@@ -632,7 +632,7 @@ namespace ru.evrevex.nardi
                     }
                     else
                         posMoves = nardi.MoveRules.GetPossibleMovesForChip(nardi.MovingChip);
-                    // The list seems to include the chip's own position, so a length of one means
+                    // The list starts with the chip's own position, so a length of one means
                     // there is no target, and the selection is dropped.
                     if (posMoves.Length > 1)
                     {
