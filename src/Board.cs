@@ -90,10 +90,10 @@ public class Board : IEquatable<Board> {
 	}
 	
 	private string GetUnits(Unit[] units) {
-		string[] elementXMLs = new string[units.Length]; 
+		string[] elements = new string[units.Length]; 
         for (int i = 0; i < units.Length; i++) 
-        { elementXMLs[i] = "{\"" + i.ToString() + "\":" + units[i].ToString() + "}"; }         
-		return string.Join(",", elementXMLs);
+        { elements[i] = "{\"" + i.ToString() + "\":" + units[i].ToString() + "}"; }         
+		return string.Join(",", elements);
 	}
 	
 	#region implemented abstract members of Board
@@ -122,11 +122,11 @@ public class Board : IEquatable<Board> {
 	}
 
     private String GetDebugUnits(Unit[] units) {
-        string[] elementXMLs = new string[units.Length];
+        string[] elements = new string[units.Length];
         for (int i = 0; i < units.Length; i++) {
-            elementXMLs[i] = "{\"" + i.ToString() + "\":" + string.Format("{{\"Top.Count\":{0},\"player\":{1}}}", units[i].Count, units[i].Player) + "}";
+            elements[i] = "{\"" + i.ToString() + "\":" + string.Format("{{\"Top.Count\":{0},\"player\":{1}}}", units[i].Count, units[i].Player) + "}";
         }
-        return string.Join(",", elementXMLs);
+        return string.Join(",", elements);
     }
 	#endregion
 
