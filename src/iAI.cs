@@ -24,7 +24,7 @@ public class MovesTree
 	/// <summary>
 	/// Tree-node shape: the move to curPos and the chains that follow it.
 	/// </summary>
-	public MovesTree (Dictionary<int, List<MovesTree>> tree, int pl, int curPos, float score)
+	public MovesTree (Dictionary<int, List<MovesTree>> tree, int move, int curPos, float score)
 	{
 		Tree = tree;
 		CurPos = curPos;
