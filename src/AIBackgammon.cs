@@ -8,7 +8,7 @@ using System;
 /// </summary>
 public class AIBackgammon : IAI {
 	
-	System.Collections.Generic.List<int> AImovesBuf = new System.Collections.Generic.List<int>();	
+	List<int> AImovesBuf = new List<int>();	
 	public Weights weights = new Weights();
 	
 	public int maxChain { get; set; }
@@ -16,7 +16,7 @@ public class AIBackgammon : IAI {
 	int curPlayer = 0;
 	int throwMove = 0;
 	
-	int AIEnemyBottmoPos = 0;
+	int AIEnemyBottomPos = 0;
 	int AIEnemyTopPos = 0;
 	public BGBoard ba;
 	bool allowTwoHead = false; // allowing or disallowing to step from head more than 2 times
@@ -292,10 +292,10 @@ public class AIBackgammon : IAI {
 		if(lvl > 4)
 			return true;
 		
-		for (int rCuri = 0; rCuri < moves.Length; rCuri++) {
+		for (int moveIdx = 0; moveIdx < moves.Length; moveIdx++) {
 			
 			// P = movement value
-			int P = moves[rCuri];
+			int P = moves[moveIdx];
 			
 			if (P <= 0) continue;
 			
@@ -363,12 +363,9 @@ public class AIBackgammon : IAI {
 							
 							// Without doubles each die is used once, so it is blanked for the
 							// deeper levels and restored after.
-							if(!isDouble) moves[rCuri] = 0; // remove the current move from moves batch
+							if(!isDouble) moves[moveIdx] = 0; // remove the current move from moves batch
 								
-							bool _head = false;
-							int _takenFromHead = 0;
-							
-							if (GenerateMoves(lvl+1, _head, _takenFromHead, ar[chipPos][addChainNum].Tree, test)) { 
+							if (GenerateMoves(lvl+1, false, 0, ar[chipPos][addChainNum].Tree, test)) { 
 								 
 								if (SixInRow()) {									
 								
@@ -392,7 +389,7 @@ public class AIBackgammon : IAI {
 							AImovesBuf.RemoveAt(AImovesBuf.Count -1);
 							AImovesBuf.RemoveAt(AImovesBuf.Count -1);
 															
-							if(!isDouble) moves[rCuri] = P;
+							if(!isDouble) moves[moveIdx] = P;
 							
 							// Must run after the recursion so every level undoes exactly its own
 							// check.
@@ -470,18 +467,18 @@ public class AIBackgammon : IAI {
 		foreach (KeyValuePair<int, List<MovesTree>> nm in ptr) {
 			last = false;
 				
-				int _nmk = nm.Key;
+				int from = nm.Key;
 			
 			// add first unit level
-			AImovesBuf.Add(_nmk);
+			AImovesBuf.Add(from);
 			
-			foreach (MovesTree sndnm in ptr[_nmk]) {
+			foreach (MovesTree node in ptr[from]) {
 
-				AImovesBuf.Add(sndnm.CurPos);
+				AImovesBuf.Add(node.CurPos);
 				
 				// this is for level adapting
-				if (BoardPostpass(sndnm.Tree, lvl + 1, test) && sndnm.Score > AIBestScore && lvl == maxChain) {
-					AIBestScore = sndnm.Score;
+				if (BoardPostpass(node.Tree, lvl + 1, test) && node.Score > AIBestScore && lvl == maxChain) {
+					AIBestScore = node.Score;
 						
 					moves = AImovesBuf.ToArray();
 				}
@@ -512,7 +509,7 @@ public class AIBackgammon : IAI {
 		}
 		
 		#region clearPostiions
-		AIEnemyBottmoPos = 0;
+		AIEnemyBottomPos = 0;
 		AIEnemyTopPos = 25;
 		#endregion
 		
@@ -587,8 +584,8 @@ public class AIBackgammon : IAI {
                     AIEnemyTopPos = x;
 				}
 				
-                if (x < 12 && AIEnemyBottmoPos < x) {
-                    AIEnemyBottmoPos = x;
+                if (x < 12 && AIEnemyBottomPos < x) {
+                    AIEnemyBottomPos = x;
 				}
 				
 			}

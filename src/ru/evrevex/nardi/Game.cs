@@ -27,7 +27,7 @@ namespace ru.evrevex.nardi
         private bool isWin = false;
         protected IAI ai = null;
         private List<int> playersActiveChips = new List<int>();
-        bool[] hfirstRoll;
+        bool[] hotseatFirstRoll;
         protected Dictionary<int, List<MovesTree>> movesTree;
         protected bool isPause = false;
         protected bool isDisp = false;
@@ -61,7 +61,7 @@ namespace ru.evrevex.nardi
             isWin = false;
             nardi.Init();
             moveCtr = 0;
-            hfirstRoll = new bool[] { true, true };
+            hotseatFirstRoll = new bool[] { true, true };
             doubleState = DoubleState.None;
             isBeaver = false;
             side = PlayerPrefs.GetInt("side", 0);
@@ -94,8 +94,8 @@ namespace ru.evrevex.nardi
         private void DiceFirstRoll()
         {
             Dice.FirstRoll();
-            // The higher first die decides who starts. On equal dice the player is left unchanged,
-            // and the roll presumably repeats through the view event.
+            // The higher first die decides who starts. Dice.FirstRoll rerolls a pair, so only test dice
+            // can be equal, and then the player is left unchanged.
             if (Dice.D1 > Dice.D2)
                 nardi.Player = nardi.Computer;
             else if (Dice.D1 < Dice.D2)
@@ -122,7 +122,7 @@ namespace ru.evrevex.nardi
                     isMenu = false;
                     ParentAdvanced.DoGlobalEvent(this, "on_pause", isPause);
                     if (!nardi.IsHotseat)
-                        ParentAdvanced.DoGlobalEvent(this, "on_btn_enable_only", (object[])(new string[] { "StatBtn" }));
+                        ParentAdvanced.DoGlobalEvent(this, "on_btn_enable_only", new string[] { "StatBtn" });
                     ParentAdvanced.DoGlobalEvent(this, "on_message_menu_hide");
                     break;
                 case "btn_MenuOn":
@@ -131,7 +131,7 @@ namespace ru.evrevex.nardi
                     if (isMenu)
                     {
                         // An earlier on_btn_disable (leaving PVPMenu, a game's end) turned these off.
-                        ParentAdvanced.DoGlobalEvent(this, "on_btn_enable_only", (object[])(new string[] { "Resume", "MainMenu" }));
+                        ParentAdvanced.DoGlobalEvent(this, "on_btn_enable_only", new string[] { "Resume", "MainMenu" });
                         ParentAdvanced.DoGlobalEvent(this, "on_message_menu_show");
                     }
                     else
@@ -154,8 +154,8 @@ namespace ru.evrevex.nardi
                         nardi.UnselectChip();
                         isPause = true;
                         ParentAdvanced.DoGlobalEvent(this, "on_disp_show_player", Dice.DispGame, Dice.NumOfRollsGame);
-                        ParentAdvanced.DoGlobalEvent(this, "on_btn_enable_only", (object[])(new string[] { "CloseStat", "StatBtn", "Player", "AI" }));
-                        ParentAdvanced.DoGlobalEvent(this, "on_btn_disable_only", (object[])(new string[] { "Undo" }));
+                        ParentAdvanced.DoGlobalEvent(this, "on_btn_enable_only", new string[] { "CloseStat", "StatBtn", "Player", "AI" });
+                        ParentAdvanced.DoGlobalEvent(this, "on_btn_disable_only", new string[] { "Undo" });
                     }
                     else
                         Btn("btn_CloseStat");
@@ -165,7 +165,7 @@ namespace ru.evrevex.nardi
                     ParentAdvanced.DoGlobalEvent(this, "on_disp_hide");
                     EnableUndoBtn();
                     if (!nardi.IsHotseat)
-                        ParentAdvanced.DoGlobalEvent(this, "on_btn_enable_only", (object[])(new string[] { "StatBtn" }));
+                        ParentAdvanced.DoGlobalEvent(this, "on_btn_enable_only", new string[] { "StatBtn" });
                     isPause = false;
                     isDisp = false;
                     ActivatePlayer(nardi.Player);
@@ -278,7 +278,7 @@ namespace ru.evrevex.nardi
                         ActivateMoves(new int[0]);
                     ParentAdvanced.DoGlobalEvent(this, "on_message_hide");
                     ParentAdvanced.DoGlobalEvent(this, "on_message_menu_hide");
-                    ParentAdvanced.DoGlobalEvent(this, "on_btn_disable_only", (object[])(new string[] { "Undo" }));
+                    ParentAdvanced.DoGlobalEvent(this, "on_btn_disable_only", new string[] { "Undo" });
 
                     CallInterstitial();
                     // Names longer than 15 characters are cut to 15 plus "..."; an empty name gets
@@ -289,11 +289,11 @@ namespace ru.evrevex.nardi
                         my = "Player_" + UnityEngine.Random.Range(0, 99999);
                     if (maxLen < my.Length)
                         my = my.Substring(0, maxLen) + "...";
-                    ParentAdvanced.DoGlobalEvent(this, "on_set_myname", (object)(string.Empty));
-                    ParentAdvanced.DoGlobalEvent(this, "on_set_name", (object)(string.Empty));
-                    ParentAdvanced.DoGlobalEvent(this, "on_set_my_stat", (object)(Controller.Games), Controller.Wins, Controller.Mars, Controller.Balance);
-                    ParentAdvanced.DoGlobalEvent(this, "on_set_opp_stat", (object)(Controller.Games), Controller.Lose, Controller.AIMars, 0);
-                    ParentAdvanced.DoGlobalEvent(this, "on_set_bank", (object)(string.Empty), (object)(string.Empty));
+                    ParentAdvanced.DoGlobalEvent(this, "on_set_myname", string.Empty);
+                    ParentAdvanced.DoGlobalEvent(this, "on_set_name", string.Empty);
+                    ParentAdvanced.DoGlobalEvent(this, "on_set_my_stat", Controller.Games, Controller.Wins, Controller.Mars, Controller.Balance);
+                    ParentAdvanced.DoGlobalEvent(this, "on_set_opp_stat", Controller.Games, Controller.Lose, Controller.AIMars, 0);
+                    ParentAdvanced.DoGlobalEvent(this, "on_set_bank", string.Empty, string.Empty);
                     ParentAdvanced.DoGlobalEvent(this, "on_offline_ui_mode", args: new object[] { true });
                     ParentAdvanced.DoGlobalEvent(this, "on_double_reset_multi");
                     InitAI(nardi.Chips);
@@ -309,7 +309,7 @@ namespace ru.evrevex.nardi
                     break;
                 case "end_chip_restored":
                     if (!nardi.IsHotseat)
-                        ParentAdvanced.DoGlobalEvent(this, "on_btn_enable_only", (object[])(new string[] { "StatBtn" }));
+                        ParentAdvanced.DoGlobalEvent(this, "on_btn_enable_only", new string[] { "StatBtn" });
                     break;
                 case "end_position_clicked":
                     ParentAdvanced.DoGlobalEvent(this, "on_ui_message_hide", string.Empty);
@@ -334,7 +334,7 @@ namespace ru.evrevex.nardi
                     if (ai.OfferDouble(nardi.DoubleMulti * 2))
                     {
                         doubleState = DoubleState.ResponseDouble;
-                        ParentAdvanced.DoGlobalEvent(this, "on_btn_enable_only", (object[])(new string[] { "DoubleDouble" }));
+                        ParentAdvanced.DoGlobalEvent(this, "on_btn_enable_only", new string[] { "DoubleDouble" });
                         ParentAdvanced.DoGlobalEvent(this, "on_double_message_show", nardi.DoubleMulti * 2);
                         ParentAdvanced.DoGlobalEvent(this, "on_message_hide");
                     }
@@ -350,7 +350,7 @@ namespace ru.evrevex.nardi
                 case "end_dice_first_rolled":
                     endOfTurn = true;
                     if (!nardi.IsHotseat)
-                        ParentAdvanced.DoGlobalEvent(this, "on_btn_enable_only", (object[])(new string[] { "StatBtn" }));
+                        ParentAdvanced.DoGlobalEvent(this, "on_btn_enable_only", new string[] { "StatBtn" });
                     break;
                 case "end_app_save":
                     SaveGame();
@@ -376,7 +376,7 @@ namespace ru.evrevex.nardi
                                 // the source point, then two digits for the target. For example
                                 // "0013" moves the top chip of point 0 to point 13. Every call
                                 // counts one pending animation via moveCtr.
-                                MoveChip(this.nardi.Board.units[index].Peek(), (int)val, false, n, false);
+                                MoveChip(this.nardi.Board.units[index].Peek(), val, false, n, false);
                             }
                         }
                         else
@@ -442,7 +442,7 @@ namespace ru.evrevex.nardi
                 endOfTurn = false;
                 ActivateMoves(new int[0]);
                 nardi.MovesStack.Clear();
-                ParentAdvanced.DoGlobalEvent(this, "on_btn_disable_only", (object[])(new string[] { "Undo" }));
+                ParentAdvanced.DoGlobalEvent(this, "on_btn_disable_only", new string[] { "Undo" });
                 // Unit 24 + player is that player's borne-off tray; holding all 15 chips there
                 // ends the game before any new roll.
                 if (nardi.Board.units[24 + nardi.Player].Chips == 15)
@@ -495,7 +495,7 @@ namespace ru.evrevex.nardi
                     nardi.DoubleMulti *= 2;
                     doubleState = DoubleState.ResponseBeaver;
                     this.isBeaver = true;
-                    ParentAdvanced.DoGlobalEvent(this, "on_btn_disable_only", (object[])(new string[] { "DoubleDouble" }));
+                    ParentAdvanced.DoGlobalEvent(this, "on_btn_disable_only", new string[] { "DoubleDouble" });
                     ParentAdvanced.DoGlobalEvent(this, "on_double_message_show", nardi.DoubleMulti * 2);
                     ParentAdvanced.DoGlobalEvent(this, "on_message_hide");
                 }
@@ -565,7 +565,7 @@ namespace ru.evrevex.nardi
         private void Save(INardiGame n, int[] dices)
         {
             PlayerPrefs.SetString("savegamevar_hs_" + n.IsHotseat.ToString().ToLower(),
-                JsonConvert.SerializeObject(new sgm
+                JsonConvert.SerializeObject(new SaveGameVars
                 {
                     Dices = dices,
                     DoubleState = doubleState,
@@ -589,11 +589,11 @@ namespace ru.evrevex.nardi
                 // so a fresh game can start.
                 if (varGame.Length > 0 && objGame.Length > 0)
                 {
-                    var sgm = JsonConvert.DeserializeObject<sgm>(varGame);
-                    Dice.D1 = sgm.Dices[0];
-                    Dice.D2 = sgm.Dices[1];
-                    doubleState = sgm.DoubleState;
-                    isBeaver = sgm.IsBeaver;
+                    var vars = JsonConvert.DeserializeObject<SaveGameVars>(varGame);
+                    Dice.D1 = vars.Dices[0];
+                    Dice.D2 = vars.Dices[1];
+                    doubleState = vars.DoubleState;
+                    isBeaver = vars.IsBeaver;
                     var jnardi = JsonConvert.DeserializeObject<JNardi>(objGame);
                     ((Nardi)nardi).RestoreFromJson(jnardi);
                     RestoreDices();
@@ -632,11 +632,11 @@ namespace ru.evrevex.nardi
                     }
                     else
                         posMoves = nardi.MoveRules.GetPossibleMovesForChip(nardi.MovingChip);
-                    // The list seems to include the chip's own position, so a length of one means
+                    // The list starts with the chip's own position, so a length of one means
                     // there is no target, and the selection is dropped.
                     if (posMoves.Length > 1)
                     {
-                        ParentAdvanced.DoGlobalEvent(this, "on_btn_disable_only", (object[])(new string[] { "Undo" }));
+                        ParentAdvanced.DoGlobalEvent(this, "on_btn_disable_only", new string[] { "Undo" });
                         nardi.MovingChip.Select = true;
                         ActivateMoves(posMoves);
                     }
@@ -686,7 +686,7 @@ namespace ru.evrevex.nardi
                 {
                     MoveChip(nardi.Board.units[listMoves[i]].Peek(), listMoves[i + 1]);
                 }
-                ParentAdvanced.DoGlobalEvent(this, "on_btn_disable_only", (object[])(new string[] { "Undo" }));
+                ParentAdvanced.DoGlobalEvent(this, "on_btn_disable_only", new string[] { "Undo" });
                 ActivateMoves(new int[0]);
                 if (nardi.Dices.Count == 2 || (nardi.Dices.Count == 1 && nardi.DoubleCntr == 0))
                 {
@@ -750,7 +750,7 @@ namespace ru.evrevex.nardi
                 else
                 {
                     if (!nardi.IsHotseat)
-                        ParentAdvanced.DoGlobalEvent(this, "on_btn_enable_only", (object[])(new string[] { "StatBtn" }));
+                        ParentAdvanced.DoGlobalEvent(this, "on_btn_enable_only", new string[] { "StatBtn" });
                     EnableUndoBtn();
                 }
             }
@@ -769,8 +769,8 @@ namespace ru.evrevex.nardi
             {
                 // In hotseat the first-roll flag is cleared only after both players have taken
                 // their first turn.
-                hfirstRoll[nardi.Player] = false;
-                if (hfirstRoll.All(f => !f))
+                hotseatFirstRoll[nardi.Player] = false;
+                if (hotseatFirstRoll.All(f => !f))
                     nardi.FirstRoll = false;
             }
         }
@@ -781,7 +781,7 @@ namespace ru.evrevex.nardi
             Load(nardi.IsHotseat);
             if (isLoaded)
             {
-                ParentAdvanced.DoGlobalEvent(this, "on_restore_chips", (object[])(nardi.Chips));
+                ParentAdvanced.DoGlobalEvent(this, "on_restore_chips", nardi.Chips);
                 if (nardi.DoubleMulti > 1)
                 {
                     ParentAdvanced.DoGlobalEvent(this, "on_double_set_multi", nardi.DoubleMulti, PlayerPrefs.GetInt("side", 0) == 0 ? nardi.IsDoubleCubeMine : !nardi.IsDoubleCubeMine);
@@ -789,16 +789,16 @@ namespace ru.evrevex.nardi
             }
             else
             {
-                ParentAdvanced.DoGlobalEvent(this, "on_btn_disable_only", (object[])(new string[] { "Undo" }));
+                ParentAdvanced.DoGlobalEvent(this, "on_btn_disable_only", new string[] { "Undo" });
                 Dice.ResetGameStat();
             }
             ai.Init();
             if (isLoaded)
             {
                 if ((!nardi.IsHotseat && nardi.MovesStack.Count > 0 && nardi.Player == 0) || (nardi.IsHotseat && nardi.MovesStack.Count > 0))
-                    ParentAdvanced.DoGlobalEvent(this, "on_btn_enable_only", (object[])(new string[] { "Undo" }));
+                    ParentAdvanced.DoGlobalEvent(this, "on_btn_enable_only", new string[] { "Undo" });
                 else
-                    ParentAdvanced.DoGlobalEvent(this, "on_btn_disable_only", (object[])(new string[] { "Undo" }));
+                    ParentAdvanced.DoGlobalEvent(this, "on_btn_disable_only", new string[] { "Undo" });
                 if (!nardi.IsHotseat)
                 {
                     // A restored computer turn, or a human turn with no legal move, goes to the
@@ -825,7 +825,7 @@ namespace ru.evrevex.nardi
             }
             else
             {
-                ParentAdvanced.DoGlobalEvent(this, "on_btn_disable_only", (object[])(new string[] { "Undo" }));
+                ParentAdvanced.DoGlobalEvent(this, "on_btn_disable_only", new string[] { "Undo" });
             }
         }
 
@@ -841,7 +841,7 @@ namespace ru.evrevex.nardi
             var move = nardi.MovesStack.Pop();
             MoveChip(move.Chip, move.OldPos, true);
             if (move.HitMove != null)
-                MoveChip(move.HitMove.Chip, move.HitMove.OldPos, true, isUnodHit: true);
+                MoveChip(move.HitMove.Chip, move.HitMove.OldPos, true, isUndoHit: true);
             // While doubles are being played, the dice count is restored from the undone distance.
             // The player-1 and bear-off cases adjust for the shifted track. Otherwise, the first
             // missing die is put back.
@@ -875,13 +875,13 @@ namespace ru.evrevex.nardi
                     nardi.TakenFromHead--;
             }
             ActivatePlayer(nardi.Player);
-            ParentAdvanced.DoGlobalEvent(this, "on_btn_disable_only", (object[])(new string[] { "Undo" }));
+            ParentAdvanced.DoGlobalEvent(this, "on_btn_disable_only", new string[] { "Undo" });
         }
 
         private void EnableUndoBtn()
         {
             if ((!nardi.IsHotseat && nardi.MovesStack.Count > 0 && nardi.Player == 0) || (nardi.IsHotseat && nardi.MovesStack.Count > 0))
-                ParentAdvanced.DoGlobalEvent(this, "on_btn_enable_only", (object[])(new string[] { "Undo" }));
+                ParentAdvanced.DoGlobalEvent(this, "on_btn_enable_only", new string[] { "Undo" });
         }
 
         private void DoAI(bool test = false)
@@ -931,7 +931,7 @@ namespace ru.evrevex.nardi
             }
         }
 
-        public virtual bool MoveChip(ChipModel chip, int pos, bool isUndo = false, int num = 0, bool isUnodHit = false)
+        public virtual bool MoveChip(ChipModel chip, int pos, bool isUndo = false, int num = 0, bool isUndoHit = false)
         {
             if (chip.Equals(null))
                 return false;
@@ -955,7 +955,7 @@ namespace ru.evrevex.nardi
             ParentAdvanced.DoGlobalEvent(this, "on_hide_roll_btn");
 
             Move hitChip = null;
-            ParentAdvanced.DoGlobalEvent(this, "on_mv_ch", chip, pos, nardi.Board.units[pos].Count, isHitOpp || isUnodHit);
+            ParentAdvanced.DoGlobalEvent(this, "on_mv_ch", chip, pos, nardi.Board.units[pos].Count, isHitOpp || isUndoHit);
             nardi.Board.units[pos].Push(chip);
             // CPos is the chip's stack index on its new point, and the view uses it to place the
             // chip.
@@ -985,13 +985,13 @@ namespace ru.evrevex.nardi
             {
                 playersActiveChips = nardi.MoveRules.GenerateAllAvailableMoves(playersActiveChips);
             }
-            var uniq = check ? pchips : playersActiveChips;
+            var active = check ? pchips : playersActiveChips;
             if (!check)
-                ParentAdvanced.DoGlobalEvent(this, "on_active_player", uniq.ToArray());
-            return uniq.ToArray();
+                ParentAdvanced.DoGlobalEvent(this, "on_active_player", active.ToArray());
+            return active.ToArray();
         }
 
-        private class sgm
+        private class SaveGameVars
         {
             public int[] Dices { get; set; }
             public List<byte[]> DicePool_0 { get; set; }
