@@ -83,7 +83,7 @@ namespace CustomServer{
 				isJoining = false;
 			}
 			Debug.Log ("Client Connect");
-			bool result = peer.Connect (host, name);			
+			peer.Connect (host, name);			
 		}
 
 		public void Disconnect ()
@@ -104,8 +104,7 @@ namespace CustomServer{
 		public void OpCustom (string args)
 		{
 			List<string> splArgs = GetSplitArgs (args);
-			Dictionary<byte, object> cparams = new Dictionary<byte, object> ();
-			cparams = this.GetCustomParams (splArgs);
+			Dictionary<byte, object> cparams = this.GetCustomParams (splArgs);
             switchServer = false;
             // The first field of args is the subcode; the remaining fields, with empty ones
             // dropped, become the Data array read by index below.
@@ -221,9 +220,9 @@ namespace CustomServer{
 
         private void OnCustomOperation (ExitGames.Client.Photon.OperationResponse operationResponse)
 		{
-			short customCmdCode = (short)((Dictionary<byte, object>)operationResponse.Parameters) [(byte)ParameterCode.SubCode];
+			short customCmdCode = (short)operationResponse.Parameters [(byte)ParameterCode.SubCode];
 			Debug.Log (string.Format ("[CustomCmd: {0}]", customCmdCode));
-			string resp = this.GetResponseArgs ((Dictionary<byte, object>)operationResponse.Parameters);
+			string resp = this.GetResponseArgs (operationResponse.Parameters);
             OnDataReceived(new object[]{
                 resp
             });
@@ -264,7 +263,7 @@ namespace CustomServer{
 		public void OnEvent (EventData eventData)
 		{
 			if (eventData.Code == (byte)EventCode.CUSTOM_DATA_RECEIVED) {
-				string resp = this.GetResponseArgs ((Dictionary<byte, object>)eventData.Parameters);
+				string resp = this.GetResponseArgs (eventData.Parameters);
                 OnDataReceived(new object[]{resp});
 			}
 		}		
