@@ -43,9 +43,7 @@ public class BTMultiplayer : NardiUnityLogicAdvanced {
 		ParentAdvanced.DoGlobalEvent(this, "on_s4op_hide");
 		ParentAdvanced.DoGlobalEvent(this, "on_set_pips", nardi.MoveRules.GetPipsCount ());
 		if (isServer) {
-			float ltime = 0;
-			ltime = 1.5f;
-			ParentAdvanced.DoGlobalEvent (this, "on_wait_pause", ltime, "end_late_connect");
+			ParentAdvanced.DoGlobalEvent (this, "on_wait_pause", 1.5f, "end_late_connect");
 		} else {
 			startTime = DateTime.UtcNow;
 		}
@@ -59,21 +57,21 @@ public class BTMultiplayer : NardiUnityLogicAdvanced {
 	override public void Btn(params object[] args) {
 		ParentAdvanced.DoGlobalEvent (this, "on_btn_sound");
 		
-		switch (((string)args[0])) {
+		switch ((string)args[0]) {
 		case "btn_Restart":
 			break;
 		case "btn_Resume":
 			if (nardi.MovesStack.Count > 0)
-				ParentAdvanced.DoGlobalEvent(this, "on_btn_enable_only", (object[])new string[]{"Undo"});
+				ParentAdvanced.DoGlobalEvent(this, "on_btn_enable_only", new string[]{"Undo"});
 			ParentAdvanced.DoGlobalEvent(this, "on_message_menu_hide");
 			break;
 		case "btn_MenuOn":
-			ParentAdvanced.DoGlobalEvent(this, "on_btn_enable_only", (object[])new string[]{"Resume", "MainMenu"});
-			ParentAdvanced.DoGlobalEvent(this, "on_btn_disable_only", (object[])new string[]{"Restart", "StatBtn"});
+			ParentAdvanced.DoGlobalEvent(this, "on_btn_enable_only", new string[]{"Resume", "MainMenu"});
+			ParentAdvanced.DoGlobalEvent(this, "on_btn_disable_only", new string[]{"Restart", "StatBtn"});
 			ParentAdvanced.DoGlobalEvent(this, "on_message_menu_show");
 			break;
 		case "btn_MenuOff":
-			ParentAdvanced.DoGlobalEvent(this, "on_btn_disable_only", (object[])new string[]{"Resume", "MainMenu"});
+			ParentAdvanced.DoGlobalEvent(this, "on_btn_disable_only", new string[]{"Resume", "MainMenu"});
 			ParentAdvanced.DoGlobalEvent(this, "on_message_menu_hide");
 			break;
 		case "btn_MainMenu":
@@ -262,7 +260,7 @@ public class BTMultiplayer : NardiUnityLogicAdvanced {
 	}
 
 	private void ResendCommand(string[] cmd) {
-		string ename = (string)cmd [0];
+		string ename = cmd [0];
 		string msg = cmd [1];
 		// Stored payloads are wrapped in braces and doubled braces collapsed, so an empty payload
 		// becomes "{}" and a JSON object keeps its single outer braces.
@@ -362,7 +360,7 @@ public class BTMultiplayer : NardiUnityLogicAdvanced {
 	private void StartTurn() {
 		Dice.Roll (false, nardi.MoveRules.OppositePlayer(nardi.Player));
 		nardi.SetDices (Dice.D1, Dice.D2);
-		ParentAdvanced.DoGlobalEvent (this, "on_restore_chips", (object[])nardi.Chips);
+		ParentAdvanced.DoGlobalEvent (this, "on_restore_chips", nardi.Chips);
 		ParentAdvanced.DoGlobalEvent(this, "on_set_pl_pips", 1, nardi.MoveRules.GetPlayerPipsCount(1));
 		ParentAdvanced.DoGlobalEvent(this, "on_dice_rolled", Dice.D1, Dice.D2, nardi.Player);
 
@@ -391,7 +389,7 @@ public class BTMultiplayer : NardiUnityLogicAdvanced {
 				// A chip is selected only when more than one target comes back, so with one or
 				// none the selection is dropped.
 				if (pos_to_move.Length > 1) {
-					ParentAdvanced.DoGlobalEvent(this, "on_btn_disable_only", (object[])new string[]{"Undo"});
+					ParentAdvanced.DoGlobalEvent(this, "on_btn_disable_only", new string[]{"Undo"});
 					nardi.MovingChip.Select = true;
 					ActivateMoves (pos_to_move);
 				} else
@@ -409,7 +407,7 @@ public class BTMultiplayer : NardiUnityLogicAdvanced {
 				if (nardi.Dices.Count > 0)
 					ActivatePlayer(nardi.Player);
 				if (nardi.MovesStack.Count > 0)
-					ParentAdvanced.DoGlobalEvent(this, "on_btn_enable_only", (object[])new string[]{"Undo"});
+					ParentAdvanced.DoGlobalEvent(this, "on_btn_enable_only", new string[]{"Undo"});
 			} else {
 				// The die used is the distance moved; player 1's board numbering wraps, so its
 				// distances are remeasured through OpponentLoop when bearing off to 25 or crossing
@@ -425,7 +423,7 @@ public class BTMultiplayer : NardiUnityLogicAdvanced {
 				}
 
 				if (MoveChip (nardi.MovingChip, pos_to)) {
-					ParentAdvanced.DoGlobalEvent(this, "on_btn_disable_only", (object[])new string[]{"Undo"});
+					ParentAdvanced.DoGlobalEvent(this, "on_btn_disable_only", new string[]{"Undo"});
 					ActivateMoves(new int[]{});
 					if (nardi.Dices.Count == 2 || (nardi.Dices.Count == 1 && nardi.DoubleCntr == 0)) {
 						if (nardi.Player == 1 && pos_to == 25) {
@@ -487,7 +485,7 @@ public class BTMultiplayer : NardiUnityLogicAdvanced {
 				EndTurn ();
 				nardi.FirstRoll = false;
 			} else if(nardi.MovesStack.Count > 0)
-				ParentAdvanced.DoGlobalEvent(this, "on_btn_enable_only", (object[])new string[]{"Undo"});
+				ParentAdvanced.DoGlobalEvent(this, "on_btn_enable_only", new string[]{"Undo"});
 		} else {
 			EndTurn();
 			nardi.FirstRoll = false;
@@ -539,7 +537,7 @@ public class BTMultiplayer : NardiUnityLogicAdvanced {
 		//show new moves
 		ActivatePlayer(nardi.Player);
 		
-		ParentAdvanced.DoGlobalEvent(this, "on_btn_disable_only", (object[])new string[]{"Undo"});
+		ParentAdvanced.DoGlobalEvent(this, "on_btn_disable_only", new string[]{"Undo"});
 		return;
 	}
 	
@@ -621,8 +619,7 @@ public class BTMultiplayer : NardiUnityLogicAdvanced {
 	}
 
 	virtual protected int[] ActivatePlayer(int pl, bool check = false) {
-		List<int> activeChips = new List<int> ();
-		activeChips = nardi.MoveRules.GetPlayerChipsPositions (pl);
+		List<int> activeChips = nardi.MoveRules.GetPlayerChipsPositions (pl);
 		playersActiveChips = activeChips;
 		// The active set, and the list shown, is narrowed to the chips that have moves; the plain
 		// chip positions are returned.
