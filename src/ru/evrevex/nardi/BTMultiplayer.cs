@@ -14,7 +14,7 @@ public class BTMultiplayer : NardiUnityLogicAdvanced {
 	private bool isCountTimeoutTurn;
 	private bool isPauseTimeoutTurn;
 	private bool isCountTimeoutReconnect;
-	private bool isdisconnected;
+	private bool isDisconnected;
 	private float timeoutTurn = 65;
 	private float timeoutReconnect = 65;
 	private DateTime startTime;
@@ -30,7 +30,7 @@ public class BTMultiplayer : NardiUnityLogicAdvanced {
 		isCountTimeoutTurn = false;
 		isPauseTimeoutTurn = false;
 		isCountTimeoutReconnect = false;
-		isdisconnected = false;
+		isDisconnected = false;
 		Dice.IsLocal = true;
 
 		if (args.Length == 1)
@@ -124,7 +124,7 @@ public class BTMultiplayer : NardiUnityLogicAdvanced {
 			ParentAdvanced.DoGlobalEvent(this, "on_set_pl_pips", (int)objs[0], nardi.MoveRules.GetPlayerPipsCount((int)objs[0]));
 			break;
 		case "end_network_move_chip":
-			isdisconnected = false;
+			isDisconnected = false;
 			int from = (int)objs[0];
 			int to = (int)objs[1];
 			// Network moves are checked against the board size and an empty source point before
@@ -135,7 +135,7 @@ public class BTMultiplayer : NardiUnityLogicAdvanced {
 			MoveChip(chip, to, false, false);
 			break;
 		case "end_network_dice_roll":
-			isdisconnected = false;
+			isDisconnected = false;
 			Dice.D1 = (int)objs[0];
 			Dice.D2 = (int)objs[1];
 			ParentAdvanced.DoGlobalEvent(this, "on_dice_rolled", Dice.D1, Dice.D2, nardi.MoveRules.OppositePlayer(nardi.Player));
@@ -184,9 +184,9 @@ public class BTMultiplayer : NardiUnityLogicAdvanced {
 			}
 			ActivateMoves (new int[]{ });
 			
-			// Local connection loss sets isdisconnected, so a reconnect timeout means a loss for
+			// Local connection loss sets isDisconnected, so a reconnect timeout means a loss for
 			// this side; when the opponent drops it stays false, so the timeout means a win.
-			isdisconnected = true;
+			isDisconnected = true;
 			PauseTimeoutTurn(true);
 			StartTimerReconnect(true);
 			ParentAdvanced.DoGlobalEvent(this, "on_message_show", TextManager.GetString ("Establishing##Connection..."));
@@ -198,7 +198,7 @@ public class BTMultiplayer : NardiUnityLogicAdvanced {
 			}
 			ActivateMoves (new int[]{ });
 			
-			isdisconnected = false;
+			isDisconnected = false;
 			PauseTimeoutTurn(true);
 			StartTimerReconnect(true);
 			ParentAdvanced.DoGlobalEvent(this, "on_message_show", TextManager.GetString ("Waiting for opponent"));
@@ -206,7 +206,7 @@ public class BTMultiplayer : NardiUnityLogicAdvanced {
 		case "end_network_reconnected":
 			ResendCommands(PlayerPrefs.GetInt("trx"), (int)objs[0]);
 
-			isdisconnected = false;
+			isDisconnected = false;
 			PauseTimeoutTurn(false);
 			StartTimerReconnect(false);
 			ParentAdvanced.DoGlobalEvent(this, "on_message_hide");
@@ -285,19 +285,19 @@ public class BTMultiplayer : NardiUnityLogicAdvanced {
 		}
 	}
 
-	private void StartTimerTurn(bool b) {
-		isCountTimeoutTurn = b;
+	private void StartTimerTurn(bool isCounting) {
+		isCountTimeoutTurn = isCounting;
 		timeoutTurn = 65;
 		ParentAdvanced.DoGlobalEvent(this, "on_start_timer", timeoutTurn);
 	}
 	
-	private void PauseTimeoutTurn(bool b) {
-		isPauseTimeoutTurn = b;
+	private void PauseTimeoutTurn(bool isPaused) {
+		isPauseTimeoutTurn = isPaused;
 		ParentAdvanced.DoGlobalEvent(this, "on_pause_timer", isPauseTimeoutTurn);
 	}
 
-	private void StartTimerReconnect(bool b) {
-		isCountTimeoutReconnect = b;
+	private void StartTimerReconnect(bool isCounting) {
+		isCountTimeoutReconnect = isCounting;
 		timeoutReconnect = 65;
 	}
 
@@ -323,7 +323,7 @@ public class BTMultiplayer : NardiUnityLogicAdvanced {
 			if (timeoutReconnect <= 0) {
 				isCountTimeoutReconnect = false;
 
-				if (isdisconnected) {
+				if (isDisconnected) {
 					Debug.LogError("Lose by disconnect");
 					ParentAdvanced.SetActiveLogic ("bt_end", new GameResult (false, GameResultState.LoseByTimeOut, StaticHelpers.MyName, StaticHelpers.OpponentName), DateTime.UtcNow - startTime);
 				} else {

@@ -12,7 +12,7 @@ namespace ru.evrevex.nardi
 	public class MPTurn : GamePlayBaseLogic {
 		
 		private List<int> playersActiveChips = new List<int>(); //global list of active chips for players
-		private bool isdisconnected; //our user is disconnected
+		private bool isDisconnected; //our user is disconnected
 		
 		private int[] posMoves;
 
@@ -40,7 +40,7 @@ namespace ru.evrevex.nardi
 		
 		private void EnableUndoBtn()
 		{			
-			if (nardi.UndoCtr > 0 && nardi.IsMyTurn && !isdisconnected) {
+			if (nardi.UndoCtr > 0 && nardi.IsMyTurn && !isDisconnected) {
 				ParentAdvanced.DoGlobalEvent (this, "on_btn_enable_only", new [] {"Undo"});
 			}
 		}
@@ -104,7 +104,7 @@ namespace ru.evrevex.nardi
 				if(nardi.IsMyTurn && nardi.MovingChip!=null)
 				{
 					int clPos = (int)data[0];
-					if(nardi.MoveRules.MaxMoveDisallowed.Contains(clPos) && !isdisconnected)
+					if(nardi.MoveRules.MaxMoveDisallowed.Contains(clPos) && !isDisconnected)
 					{
 						ParentAdvanced.DoGlobalEvent(this, "on_message_show", TextManager.GetString ("Higher dice must be used for move or you can make a full move with another checker"));
 						ParentAdvanced.DoGlobalEvent(this, "on_wait_pause", 3.0f, "end_late_hide_message");
@@ -175,7 +175,7 @@ namespace ru.evrevex.nardi
 			//if opponent's turn yet - do nothing
 			if (!nardi.IsMyTurn) return;
 			//if we are disconnected temporary, turn is inactive
-			if (isdisconnected) return;
+			if (isDisconnected) return;
 			
 			
 			if (nardi.MovingChip == null) //chip not selected
