@@ -154,8 +154,7 @@ namespace ru.evrevex.nardi
 			if (	MPStartGame.mpTurnQueue != null && 
 				    MPStartGame.mpTurnQueue.Count > 0 )
 			{
-				object[] tmpObj = MPStartGame.mpTurnQueue.Dequeue();
-				EventEnd (tmpObj);
+				EventEnd (MPStartGame.mpTurnQueue.Dequeue());
 			}
 			
 			base.OnUpdate (new object[0]);
@@ -285,7 +284,7 @@ namespace ru.evrevex.nardi
 		/// <summary>
 		/// основной метод хождения фишек
 		/// </summary>
-		public virtual bool MoveChip (ChipModel chip, int pos, bool isUndo = false, bool isUnodHit = false)
+		public virtual bool MoveChip (ChipModel chip, int pos, bool isUndo = false, bool isUndoHit = false)
 		{
 			if (chip.Equals (null))
 				return false;
@@ -313,7 +312,7 @@ namespace ru.evrevex.nardi
 			Move hitmove = null;
 			
 			//put chip on new position
-			ParentAdvanced.DoGlobalEvent (this, "on_mv_ch", chip, pos, nardi.Board.units [pos].Count, ((IsHit||isUnodHit)?true:false));
+			ParentAdvanced.DoGlobalEvent (this, "on_mv_ch", chip, pos, nardi.Board.units [pos].Count, IsHit || isUndoHit);
 			
 			nardi.Board.units [pos].Push (chip);
 			// The stack index is stored for draw order within the point.
@@ -375,8 +374,7 @@ namespace ru.evrevex.nardi
 		
 		protected virtual int[] ActivatePlayer (int pl, bool check = false)
 		{
-			List<int> activeChips = new List<int> (); //local list of active chips for concrete player
-			activeChips = nardi.MoveRules.GetPlayerChipsPositions (pl);
+			List<int> activeChips = nardi.MoveRules.GetPlayerChipsPositions (pl); //local list of active chips for concrete player
 			//compute global active chips list
 			if(!check)
 				playersActiveChips = nardi.MoveRules.GenerateAllAvailableMoves (activeChips);
