@@ -67,25 +67,25 @@ namespace ru.evrevex.nardi
 
                 // Each of netData[0] and netData[1] packs two single digits, e.g. "52" gives 5 and
                 // 2.
-                var pt0 = Int32.Parse (netData [0].Substring (0, 1));
-                var pt1 = Int32.Parse (netData [0].Substring (1, 1));
-                var pt0_val = new int[]{ pt0, pt1 };
-				var pt1_val = Int32.Parse (netData [1].Substring (0, 1));
-                var pt2_val = Int32.Parse(netData[1].Substring(1, 1));
-                var pt1_val_2 = new int[]{pt1_val, pt2_val};
+                var firstRoll0 = Int32.Parse (netData [0].Substring (0, 1));
+                var firstRoll1 = Int32.Parse (netData [0].Substring (1, 1));
+                var firstRoll = new int[]{ firstRoll0, firstRoll1 };
+				var die0 = Int32.Parse (netData [1].Substring (0, 1));
+                var die1 = Int32.Parse(netData[1].Substring(1, 1));
+                var dice = new int[]{die0, die1};
 
 				// The first mover gets the larger first-roll value as bp and the larger die as D1,
 				// so both clients see the same values from opposite sides.
 				if (nardi.IsMyTurn) {
-					bp = pt0_val.Max();
-					fp = pt0_val.Min();
-					Dice.D1 = pt1_val_2.Max();
-					Dice.D2 = pt1_val_2.Min();
+					bp = firstRoll.Max();
+					fp = firstRoll.Min();
+					Dice.D1 = dice.Max();
+					Dice.D2 = dice.Min();
 				} else {
-					bp = pt0_val.Min();
-					fp = pt0_val.Max();
-					Dice.D1 = pt1_val_2.Min();
-					Dice.D2 = pt1_val_2.Max();
+					bp = firstRoll.Min();
+					fp = firstRoll.Max();
+					Dice.D1 = dice.Min();
+					Dice.D2 = dice.Max();
 				}
 
 				ParentAdvanced.DoGlobalEvent (this, "on_btn_disable_only", new [] {"ChatBtn", "StatBtn"});
@@ -167,8 +167,7 @@ namespace ru.evrevex.nardi
 			if (	MPStartGame.startGameQueue != null && 
 				MPStartGame.startGameQueue.Count > 0 )
 			{
-				object[] tmpObj = MPStartGame.startGameQueue.Dequeue();
-				End (tmpObj);
+				End (MPStartGame.startGameQueue.Dequeue());
 			}
 		}
 
