@@ -12,9 +12,9 @@ namespace ru.evrevex.nardi
 
         private float elapsedTimeInSearch = 0;
         private float leavingTimer = 0.0f;
-        private float prevleavingTimer = 0.0f;
-        private float isDcedExitTimer = 0.0f;
-        private float previsDcedExitTimer = 0.0f;
+        private float prevLeavingTimer = 0.0f;
+        private float dcedExitTimer = 0.0f;
+        private float prevDcedExitTimer = 0.0f;
         private bool isSearchingOpp = false;
         private bool isDced = false;
         private bool isDcedExit = false;
@@ -51,9 +51,9 @@ namespace ru.evrevex.nardi
             meRdy = false;
             isDcedExitCounting = false;
             leavingTimer = 0.0f;
-            prevleavingTimer = 0.0f;
-            isDcedExitTimer = 0.0f;
-            previsDcedExitTimer = 0.0f;
+            prevLeavingTimer = 0.0f;
+            dcedExitTimer = 0.0f;
+            prevDcedExitTimer = 0.0f;
             isLeaving = false;
             gotOpp = false;
             join = false;
@@ -103,10 +103,10 @@ namespace ru.evrevex.nardi
 				// we exit at once.
 				if(isSearchingOpp && meRdy && !isDced) {
 					ParentAdvanced.DoGlobalEvent(this, "on_send_cmd", "5");
-					// prevleavingTimer mirrors the start value so OnUpdate only refreshes the
+					// prevLeavingTimer mirrors the start value so OnUpdate only refreshes the
 					// message when the whole second changes.
 					leavingTimer = 5.0f;
-					prevleavingTimer = leavingTimer;
+					prevLeavingTimer = leavingTimer;
 					ParentAdvanced.DoGlobalEvent(this, "on_s4op_hide");
 				} else {
 					gameNotFound = false;
@@ -338,7 +338,7 @@ namespace ru.evrevex.nardi
 								ParentAdvanced.DoGlobalEvent(this, "on_set_myname", StaticHelpers.MyName);
 							}
 
-							isDcedExitTimer = 0;
+							dcedExitTimer = 0;
                         } else {
 							StartSearchNewOpponent();
                         }
@@ -497,10 +497,10 @@ namespace ru.evrevex.nardi
 								// The 40 s forfeit countdown is started only once per opponent;
 								// later drops continue the same clock. A successful reconnect
 								// pauses it, and a new opponent joining resets it to zero.
-								if(isDcedExitTimer == 0)
+								if(dcedExitTimer == 0)
 								{
-									isDcedExitTimer = 40;
-									previsDcedExitTimer = isDcedExitTimer;
+									dcedExitTimer = 40;
+									prevDcedExitTimer = dcedExitTimer;
 								}
 							} else {
 								ParentAdvanced.DoGlobalEvent(this, "on_message_show", TextManager.GetString("Establishing##Connection..."));
@@ -581,8 +581,8 @@ namespace ru.evrevex.nardi
             }
 			if(isLeaving && !isDced && leavingTimer > 0) {
 				leavingTimer -= Time.deltaTime;
-				if((int)leavingTimer != (int)prevleavingTimer) {
-					prevleavingTimer = leavingTimer;
+				if((int)leavingTimer != (int)prevLeavingTimer) {
+					prevLeavingTimer = leavingTimer;
 					// Shows the ceiling of the remaining time, e.g. 4.3 s left shows 5, so the
 					// countdown reads 5..1 and never 0.
 					ParentAdvanced.DoGlobalEvent(this, "on_message_show", TextManager.GetString("Leaving...") + "\n" + ((int)leavingTimer+1));
@@ -591,13 +591,13 @@ namespace ru.evrevex.nardi
 					End ("end_leaving", new object[0]);
 				}
 			}
-			if(isDcedExitCounting && isDcedExitTimer > 0) {
-				isDcedExitTimer -= Time.deltaTime;
-				if((int)isDcedExitTimer != (int)previsDcedExitTimer) {
-					previsDcedExitTimer = isDcedExitTimer;
-					ParentAdvanced.DoGlobalEvent(this, "on_message_show", TextManager.GetString("Your game has already started, but there are problems with your internet connection. We'll try to bring you back to game. After that your current game will be lost.") + "\n" + ((int)isDcedExitTimer+1));
+			if(isDcedExitCounting && dcedExitTimer > 0) {
+				dcedExitTimer -= Time.deltaTime;
+				if((int)dcedExitTimer != (int)prevDcedExitTimer) {
+					prevDcedExitTimer = dcedExitTimer;
+					ParentAdvanced.DoGlobalEvent(this, "on_message_show", TextManager.GetString("Your game has already started, but there are problems with your internet connection. We'll try to bring you back to game. After that your current game will be lost.") + "\n" + ((int)dcedExitTimer+1));
 				}
-				if(isDcedExitTimer <= 0) {
+				if(dcedExitTimer <= 0) {
 					ParentAdvanced.DoGlobalEvent(this, "on_message_show", TextManager.GetString("You lost!"));
 					Exit ();
 				}
