@@ -197,7 +197,7 @@ namespace ru.evrevex.nardi
 				}
                 break;
             case "end_opponent_name_set":
-				if ((bool)parms [0] && ((object[])args [1]).Length > 1) {
+				if ((bool)parms [0] && parms.Length > 1) {
 					string[] sparms = (string[])parms [1];
 					int mID = int.Parse (sparms [0]);
 					Controller.MultiplayerID = mID;
@@ -468,8 +468,8 @@ namespace ru.evrevex.nardi
 					ParentAdvanced.DoGlobalEvent(this, "on_set_bank", String.Empty, String.Empty);
                 ParentAdvanced.DoGlobalEvent(this, "on_offline_ui_mode", false);
 
-                ParentAdvanced.DoGlobalEvent(this, "on_set_my_stat", (object[])mystats);
-                ParentAdvanced.DoGlobalEvent(this, "on_set_opp_stat", (object[])oppstats);
+                ParentAdvanced.DoGlobalEvent(this, "on_set_my_stat", mystats);
+                ParentAdvanced.DoGlobalEvent(this, "on_set_opp_stat", oppstats);
 				Controller.MoneyGames.RemoveAll();
 				ParentAdvanced.DoGlobalEvent (this, "on_hide_moneygames");
 				ParentAdvanced.DoGlobalEvent (this, "on_double_reset_multi");
