@@ -170,22 +170,22 @@ namespace ru.evrevex.nardi
                 case "end_opponent_name_set":
                         if ((bool)objs[0] && objs.Length > 1)
                         {
-                        string[] arrs = (string[])objs[1];
+                        string[] fields = (string[])objs[1];
                         // Throws if the first field is not an integer; the index must be 0 or 1
                         // for the hash and ready lookups to stay in range.
-                        int thisIdx = Int32.Parse(arrs[0]);
+                        int thisIdx = Int32.Parse(fields[0]);
                         Controller.MultiplayerID = thisIdx;
                         StaticHelpers.MyHash = string.Empty;
                         StaticHelpers.OppHash = string.Empty;
-                        string[] splitter = new string[2];
-                        if (arrs.Length > 3)
+                        string[] hashes = new string[2];
+                        if (fields.Length > 3)
                         {
                             // The fourth field holds both players' hashes comma separated in seat
-                            // order; splitter[thisIdx] is ours and splitter[1 - thisIdx] the
+                            // order; hashes[thisIdx] is ours and hashes[1 - thisIdx] the
                             // opponent's.
-                            splitter = arrs[3].Split(',');
-                            StaticHelpers.MyHash = splitter[thisIdx];
-                            StaticHelpers.OppHash = splitter[1 - thisIdx];
+                            hashes = fields[3].Split(',');
+                            StaticHelpers.MyHash = hashes[thisIdx];
+                            StaticHelpers.OppHash = hashes[1 - thisIdx];
                             ParentAdvanced.DoGlobalEvent(this, "on_set_players_md5", StaticHelpers.MyHash, StaticHelpers.OppHash);
                         }
 
@@ -204,38 +204,38 @@ namespace ru.evrevex.nardi
                 case "end_player_ready":
                         if ((bool)objs[0])
                         {
-                        string[] arrs = (string[])objs[1];
-                        int thisIdx = Int32.Parse(arrs[0]);
-                        // arrs[1] carries one ready digit per seat, ordered by seat index. With
+                        string[] fields = (string[])objs[1];
+                        int thisIdx = Int32.Parse(fields[0]);
+                        // fields[1] carries one ready digit per seat, ordered by seat index. With
                         // thisIdx 1 and "01", this player is ready and the opponent is not.
-                        bool IsThisReady = Int32.Parse(arrs[1].Substring(thisIdx,1)) == 1;
+                        bool isThisReady = Int32.Parse(fields[1].Substring(thisIdx,1)) == 1;
                         // 1 - thisIdx picks the other seat, so this assumes exactly two seats
                         // numbered 0 and 1.
-                        bool IsOppRedy = Int32.Parse(arrs[1].Substring(1 - thisIdx, 1)) == 1;
-                        ParentAdvanced.DoGlobalEvent(this, "on_set_players_rdy", IsThisReady, IsOppRedy);
+                        bool isOppReady = Int32.Parse(fields[1].Substring(1 - thisIdx, 1)) == 1;
+                        ParentAdvanced.DoGlobalEvent(this, "on_set_players_rdy", isThisReady, isOppReady);
                         }
 
                         break;
                 case "end_player_set_md5":
                         if ((bool)objs[0])
                         {
-                        string[] arrs = (string[])objs[1];
+                        string[] fields = (string[])objs[1];
                         StaticHelpers.MyHash = string.Empty;
                         StaticHelpers.OppHash = string.Empty;
-                        int thisIdx = Int32.Parse(arrs[0]);
-                        string[] splitter = arrs[1].Split(',');
-                        StaticHelpers.MyHash = splitter[thisIdx];
-                        StaticHelpers.OppHash = splitter[1 - thisIdx];
+                        int thisIdx = Int32.Parse(fields[0]);
+                        string[] hashes = fields[1].Split(',');
+                        StaticHelpers.MyHash = hashes[thisIdx];
+                        StaticHelpers.OppHash = hashes[1 - thisIdx];
                         ParentAdvanced.DoGlobalEvent(this, "on_set_players_md5", StaticHelpers.MyHash, StaticHelpers.OppHash);
                         }
                         break;
                 case "end_game_initialization":
                         if ((bool)objs[0])
                         {
-                        string[] arrs = (string[])objs[1];
+                        string[] fields = (string[])objs[1];
                         // Copies every field except the last into mpParams for the start of the
                         // next game.
-                        mpParams = arrs.Copy(0, arrs.Length - 1);
+                        mpParams = fields.Copy(0, fields.Length - 1);
                         isInitedGame = true;
                         if (Controller.IsMoneyGame)
                         {
@@ -345,58 +345,58 @@ namespace ru.evrevex.nardi
             // canDC is set only for ordinary wins and losses; timeout and leave endings leave it
             // false from OnEnter.
             canDC = true;
-            string a = string.Empty;
+            string detail = string.Empty;
             if (!rejectDouble)
             {
                 // Score 2 is a gammon and 3 a backgammon; a score of 1 adds no extra line.
                 if (gr.Score == 2)
                 {
-                    a = TextManager.GetString("Gammon!") + "\n";
+                    detail = TextManager.GetString("Gammon!") + "\n";
                 }
                 else if (gr.Score == 3)
                 {
-                    a = TextManager.GetString("Backgammon!") + "\n";
+                    detail = TextManager.GetString("Backgammon!") + "\n";
                 }
             }
             else
             {
-                a = TextManager.GetString("You rejected double") + "\n";
+                detail = TextManager.GetString("You rejected double") + "\n";
             }
             Debug.LogError("LOOOOOSER");
-            string b = TextManager.GetString("You lost!");
-            gr.ResultString = a + b;
+            string result = TextManager.GetString("You lost!");
+            gr.ResultString = detail + result;
         }
 
         void Win(GameResult gr, bool rejectDouble = false)
         {
             canDC = true;
-            string b = TextManager.GetString("You won!");
-            string a = string.Empty;
+            string result = TextManager.GetString("You won!");
+            string detail = string.Empty;
             if (!rejectDouble)
             {
                 if (gr.Score == 2)
                 {
-                    a = TextManager.GetString("Gammon!") + "\n";
+                    detail = TextManager.GetString("Gammon!") + "\n";
                 }
                 else if (gr.Score == 3)
                 {
-                    a = TextManager.GetString("Backgammon!") + "\n";
+                    detail = TextManager.GetString("Backgammon!") + "\n";
                 }
             }
             else
             {
-                a = TextManager.GetString("Double rejected") + "\n";
+                detail = TextManager.GetString("Double rejected") + "\n";
             }
             Debug.LogError("WIN");
-            gr.ResultString = a + b;
+            gr.ResultString = detail + result;
         }
         void GetExtraData(GameResult gr)
         {
             if (gr.Data != null)
             {
-                int ThisIdx = gr.Data.PlayerIdx;
+                int thisIdx = gr.Data.PlayerIdx;
                 rolls = gr.Data.Rolls.Split(',');
-                ParentAdvanced.DoGlobalEvent(this, "on_populate_roll_statistic", GetRolls(rolls), ThisIdx, StaticHelpers.MyName, StaticHelpers.OpponentName, StaticHelpers.MyHash, StaticHelpers.OppHash);
+                ParentAdvanced.DoGlobalEvent(this, "on_populate_roll_statistic", GetRolls(rolls), thisIdx, StaticHelpers.MyName, StaticHelpers.OpponentName, StaticHelpers.MyHash, StaticHelpers.OppHash);
             }
         }
 
@@ -462,22 +462,22 @@ namespace ru.evrevex.nardi
         void WinByLeave(GameResult gr)
         {
             Debug.LogError("WIN_BY_LEAVE");
-            string b = string.Empty;
-            string a = string.Empty;
+            string result = string.Empty;
+            string detail = string.Empty;
             oppIsHere = false;
             // When IsBT is set, only a lost-connection message is shown, with no win text.
             if (!StaticHelpers.IsBT)
             {
-                b = TextManager.GetString("You won!");
-                a = TextManager.GetString("##Your opponent surrendered!");
+                result = TextManager.GetString("You won!");
+                detail = TextManager.GetString("##Your opponent surrendered!");
             }
             else
             {
-                b = TextManager.GetString("Conection lost");
+                result = TextManager.GetString("Conection lost");
             }
 
             // No separator is added between the two strings.
-            gr.ResultString = b + a;
+            gr.ResultString = result + detail;
         }
 
 
