@@ -265,7 +265,7 @@ namespace ru.evrevex.nardi
                     ParentAdvanced.DoGlobalEvent(this, "on_create_game",
                                                         true,
                                                         Controller.UsingMyBoard ? PlayerPrefs.GetString("choosen_board", "Standart_b").ToLower() :
-                                                                                  (string)nardi.MoneyGame.Name + "_b");
+                                                                                  nardi.MoneyGame.Name + "_b");
                     break;
                 case "end_game_created":
                         ParentAdvanced.DoGlobalEvent(this, "on_set_name", StaticHelpers.OpponentName);
