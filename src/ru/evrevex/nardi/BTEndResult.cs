@@ -132,9 +132,9 @@ namespace ru.evrevex.nardi
             {
                 this.storedCmdsForMp.Enqueue(args);
             }
-            // Null when the event carries no argument array; the cases that read argss[0] need
+            // Null when the event carries no argument array; the cases that read data[0] need
             // one.
-            object[] argss = args[1] as object[];
+            object[] data = args[1] as object[];
             switch ((string)args[0])
             {
                 case "end_interstitial_showed":
@@ -153,7 +153,7 @@ namespace ru.evrevex.nardi
                     break;
                 case "end_rematch_response":
                     this.isInitedGame = false;
-                    if ((bool)argss[0])
+                    if ((bool)data[0])
                     {
                         ParentAdvanced.DoGlobalEvent(this, "on_gameresult_rematch_wait");
                     }
@@ -166,7 +166,7 @@ namespace ru.evrevex.nardi
                     break;
                 case "end_rematch_invite":
                     this.isInitedGame = false;
-                    if ((bool)argss[0])
+                    if ((bool)data[0])
                     {
                         ParentAdvanced.DoGlobalEvent(this, "on_gameresult_rematch_invite");
                     }
@@ -178,7 +178,7 @@ namespace ru.evrevex.nardi
                     }
                     break;
                 case "end_room_reconnect":
-                    if (!(bool)argss[0])
+                    if (!(bool)data[0])
                     {
                         oppIsHere = false;
                         ParentAdvanced.DoGlobalEvent(this, "on_btn_disable_only", new string[] { "ChatBtn" });
@@ -187,7 +187,7 @@ namespace ru.evrevex.nardi
                         InitButtons();
                     break;
                 case "end_room_connect":
-                    if (!(bool)argss[0])
+                    if (!(bool)data[0])
                     {
                         ParentAdvanced.DoGlobalEvent(this, "on_btn_disable_only", new string[] { "ChatBtn" });
                         if (this.isRematch)
@@ -195,18 +195,18 @@ namespace ru.evrevex.nardi
                     }
                     break;
                 case "end_opponent_name_set":
-                    // argss[1] is a string array; index 1 holds "0" or "1", this player's side,
+                    // data[1] is a string array; index 1 holds "0" or "1", this player's side,
                     // and index 3, when present, holds two sides separated by ':', each with four
                     // comma-separated numbers.
-                    if ((bool)argss[0] && argss.Length > 1)
+                    if ((bool)data[0] && data.Length > 1)
                     {
-                        string[] str = ((string[])argss[1]);
-                        Debug.LogError(U.ToString(str));
+                        string[] fields = ((string[])data[1]);
+                        Debug.LogError(U.ToString(fields));
                         String[] stats = new String[1];
 
-                        if (str.Length > 3)
+                        if (fields.Length > 3)
                         {
-                            stats = str[3].Split(new char[] { ':' });
+                            stats = fields[3].Split(new char[] { ':' });
                         }
                         this.PrepareRematch();
                         ParentAdvanced.DoGlobalEvent(this, "on_s4op_show");
@@ -217,8 +217,8 @@ namespace ru.evrevex.nardi
                             // This player's side picks one of the two stats blocks and 1 minus it
                             // picks the other: with side 1, stats[1] is mine and stats[0] is the
                             // opponent's.
-                            String[] my = stats[int.Parse(str[1])].Split(new char[] { ',' });
-                            String[] opp = stats[1 - int.Parse(str[1])].Split(new char[] { ',' });
+                            String[] my = stats[int.Parse(fields[1])].Split(new char[] { ',' });
+                            String[] opp = stats[1 - int.Parse(fields[1])].Split(new char[] { ',' });
 
                             ParentAdvanced.DoGlobalEvent(this, "on_set_my_stat", int.Parse(my[0]), int.Parse(my[1]), int.Parse(my[2]), int.Parse(my[3]));
                             ParentAdvanced.DoGlobalEvent(this, "on_set_opp_stat", int.Parse(opp[0]), int.Parse(opp[1]), int.Parse(opp[2]), int.Parse(opp[3]));
@@ -227,9 +227,9 @@ namespace ru.evrevex.nardi
                     }
                     break;
                 case "end_game_initialization":
-                    if ((bool)argss[0])
+                    if ((bool)data[0])
                     {
-                        String[] par = ((string[])argss[1]);
+                        String[] par = ((string[])data[1]);
                         // Keeps every parameter except the last one for the new game state.
                         this.mpParams = U.Copy(par, 0, par.Length - 1);
                         this.isInitedGame = true;
@@ -345,18 +345,18 @@ namespace ru.evrevex.nardi
         {
             canDC = true;
 
-            String sth = String.Empty;
+            String detail = String.Empty;
 
             // A score of 2 is shown as a gammon.
             if (gr.Score == 2)
             {
-                sth = TextManager.GetString("Gammon!") + "\n";
+                detail = TextManager.GetString("Gammon!") + "\n";
             }
 
             Debug.LogError("LOOOOOSER");
             String losttxt = TextManager.GetString("You lost!");
 
-            gr.ResultString = sth + losttxt;
+            gr.ResultString = detail + losttxt;
         }
 
         private void Win(GameResult gr)
@@ -364,16 +364,16 @@ namespace ru.evrevex.nardi
             canDC = true;
             String wontxt = TextManager.GetString("You won!");
 
-            String sth = string.Empty;
+            String detail = string.Empty;
 
             if (gr.Score == 2)
             {
-                sth = sth + TextManager.GetString("Gammon!") + "\n";
+                detail = detail + TextManager.GetString("Gammon!") + "\n";
             }
 
             Debug.LogError("WIN");
 
-            gr.ResultString = sth + wontxt;
+            gr.ResultString = detail + wontxt;
 
             // Only a plain win tells the network the other player lost and sends the score.
             ParentAdvanced.DoGlobalEvent(this, "on_network_player_lose", TextManager.GetString("YouLose"), gr.Score);
@@ -411,11 +411,11 @@ namespace ru.evrevex.nardi
         private void WinByLeave(GameResult gr)
         {
             Debug.LogError("WIN_BY_LEAVE");
-            string sth = string.Empty;
+            string detail = string.Empty;
             string wontxt = string.Empty;
             oppIsHere = false;
-            sth = TextManager.GetString("Conection lost");
-            gr.ResultString = sth + wontxt;
+            detail = TextManager.GetString("Conection lost");
+            gr.ResultString = detail + wontxt;
         }
 
         protected void CallInterstitial()
