@@ -183,17 +183,17 @@ namespace ru.evrevex.nardi
 				case "end_opponent_name_set":
 				if ((bool)argData[0] && argData.Length > 1)
 				{
-					string[] args1 = (string[])argData[1];
-					int playerIndex = int.Parse(args1[0]);
+					string[] fields = (string[])argData[1];
+					int playerIndex = int.Parse(fields[0]);
 					Controller.MultiplayerID = playerIndex;
 					StaticHelpers.MyHash = string.Empty;
 					StaticHelpers.OppHash = string.Empty;
 					string[] md5s = new string[2];
 					// Hashes come only when there are more than three fields; otherwise both stay
 					// empty from the reset above.
-					if (args1.Length > 3)
+					if (fields.Length > 3)
 					{
-						md5s = args1[3].Split(new char[] {
+						md5s = fields[3].Split(new char[] {
 							','
 						});
 						// The hash list is ordered by player index, so this player takes its own
@@ -212,22 +212,22 @@ namespace ru.evrevex.nardi
 				case "end_stat_set":
 				if ((bool)argData[0])
 				{
-					string[] args2 = (string[])argData[1];
-					int plrindex = int.Parse(args2[0]);
+					string[] fields = (string[])argData[1];
+					int playerIndex = int.Parse(fields[0]);
 					// Fresh arrays are made on each update, so stats already passed on to the UI
 					// are not changed afterwards.
 					mystats = new string[4];
 					oppstats = new string[4];
 					for (int i = 0; i < mystats.Length; i++)
 					{
-						// Fields 2 to 5 each hold a pair "p0,p1"; with plrindex 1 and "12,7",
+						// Fields 2 to 5 each hold a pair "p0,p1"; with playerIndex 1 and "12,7",
 						// mystats gets "7" and oppstats gets "12".
-						mystats[i] = args2[i + 2].Split(new char[] {
+						mystats[i] = fields[i + 2].Split(new char[] {
 							','
-						})[plrindex];
-						oppstats[i] = args2[i + 2].Split(new char[] {
+						})[playerIndex];
+						oppstats[i] = fields[i + 2].Split(new char[] {
 							','
-						})[1 - plrindex];
+						})[1 - playerIndex];
 					}
 				}
 				break;
@@ -264,12 +264,12 @@ namespace ru.evrevex.nardi
 				case "end_player_ready":
 				if ((bool)argData[0])
 				{
-					string[] rdrdy = (string[])argData[1];
-					int indx = int.Parse(rdrdy[0]);
+					string[] fields = (string[])argData[1];
+					int playerIndex = int.Parse(fields[0]);
 					// The ready string holds one digit per player index; with index 1 and "01", my
 					// is true and opp is false.
-					bool my = int.Parse(rdrdy[1].Substring(indx, 1)) == 1;
-					bool opp = int.Parse(rdrdy[1].Substring(1 - indx, 1)) == 1;
+					bool my = int.Parse(fields[1].Substring(playerIndex, 1)) == 1;
+					bool opp = int.Parse(fields[1].Substring(1 - playerIndex, 1)) == 1;
 					this.ParentAdvanced.DoGlobalEvent(this, "on_set_players_rdy", my, opp);
 					// The match counts as ready only when both are ready, and only then does an
 					// opponent leaving not end the rematch.
@@ -315,10 +315,10 @@ namespace ru.evrevex.nardi
 				{
 					StaticHelpers.MyHash = string.Empty;
 					StaticHelpers.OppHash = string.Empty;
-					string[] args1 = (string[])argData[1];
+					string[] fields = (string[])argData[1];
 					// playerIndex|md51,md52
-					int playerIndex = int.Parse(args1[0]);
-					string[] md5s = args1[1].Split(new char[] {
+					int playerIndex = int.Parse(fields[0]);
+					string[] md5s = fields[1].Split(new char[] {
 						','
 					});
 					StaticHelpers.MyHash = md5s[playerIndex];
