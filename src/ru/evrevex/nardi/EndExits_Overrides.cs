@@ -104,10 +104,10 @@ public class MPDoubleRequest : GamePlayBaseLogic
                         int srv_pnum = int.Parse(param[0]);
                         int pres = int.Parse(param[1]);
                         nardi.DoubleMulti = int.Parse(param[2]);
-                        int cards_owner = int.Parse(param[3]);
+                        int cube_owner = int.Parse(param[3]);
                         // We own the cube when the owner number equals our own server player
                         // number.
-                        nardi.IsDoubleCubeMine = (cards_owner == srv_pnum);
+                        nardi.IsDoubleCubeMine = (cube_owner == srv_pnum);
                         DoGlobalEvent(Events.on_double_set_multi, nardi.DoubleMulti, nardi.IsDoubleCubeMine);
                         if (Controller.IsMoneyGame)
                             DoGlobalEvent(Events.on_set_bank, TextManager.GetString("Bank"), int.Parse(param[5]));
@@ -233,8 +233,8 @@ public class MPDoubleResponse : GamePlayBaseLogic {
 						int srv_pnum = int.Parse(param[0]);
                         int pres = int.Parse(param[1]);
                         nardi.DoubleMulti = int.Parse(param[2]);
-						int cards_owner = int.Parse(param[3]);
-                        nardi.IsDoubleCubeMine = (cards_owner == srv_pnum);
+						int cube_owner = int.Parse(param[3]);
+                        nardi.IsDoubleCubeMine = (cube_owner == srv_pnum);
                         DoGlobalEvent(Events.on_double_set_multi, nardi.DoubleMulti, nardi.IsDoubleCubeMine);
                         if (Controller.IsMoneyGame)
 							DoGlobalEvent (Events.on_set_bank, TextManager.GetString("Bank"), int.Parse(param[5]));

@@ -11,7 +11,7 @@ namespace ru.evrevex.nardi
     /// </summary>
     public class MoneyGameLogic : NardiUnityLogicAdvanced, ILogic, IUnityLogic
     {
-        private float df;
+        private float pollTimer;
         MyXpController myXpController = new MyXpController();
 
         public MoneyGameLogic()
@@ -135,10 +135,10 @@ namespace ru.evrevex.nardi
         {
             // args[0] is the frame delta, so the player-count poll runs roughly every 10 time
             // units, whatever the frame rate.
-            df += (float)args[0];
-            if (df >= 10f)
+            pollTimer += (float)args[0];
+            if (pollTimer >= 10f)
             {
-                df = 0;
+                pollTimer = 0;
                 SendRequest();
             }
             // Escape, the Android back key, behaves like the main menu button.

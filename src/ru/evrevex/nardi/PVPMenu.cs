@@ -12,7 +12,7 @@ namespace ru.evrevex.nardi
     {
         private bool status;
 
-        private bool gotresponse;
+        private bool gotResponse;
 
         private bool isOnline;
         private float counter = 0f;
@@ -26,7 +26,7 @@ namespace ru.evrevex.nardi
             // Every entry resets the connection state, so a response from an earlier visit is not
             // counted.
             status = false;
-            gotresponse = false;
+            gotResponse = false;
             counter = 0;
             isOnline = false;
             ParentAdvanced.DoGlobalEvent(this, "on_fade", 0.5f);
@@ -87,7 +87,7 @@ namespace ru.evrevex.nardi
                     // run, so the status is always applied after the pause.
                     if ((bool) (param[0]))
                     {
-                        gotresponse = true;
+                        gotResponse = true;
                         status = (bool)(param[0]);
                         if ((bool)(param[0]))
                             ParentAdvanced.DoGlobalEvent(this, "on_wait_pause", 0.5f, "end_late_mp_available");
@@ -111,7 +111,7 @@ namespace ru.evrevex.nardi
                     ParentAdvanced.DoGlobalEvent(this, "on_btn_enable_only", "OnlineBtn");
                     break;
                 case "end_socket_timeout":
-                    if (!gotresponse)
+                    if (!gotResponse)
                     {
                         MainSettings.inCommands.Enqueue("DC");
                         ParentAdvanced.DoGlobalEvent(this, "on_set_online_status", false);
@@ -123,7 +123,7 @@ namespace ru.evrevex.nardi
                         ParentAdvanced.DoGlobalEvent(this, "on_main_connect", MainSettings.MasterServer, MainSettings.MASTER);
                     break;
                 case "end_internet_status_changed":
-                    if ((bool)(param[0]) && !gotresponse)
+                    if ((bool)(param[0]) && !gotResponse)
                         End("end_transition_btns", new object[1]);
                     break;
             }
@@ -138,15 +138,15 @@ namespace ru.evrevex.nardi
             }
 
             // The 10-second timeout is measured in frame time, so it pauses while the app is
-            // suspended. Setting gotresponse ends the countdown so it fires once.
-            if (!gotresponse)
+            // suspended. Setting gotResponse ends the countdown so it fires once.
+            if (!gotResponse)
             {
                 counter += UnityEngine.Time.deltaTime;
                 if (counter >= 10f)
                 {
                     MainSettings.inCommands.Enqueue("DC");
                     ParentAdvanced.DoGlobalEvent(this, "on_set_online_status", false);
-                    gotresponse = true;
+                    gotResponse = true;
                 }
             }          
         }
