@@ -12,7 +12,7 @@ namespace ru.evrevex.nardi
 	public class MPTurn : GamePlayBaseLogic {
 		
 		private List<int> playersActiveChips = new List<int>(); //global list of active chips for players
-		private bool isdisconnected; //our user is disconnected
+		private bool isDisconnected; //our user is disconnected
 		
 		private int[] posMoves;
 
@@ -40,7 +40,7 @@ namespace ru.evrevex.nardi
 		
 		private void EnableUndoBtn()
 		{			
-			if (nardi.UndoCtr > 0 && nardi.IsMyTurn && !isdisconnected) {
+			if (nardi.UndoCtr > 0 && nardi.IsMyTurn && !isDisconnected) {
 				ParentAdvanced.DoGlobalEvent (this, "on_btn_enable_only", new [] {"Undo"});
 			}
 		}
@@ -104,7 +104,7 @@ namespace ru.evrevex.nardi
 				if(nardi.IsMyTurn && nardi.MovingChip!=null)
 				{
 					int clPos = (int)data[0];
-					if(nardi.MoveRules.MaxMoveDisallowed.Contains(clPos) && !isdisconnected)
+					if(nardi.MoveRules.MaxMoveDisallowed.Contains(clPos) && !isDisconnected)
 					{
 						ParentAdvanced.DoGlobalEvent(this, "on_message_show", TextManager.GetString ("Higher dice must be used for move or you can make a full move with another checker"));
 						ParentAdvanced.DoGlobalEvent(this, "on_wait_pause", 3.0f, "end_late_hide_message");
@@ -154,8 +154,7 @@ namespace ru.evrevex.nardi
 			if (	MPStartGame.mpTurnQueue != null && 
 				    MPStartGame.mpTurnQueue.Count > 0 )
 			{
-				object[] tmpObj = MPStartGame.mpTurnQueue.Dequeue();
-				EventEnd (tmpObj);
+				EventEnd (MPStartGame.mpTurnQueue.Dequeue());
 			}
 			
 			base.OnUpdate (new object[0]);
@@ -175,7 +174,7 @@ namespace ru.evrevex.nardi
 			//if opponent's turn yet - do nothing
 			if (!nardi.IsMyTurn) return;
 			//if we are disconnected temporary, turn is inactive
-			if (isdisconnected) return;
+			if (isDisconnected) return;
 			
 			
 			if (nardi.MovingChip == null) //chip not selected
@@ -285,7 +284,7 @@ namespace ru.evrevex.nardi
 		/// <summary>
 		/// основной метод хождения фишек
 		/// </summary>
-		public virtual bool MoveChip (ChipModel chip, int pos, bool isUndo = false, bool isUnodHit = false)
+		public virtual bool MoveChip (ChipModel chip, int pos, bool isUndo = false, bool isUndoHit = false)
 		{
 			if (chip.Equals (null))
 				return false;
@@ -313,7 +312,7 @@ namespace ru.evrevex.nardi
 			Move hitmove = null;
 			
 			//put chip on new position
-			ParentAdvanced.DoGlobalEvent (this, "on_mv_ch", chip, pos, nardi.Board.units [pos].Count, ((IsHit||isUnodHit)?true:false));
+			ParentAdvanced.DoGlobalEvent (this, "on_mv_ch", chip, pos, nardi.Board.units [pos].Count, IsHit || isUndoHit);
 			
 			nardi.Board.units [pos].Push (chip);
 			// The stack index is stored for draw order within the point.
@@ -375,8 +374,7 @@ namespace ru.evrevex.nardi
 		
 		protected virtual int[] ActivatePlayer (int pl, bool check = false)
 		{
-			List<int> activeChips = new List<int> (); //local list of active chips for concrete player
-			activeChips = nardi.MoveRules.GetPlayerChipsPositions (pl);
+			List<int> activeChips = nardi.MoveRules.GetPlayerChipsPositions (pl); //local list of active chips for concrete player
 			//compute global active chips list
 			if(!check)
 				playersActiveChips = nardi.MoveRules.GenerateAllAvailableMoves (activeChips);
