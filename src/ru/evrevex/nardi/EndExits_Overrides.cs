@@ -166,7 +166,8 @@ public class MPDoubleResponse : GamePlayBaseLogic {
 	{
 		// Re-doubling is allowed only below 64, on the opponent's turn, and only when the balance
 		// covers Cost times the current multiplier. For example, Cost 100 at multiplier 4 needs a
-		// balance of at least 400.
+		// balance of at least 400. Leaving the multiplayer menu disabled the dialog's buttons.
+		DoGlobalEvent (Events.on_btn_enable_only, "AcceptDouble", "RejectDouble");
 		if(nardi.DoubleMulti < 64 && !nardi.IsMyTurn && Controller.Balance >= nardi.MoneyGame.Cost * nardi.DoubleMulti)
 			DoGlobalEvent (Events.on_btn_enable_only, "DoubleDouble");
 		else
