@@ -140,6 +140,10 @@ public class NetworkComponent : GameComponentBase {
 		{ "10", "end_rematch_response" },
 		{ "11", "end_game_initialization" },
 		{ "12", "end_end_turn" },
+		// Cube owner, sender, multiplier, my index, "balance0:balance1".
+		{ "14", "end_request_double" },
+		// My index, accept, multiplier, cube owner, "balance0:balance1", bank.
+		{ "15", "end_double_response" },
 		{ "16", "end_rematch_invite" },
 		// The dropped player's index and mine; ok when the opponent is back.
 		{ "17", "end_opponent_connect_err" },

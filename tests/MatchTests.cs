@@ -190,6 +190,33 @@ public partial class MatchTests : IDisposable
         game.Player.Command("click YesDouble");
         Assert.Contains("on_offer_double(14)", game.Output.ToString());
         Assert.True(game.Shows("You have offered Double Bet"));
+        // The opponent is asked with the game as the cube's owner and sender, and accepts.
+        string me = (1 - int.Parse(opp.Last("11").Split('|')[5])).ToString();
+        Until(() => opp.Last("14") != null);
+        Assert.StartsWith("14|1|" + me + "|" + me + "|1|", opp.Last("14"));
+        opp.Client.OpCustom("15|1|0");
+        Until(() => game.Shows("on_double_set_multi(2, False)"));
+        Until(() => game.Player.State == "mp_turn");
+        Assert.Contains("on_dice_rolled(", game.Output.ToString().Split(new[] { "on_double_set_multi(2, False)" }, StringSplitOptions.None)[1]);
+        Assert.Contains("BankAmount: 100", game.Output.ToString());
+        Assert.Equal(NardiServer.Players.StartingBalance - 50, NardiServer.Players.Get(AfApi.UUID).Balance);
+    }
+
+    [Fact]
+    public void ARefusedDoubleLosesTheMatchToTheOfferer()
+    {
+        Start();
+        FinishMyTurn(opp.Got.Count(m => m.StartsWith("12|")));
+        opp.Client.OpCustom("14");
+        Until(() => game.Player.State == "mp_double_resp");
+        game.Player.Command("click RejectDouble");
+        Until(() => game.Player.State == "mp_end" && opp.Last("20") != null);
+        Assert.Contains("on_response_double(15|0|0)", game.Output.ToString());
+        Assert.Contains("You lost!", game.Output.ToString());
+        // The opponent's game over: it won the bank of 50.
+        string[] over = opp.Last("20").Split('|');
+        Assert.Equal(over[2], over[3]);
+        Assert.Equal("50", over[4]);
     }
 
     [Fact]

@@ -129,6 +129,13 @@ namespace NardiServer
                     return Rematch(room, connection.Seat);
                 case 13:
                     return EndTurn(room, connection.Seat, data[0]);
+                case 14:
+                    if (room.Turn == connection.Seat)
+                        Offer(room, connection.Seat);
+                    break;
+                case 15:
+                    Answer(room, connection.Seat, data);
+                    break;
                 case 33:
                     // A turn the client could not read is sent again.
                     if (room.Last[connection.Seat] != null)

@@ -32,13 +32,13 @@ namespace NardiServer
         }
 
         /// <summary>
-        /// The bank (both stakes) goes to the winner less the 10% tips the result screen tells of,
-        /// with the experience; both players are told.
+        /// The bank (both stakes, and what doublings added) goes to the winner less the 10% tips
+        /// the result screen tells of, with the experience; both players are told.
         /// </summary>
         static void GameOver(Room room, int winner, int type)
         {
             room.Over = true;
-            int bank = room.Stake * 2, won = bank - bank / 10;
+            int bank = room.Bank, won = bank - bank / 10;
             Player w = room.Players[winner];
             w.Balance += won;
             w.Experience += WinXp;
@@ -47,7 +47,7 @@ namespace NardiServer
                 int used = Math.Min(room.Used[i] * 2, room.Rolls[i].Length);
                 return room.Rolls[i].Substring(0, used) + ":" + room.Rolls[i].Substring(used) + ":" + room.Salts[i];
             }));
-            room.Each(i => new[] { "20", "1", i.ToString(), winner.ToString(), bank.ToString(), type.ToString(), won.ToString(), (-room.Stake).ToString(), WinXp.ToString(), rolls });
+            room.Each(i => new[] { "20", "1", i.ToString(), winner.ToString(), bank.ToString(), type.ToString(), won.ToString(), (-bank / 2).ToString(), WinXp.ToString(), rolls });
         }
 
         /// <summary>

@@ -14,6 +14,8 @@
 //   12 a turn: dice of the player to move, the player to move, my index, the last turn's moves on
 //      my board, turn number
 //   13 end of turn taken;  111 chat: sender, my index, text
+//   14 double offer, to the other side: cube owner, sender, multiplier, my index, "balance0:balance1"
+//   15 double accepted, to both: my index, 1, multiplier, cube owner, "balance0:balance1", bank
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -157,6 +159,8 @@ namespace NardiServer
             if (b >= a)
                 b++;
             room.Turn = a > b ? 0 : 1;
+            room.Multiplier = 1;
+            room.Bank = room.Stake * 2;
             string dice = room.Roll(room.Turn);
             room.Each(i => new[] { "11", "1", a + "" + b, dice, room.Turn.ToString(), i.ToString(), TurnSeconds.ToString(), room.Id });
         }
@@ -186,6 +190,45 @@ namespace NardiServer
             CheckEnd(room, seat);
             return new[] { "1" };
         }
+
+        /// <summary>
+        /// "14" from the mover, or a redouble: the other side is asked, with the offerer as the
+        /// cube's owner and sender and the multiplier as it stands.
+        /// </summary>
+        static void Offer(Room room, int seat)
+        {
+            if (room.Started && !room.Over && room.Seats[1 - seat] != null)
+                room.Seats[1 - seat].Send(14, new[] { "1", seat.ToString(), seat.ToString(), room.Multiplier.ToString(), (1 - seat).ToString(), Balances(room) });
+        }
+
+        /// <summary>
+        /// "15|accept|redouble": a refusal loses the match. An accept takes each side's stake times
+        /// the multiplier into the bank and doubles the cube, which the acceptor now holds; both are
+        /// told, unless the acceptor doubles again and the offerer is asked in turn.
+        /// </summary>
+        static void Answer(Room room, int seat, string[] data)
+        {
+            if (!room.Started || room.Over)
+                return;
+            if (data[0] != "1")
+            {
+                GameOver(room, 1 - seat, 0);
+                return;
+            }
+            foreach (Player p in room.Players)
+                p.Balance -= room.Stake * room.Multiplier;
+            room.Bank += 2 * room.Stake * room.Multiplier;
+            room.Multiplier *= 2;
+            if (data[1] == "1")
+                Offer(room, seat);
+            else
+                room.Each(i => new[] { "15", "1", i.ToString(), "1", room.Multiplier.ToString(), seat.ToString(), Balances(room), room.Bank.ToString() });
+        }
+
+        static string Balances(Room room)
+        {
+            return string.Join(":", room.Players.Select(p => p.Balance));
+        }
     }
 
     /// <summary>A table's room: its two players, their connections once seated, and the match.</summary>
@@ -200,6 +243,8 @@ namespace NardiServer
         /// <summary>Whose turn it is (a seat), and the dice that player rolled.</summary>
         public int Turn;
         public string Dice;
+        /// <summary>The doubling cube's multiplier, and the bank the stakes and doublings make.</summary>
+        public int Multiplier, Bank;
         /// <summary>Each seat's dice rolled ahead, the salt of its hash, and the rolls used.</summary>
         public readonly string[] Rolls = new string[2], Salts = new string[2];
         public readonly int[] Used = new int[2];
