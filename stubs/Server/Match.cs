@@ -14,7 +14,8 @@
 //   12 a turn: dice of the player to move, the player to move, my index, the last turn's moves on
 //      my board, turn number
 //   13 end of turn taken;  111 chat: sender, my index, text
-//   14 double offer, to the other side: cube owner, sender, multiplier, my index, "balance0:balance1"
+//   14 double offer, to the other side: cube owner, sender, multiplier, my index,
+//      "balance0:balance1"
 //   15 double accepted, to both: my index, 1, multiplier, cube owner, "balance0:balance1", bank
 using System;
 using System.Collections.Generic;
@@ -225,6 +226,7 @@ namespace NardiServer
                 room.Each(i => new[] { "15", "1", i.ToString(), "1", room.Multiplier.ToString(), seat.ToString(), Balances(room), room.Bank.ToString() });
         }
 
+        /// <summary>The players' balances as the double's codes send them, "balance0:balance1".</summary>
         static string Balances(Room room)
         {
             return string.Join(":", room.Players.Select(p => p.Balance));
